@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "ArenaAssetList", menuName = "Items/ArenaAssetList")]
+public class ArenaAssetList : ScriptableObject {
+    public ArenaAsset[] items;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// This has no overrides, so Show does nothing and IsReady is always false.
+/// </summary>
+public class ChartBoostNetwork : AdNetwork
+{
+}

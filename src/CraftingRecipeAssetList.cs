@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "CraftingRecipeAssetList", menuName = "Items/CraftingRecipeAssetList")]
+public class CraftingRecipeAssetList : ScriptableObject {
+    public CraftingRecipeAsset[] items;
+
+    public CraftingRecipeAsset Item(CraftingRecipeAsset asset) {
+        for(int i=0; i<items.Length; i++) {
+            if(items[i] == asset) {
+                return items[i];
+            }
+        }
+        return null;
+    }
+
+    public CraftingRecipeAsset RandomAsset {
+        get{
+            return items[UnityEngine.Random.Range(0, items.Length)];	
+        }
+    }
+
+    public CraftingRecipeAsset Item(int id) {
+        // An id of -1 means "no recipe".
+        if (id == -1) {
+            return null;
+        }
+        for(int i=0; i<items.Length; i++) {
+            if(items[i].id == id) {
+                return items[i];
+            }
+        }
+        return null;
+    }
+}

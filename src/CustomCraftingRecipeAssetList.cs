@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "CustomCraftingRecipeAssetList", menuName = "Items/CustomCraftingRecipeAssetList")]
+public class CustomCraftingRecipeAssetList : CraftingRecipeAssetList {
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// This has no overrides, so Show does nothing and IsReady is always false.
+/// </summary>
+public class InMobiNetwork : AdNetwork
+{
+    [SerializeField]
+    private long andPlacementId;
+}

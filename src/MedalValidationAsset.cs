@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "MedalValidationAsset.", menuName = "Assets/MedalValidationAsset")]
+public class MedalValidationAsset : ScriptableObject
+{
+    public ObjectAsset[] assets;
+}

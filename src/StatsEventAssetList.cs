@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "StatsEventAssetList", menuName = "Items/StatsEventList")]
+public class StatsEventAssetList : ScriptableObject
+{
+    public StatsEventAsset[] items;
+}

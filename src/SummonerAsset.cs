@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "SummonerAsset.", menuName = "Assets/SummonerAsset")]
+public class SummonerAsset : ItemAsset
+{
+    public ObjectAsset toSummon;
+
+}

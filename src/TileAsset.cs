@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Tile.", menuName = "Assets/TileAsset")]
+public class TileAsset : ItemAsset
+{
+    public BrushType fillType;
+
+}
