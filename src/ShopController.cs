@@ -57,7 +57,7 @@ public class ShopController : MonoBehaviour
         for (int i = previous; i < items.Length; i++)
         {
             shopSlots.Add(new InventorySlot());
-            shopSlots[i].UpdateItem(items[i], 1);
+            shopSlots[i].UpdateItem(items[i], 1, shopSlots[i].properties);
         }
         
         hud.ToggleShop(shopSlots, items.Length, title);

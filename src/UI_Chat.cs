@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// In-room chat: the last lines received or sent, an input field and Send. Sending goes to the
+/// other players through MultiplayerController.SendChat.
+/// </summary>
+public class UI_Chat : UI_Panel {
+
+    [SerializeField] TMP_InputField input;
+    [SerializeField] TextMeshProUGUI log;
+    [SerializeField] int maxLines = 8;
+
+    List<string> lines = new List<string>();
+
+    protected override void Setup() {
+        useCanvas = true;
+        CanvasOn(false);
+    }
+
+    public void ReceivedText(string text) {
+        lines.Add(text);
+        if (lines.Count > maxLines) lines.RemoveAt(0);
+        log.text = string.Join("\n", lines.ToArray());
+    }
+
+    public void Send() {
+        string text = input.text.Trim();
+        if (text.Length == 0) return;
+        text = GameController.instance.charCreator.CharName + ": " + text;
+        GameController.instance.multiplayer.SendChat(text);
+        ReceivedText(text);
+        input.text = string.Empty;
+    }
+
+    public void ClearChat() {
+        lines.Clear();
+        log.text = string.Empty;
+    }
+
+    public void ToggleChat() {
+        TogglePanel();
+        GameController.instance.hud.ui_Message.Show(Active ? Translations.kChatOn : Translations.kChatOff, true);
+    }
+}

@@ -1,0 +1,28 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The HUD clock: the hour (hour 0 of the game day is 7 AM) and the day number.
+/// </summary>
+public class UI_Clock : MonoBehaviour {
+
+    [SerializeField] TextMeshProUGUI timeText;
+    [SerializeField] TextMeshProUGUI dayText;
+
+    const int kFirstHour = 7;
+
+    public void Reset(int hour) {
+        timeText.text = ((hour + kFirstHour) % TimeController.kOneDay).ToString("00") + ":00";
+    }
+
+    public void DayText(int day) {
+        dayText.text = LanguageController.instance.Translate(Translations.kDayText).Replace("%d", day.ToString());
+    }
+
+    /// <summary>
+    /// Arenas and dungeons hide the day count.
+    /// </summary>
+    public void ShowDay(bool show) {
+        dayText.gameObject.SetActive(show);
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The known recipes of the current crafting list (CraftingController.Recipes). Picking one shows
+/// its materials (have/need); Craft makes it from the backpack and hotbar.
+/// </summary>
+public class UI_Craftable : UI_Panel {
+
+    [SerializeField] Transform list;
+    [SerializeField] GameObject slotPrefab;
+    [SerializeField] TextMeshProUGUI title;
+    [SerializeField] TextMeshProUGUI itemTitle;
+    [SerializeField] TextMeshProUGUI materials;
+    [SerializeField] Button craftButton;
+
+    UI_SlotList rows;
+    List<CraftingRecipeAsset> recipes = new List<CraftingRecipeAsset>();
+    CraftingRecipeAsset selected;
+
+    protected override void Setup() {
+        useCanvas = true;
+        CanvasOn(false);
+        rows = new UI_SlotList(list, slotPrefab);
+        rows.onSelect += OnSelect;
+    }
+
+    protected override void ShowPanel() {
+        base.ShowPanel();
+        Refresh();
+    }
+
+    void Refresh() {
+        recipes = GameController.instance.craft.Recipes;
+        List<ObjectAsset> items = new List<ObjectAsset>();
+        List<int> quantities = new List<int>();
+        foreach (CraftingRecipeAsset r in recipes) {
+            items.Add(r.productAsset);
+            quantities.Add(r.Quantity);
+        }
+        rows.Fill(items, quantities);
+        title.text = LanguageController.instance.Translate(Translations.kDiscovered) + " " + recipes.Count;
+        selected = null;
+        itemTitle.text = string.Empty;
+        materials.text = string.Empty;
+        craftButton.interactable = false;
+    }
+
+    void OnSelect(int index) {
+        selected = recipes[index];
+        GameController gc = GameController.instance;
+        itemTitle.text = Helpers.ItemTitleString(selected.productAsset);
+        string text = string.Empty;
+        foreach (ItemRequirement req in selected.required) {
+            int have = gc.inventory.GetQuantityOf(req.item) + gc.hotkey.GetQuantityOf(req.item);
+            text += req.item.Title + " " + have + "/" + req.Quantity + "\n";
+        }
+        materials.text = text;
+        craftButton.interactable = gc.craft.HaveMaterials(selected);
+    }
+
+    public void Craft() {
+        if (selected != null && GameController.instance.craft.Craft(selected)) {
+            OnSelect(recipes.IndexOf(selected));
+        }
+    }
+}
