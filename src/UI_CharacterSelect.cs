@@ -11,6 +11,8 @@ public class UI_CharacterSelect : UI_Panel {
     public delegate void OnSlotSelect(int slot);
     public event OnSlotSelect onSlotSelect;
 
+    const int kSlots = 3;
+
     [SerializeField] TextMeshProUGUI[] slotTexts;
     [SerializeField] GameObject[] deleteButtons;
     [SerializeField] GameObject[] resetButtons;
@@ -31,7 +33,7 @@ public class UI_CharacterSelect : UI_Panel {
 
     void Refresh() {
         LanguageController lang = LanguageController.instance;
-        for (int i = 0; i < slotTexts.Length; i++) {
+        for (int i = 0; i < kSlots; i++) {
             string path = SlotPath(i);
             bool used = ES2.Exists(path);
             if (!used) {

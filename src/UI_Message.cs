@@ -16,7 +16,6 @@ public class UI_Message : MonoBehaviour {
         if (translate) {
             text = LanguageController.instance.Translate(text);
         }
-        Debug.Log("Message: " + text);
         GameObject go = FastPoolManager.GetPool(Definitions.kUIMessagePoolId, messagePrefab, true).FastInstantiate(container);
         if (go == null) return;
         UI_MessageItem item = go.GetComponent<UI_MessageItem>();

@@ -43,26 +43,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class AnimatorOverrideController : RuntimeAnimatorController
-	{
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public AnimatorOverrideController() { }
-		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-	}
-
-	public struct AnimatorStateInfo
-	{
-		internal int m_Hash;
-		internal float m_Normalized;
-		internal float m_Length;
-		public int fullPathHash { get { return m_Hash; } }
-		public int shortNameHash { get { return m_Hash; } }
-		public int nameHash { get { return m_Hash; } }
-		public float normalizedTime { get { return m_Normalized; } }
-		public float length { get { return m_Length; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
-	}
-
 	public sealed class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
@@ -148,28 +128,11 @@ namespace UnityEngine
 		public void Rebind() { m_Params.Clear(); m_Triggers.Clear(); m_Clip = null; }
 		public void Update(float deltaTime) { }
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			AnimatorStateInfo s = new AnimatorStateInfo();
-			s.m_Hash = m_StateHash;
-			if ((object)m_Clip != null)
-			{
-				s.m_Length = m_Clip.length;
-				s.m_Normalized = m_Clip.length > 0f ? (float)((Time.s_Time - m_ClipStart) * speed / m_Clip.length) : 1f;
-			}
-			return s;
-		}
-
 		bool TryPlayBound(int id)
 		{
 			RuntimeAnimatorController rac = runtimeAnimatorController;
-			AnimatorOverrideController over = rac as AnimatorOverrideController;
 			AnimationClip clip;
-			if ((object)rac == null) return false;
-			if (!rac.m_Bindings.TryGetValue(id, out clip))
-			{
-				if ((object)over == null || (object)over.runtimeAnimatorController == null || !over.runtimeAnimatorController.m_Bindings.TryGetValue(id, out clip)) return false;
-			}
+			if ((object)rac == null || !rac.m_Bindings.TryGetValue(id, out clip)) return false;
 			m_Clip = clip;
 			m_StateHash = id;
 			m_ClipStart = Time.s_Time;

@@ -271,17 +271,8 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 
-		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load<T>(path)); }
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-	}
-
-	public class ResourceRequest : AsyncOperation
-	{
-		readonly Object m_Asset;
-		internal ResourceRequest(Object asset) { m_Asset = asset; }
-		public Object asset { get { return m_Asset; } }
 	}
 
 	// Android bridge: no Java runtime here; calls do nothing and return defaults

@@ -297,12 +297,5 @@ namespace UnityEngine
 				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
 			return list.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			return new GameObject(type.ToString());
-		}
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine Input/KeyCode/Touch, Random and LayerMask: input is fed by the host (PressKey, HoldKey, SetAxis, SetMousePosition); Random is seedable.
+// Stand-in for UnityEngine Input/KeyCode, Random and LayerMask: input is fed by the host (PressKey, HoldKey, SetAxis, SetMousePosition); Random is seedable.
 using System;
 using System.Collections.Generic;
 
@@ -26,17 +26,6 @@ namespace UnityEngine
 		LeftWindows = 311, RightWindows = 312, AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
 		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329,
 		JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
-	}
-
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -121,8 +110,6 @@ namespace UnityEngine
 		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 		public static string inputString { get { return ""; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static bool touchSupported { get { return false; } }
 		public static bool multiTouchEnabled { get; set; }
 		public static bool mousePresent { get { return true; } }

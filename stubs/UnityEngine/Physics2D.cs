@@ -1,4 +1,4 @@
-// Stand-in for Unity 2D physics: colliders (box/circle) with geometric queries (raycasts, circle casts, overlaps) over enabled colliders of active objects with layer masks, Rigidbody2D moved by velocity each frame, push-out of solid colliders, and OnTrigger*/OnCollision*2D messages.
+// Stand-in for Unity 2D physics: colliders (box/circle) with geometric queries (raycasts, circle casts, overlaps) over enabled colliders of active objects with layer masks, Rigidbody2D moved by velocity each frame, push-out of solid colliders, and OnTrigger*2D messages.
 using System;
 using System.Collections.Generic;
 
@@ -10,14 +10,6 @@ namespace UnityEngine
 	public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
 	public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
 	[Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-
-	public sealed class PhysicsMaterial2D : Object
-	{
-		public float friction { get; set; } = 0.4f;
-		public float bounciness { get; set; }
-		public PhysicsMaterial2D() { }
-		public PhysicsMaterial2D(string name) { this.name = name; }
-	}
 
 	public struct RaycastHit2D
 	{
@@ -49,32 +41,6 @@ namespace UnityEngine
 		public static implicit operator bool(RaycastHit2D hit) { return (object)hit.m_Collider != null; }
 	}
 
-	public struct ContactPoint2D
-	{
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-	}
-
-	public class Collision2D
-	{
-		internal Collider2D m_Collider, m_OtherCollider;
-		internal Vector2 m_RelativeVelocity;
-		internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
-		public Collider2D collider { get { return m_Collider; } }
-		public Collider2D otherCollider { get { return m_OtherCollider; } }
-		public Rigidbody2D rigidbody { get { return m_Collider.attachedRigidbody; } }
-		public Rigidbody2D otherRigidbody { get { return m_OtherCollider.attachedRigidbody; } }
-		public Transform transform { get { return m_Collider.transform; } }
-		public GameObject gameObject { get { return m_Collider.gameObject; } }
-		public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
-		public ContactPoint2D[] contacts { get { return m_Contacts; } }
-		public bool enabled { get { return true; } }
-		public int contactCount { get { return m_Contacts.Length; } }
-		public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
-	}
-
 	public class Collider2D : Behaviour
 	{
 		Vector2 m_Offset;
@@ -82,7 +48,6 @@ namespace UnityEngine
 		public float density { get; set; } = 1f;
 		public bool usedByEffector { get; set; }
 		public bool usedByComposite { get; set; }
-		public PhysicsMaterial2D sharedMaterial { get; set; }
 		public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
 		public Rigidbody2D attachedRigidbody
 		{
@@ -222,8 +187,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider2D : BoxCollider2D { }
-
 	public sealed class Rigidbody2D : Component
 	{
 		RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
@@ -243,7 +206,6 @@ namespace UnityEngine
 		public RigidbodySleepMode2D sleepMode { get; set; } = RigidbodySleepMode2D.StartAwake;
 		public RigidbodyInterpolation2D interpolation { get; set; }
 		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-		public PhysicsMaterial2D sharedMaterial { get; set; }
 		public Vector2 centerOfMass { get; set; }
 		public float inertia { get; set; } = 1f;
 
@@ -703,23 +665,18 @@ namespace UnityEngine
 				Pair p = kv.Value;
 				if (p.trigger)
 				{
-					Send(p.a, p.trigger, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D", p.b);
-					Send(p.b, p.trigger, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D", p.a);
-				}
-				else
-				{
-					Send(p.a, false, stay ? "OnCollisionStay2D" : "OnCollisionEnter2D", p.b);
-					Send(p.b, false, stay ? "OnCollisionStay2D" : "OnCollisionEnter2D", p.a);
+					Send(p.a, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D", p.b);
+					Send(p.b, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D", p.a);
 				}
 			}
 			foreach (var kv in before)
 			{
 				if (now.ContainsKey(kv.Key)) continue;
 				Pair p = kv.Value;
-				if (p.a.m_Destroyed || p.b.m_Destroyed) continue;
+				if (!p.trigger || p.a.m_Destroyed || p.b.m_Destroyed) continue;
 				if (!callbacksOnDisable && (!p.a.isActiveAndEnabled || !p.b.isActiveAndEnabled)) continue;
-				Send(p.a, p.trigger, p.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", p.b);
-				Send(p.b, p.trigger, p.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", p.a);
+				Send(p.a, "OnTriggerExit2D", p.b);
+				Send(p.b, "OnTriggerExit2D", p.a);
 			}
 		}
 
@@ -786,24 +743,12 @@ namespace UnityEngine
 		}
 
 		// Unity sends the message to the collider's object and, if different, to its rigidbody's object; disabled scripts get it too
-		static void Send(Collider2D self, bool trigger, string message, Collider2D other)
+		static void Send(Collider2D self, string message, Collider2D other)
 		{
 			if (self.m_Destroyed || other.m_Destroyed) return;
-			object arg = other;
-			if (!trigger)
-			{
-				Collision2D col = new Collision2D();
-				col.m_Collider = other;
-				col.m_OtherCollider = self;
-				Rigidbody2D r1 = self.attachedRigidbody, r2 = other.attachedRigidbody;
-				col.m_RelativeVelocity = ((object)r2 != null ? r2.velocity : Vector2.zero) - ((object)r1 != null ? r1.velocity : Vector2.zero);
-				Vector2 p = other.ClosestPointOn(self.WorldCenter());
-				col.m_Contacts = new[] { new ContactPoint2D { point = p, normal = (self.WorldCenter() - p).normalized, collider = self, otherCollider = other } };
-				arg = col;
-			}
-			SendTo(self.m_GameObject, message, arg);
+			SendTo(self.m_GameObject, message, other);
 			Rigidbody2D rb = self.attachedRigidbody;
-			if ((object)rb != null && (object)rb.m_GameObject != (object)self.m_GameObject) SendTo(rb.m_GameObject, message, arg);
+			if ((object)rb != null && (object)rb.m_GameObject != (object)self.m_GameObject) SendTo(rb.m_GameObject, message, other);
 		}
 
 		static void SendTo(GameObject go, string message, object arg)

@@ -276,12 +276,6 @@ namespace UnityEngine
 		}
 	}
 
-	public static class ImageConversion
-	{
-		public static byte[] EncodeToPNG(this Texture2D tex) { return tex.EncodeToPNG(); }
-		public static bool LoadImage(this Texture2D tex, byte[] data) { return tex.LoadImage(data); }
-	}
-
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active { get; set; }
@@ -469,34 +463,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
-	public sealed class LineRenderer : Renderer
-	{
-		Vector3[] m_Positions = new Vector3[2];
-		public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, Math.Max(0, value)); } }
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
-		public bool useWorldSpace { get; set; } = true;
-		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
-		public void SetVertexCount(int count) { positionCount = count; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-	}
-
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
 	public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
 	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
-	public class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
 
 	public sealed class TextMesh : Component
 	{
@@ -507,7 +476,6 @@ namespace UnityEngine
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public Font font { get; set; }
 		public bool richText { get; set; } = true;
 	}
 
