@@ -1701,7 +1701,7 @@ public class MapController : MonoBehaviour
         if(itemAsset.mapObjectTileId > 0)
         {
             TileData floorObjects = new TileData();
-            floorObjects.tileId = itemAsset.mapObjectTileId;
+            floorObjects.tileId = (int)itemAsset.mapObjectTileId;
             this.floorObjectLayer[floor].SetTileData(pos, floorObjects.BuildData());
             
             this.floorObjectLayer[floor].UpdateMesh();
@@ -1752,10 +1752,10 @@ public class MapController : MonoBehaviour
             this.onObjectPlaced.Invoke(position, item, true);
         }
 
-        if(itemAsset.mapObjectTileId > -1)
+        if((int)itemAsset.mapObjectTileId > -1)
 		{
 		    TileData localTileData = new TileData();
-		    localTileData.tileId = itemAsset.mapObjectTileId;
+		    localTileData.tileId = (int)itemAsset.mapObjectTileId;
 		    this.floorObjectLayer[floor].SetTileData(x, z, localTileData.BuildData());	
 		}
 
@@ -2722,9 +2722,9 @@ public class MapController : MonoBehaviour
 	protected void DamagedEffect(ObjectAsset asset, Vector2 pos)
 	{
 		// Effect ids above 10000 are pool ids; smaller values spawn nothing.
-		if(asset.damagedEffect > 10000)
+		if((int)asset.damagedEffect > 10000)
 		{
-			FastPoolManager.GetPool(asset.damagedEffect, null, true).FastInstantiate(pos, Quaternion.identity);
+			FastPoolManager.GetPool((int)asset.damagedEffect, null, true).FastInstantiate(pos, Quaternion.identity);
 		}
 	}
 	#endregion

@@ -63,8 +63,8 @@ public class StatsController : MonoBehaviour {
         // restarts at 0.
         if ((int)stats[unit] > statsEvent.Required) {
             // Values up to 10000 mean no effect is spawned.
-            if (statsEvent.summonEffect > 10000) {
-                FastPoolManager.GetPool(statsEvent.summonEffect).FastInstantiate(pos);
+            if ((int)statsEvent.summonEffect > 10000) {
+                FastPoolManager.GetPool((int)statsEvent.summonEffect).FastInstantiate(pos);
             }
             GameController.instance.sound.PlaySfx(statsEvent.summonSound);
             // The summon lands at the position of the last kill after summonDelay seconds.
