@@ -76,7 +76,6 @@ namespace UnityEngine
 				CallAll("Update");
 				RunInvokes();
 				RunCoroutines(false);
-				Animator.TickAll();
 				Action u = onUpdate;
 				if (u != null)
 				{
@@ -86,6 +85,7 @@ namespace UnityEngine
 						catch (Exception ex) { ReportException(ex); }
 					}
 				}
+				Animator.TickAll();
 				CallAll("LateUpdate");
 				RunCoroutines(true);
 				ProcessDestroyQueue();

@@ -1,0 +1,338 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // Builds the one scene in code, as the Unity editor would have stored it: GameController and every controller,
+    // HudController with its panels and their buttons, the camera, the player prefab, then the game data (GameData).
+    public static class SceneBuilder
+    {
+        static readonly Assembly game = typeof(GameController).Assembly;
+
+        // Controllers that the game reaches through a static instance rather than a GameController field.
+        static readonly Type[] extraControllers =
+        {
+            typeof(AdMediation), typeof(BundleSaleController), typeof(FController), typeof(FovController), typeof(FriendsController),
+            typeof(LobbyChatController), typeof(OptionsController), typeof(PPPP), typeof(SaveController), typeof(SocialController),
+            typeof(TakeScreenShot), typeof(ServerController), typeof(MyAnalytics), typeof(MapGenerator),
+        };
+
+        // The prefab behind each prefab field of a panel.
+        static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
+        {
+            { "inventorySlotPrefab", typeof(UI_InventorySlot) }, { "hotKeySlotPrefab", typeof(UI_HotKeySlot) },
+            { "messagePrefab", typeof(UI_MessageItem) }, { "lootPrefab", typeof(Image) }, { "shopSlotPrefab", typeof(UI_ShopSlot) },
+            { "slotPrefab", typeof(UI_ShopSlot) }, { "roomPlayerPrefab", typeof(UI_RoomPlayer) }, { "indicatorPrefab", typeof(UI_PlayerIndicator) },
+            { "UI_TreasureChest.slotPrefab", typeof(UI_TreasureSlot) }, { "questPrefab", typeof(UI_QuestItem) }, { "storageSlotPrefab", typeof(UI_StorageSlot) }, { "prefab", typeof(UI_ArenaMap) },
+        };
+
+        public static Scene Build()
+        {
+            EngineLoop.Reset();
+            EngineLoop.BeginSceneLoad();
+            Scene scene = new Scene();
+
+            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            camera.tag = "MainCamera";
+            camera.GetComponent<Camera>().orthographicSize = 5;
+
+            GameObject controllers = new GameObject("GameController");
+            scene.game = controllers.AddComponent<GameController>();
+            scene.Add(scene.game);
+            foreach (FieldInfo f in typeof(GameController).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(PlayerController)))
+            {
+                Controller(scene, f.FieldType, controllers.transform);
+            }
+            foreach (Type t in extraControllers)
+            {
+                Controller(scene, t, controllers.transform);
+            }
+
+            scene.hud = scene.Get<HudController>();
+            GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            foreach (FieldInfo f in typeof(HudController).GetFields().Where(f => typeof(UI_Panel).IsAssignableFrom(f.FieldType) || f.FieldType.Name.StartsWith("UI_")))
+            {
+                Panel(scene, f.FieldType, canvas.transform);
+            }
+            Panel(scene, typeof(UI_Bar), canvas.transform);
+            Panel(scene, typeof(UI_TrashButton), canvas.transform).name = "Hud.Trash";
+            Fill(scene, scene.hud, 0);
+            UI_Button attack = Panel(scene, typeof(UI_Button), canvas.transform).GetComponent<UI_Button>();
+            attack.gameObject.name = "Hud.Attack";
+            EventTrigger trigger = attack.gameObject.AddComponent<EventTrigger>();
+            trigger.triggers.Add(Trigger(EventTriggerType.PointerDown, attack.KeyDown));
+            trigger.triggers.Add(Trigger(EventTriggerType.PointerUp, attack.KeyUp));
+            Button(canvas.transform, "Hud.Inventory", scene.hud.ToggleInventory);
+            Button(canvas.transform, "Hud.Menu", scene.hud.ui_Menu.Show);
+            foreach (string tab in new[] { "Inventory", "CraftableList", "DiscoveryList", "Level", "IAP", "Purchase", "MainQuestList" })
+            {
+                MethodInfo m = typeof(HudController).GetMethod("SwitchTo" + tab, Type.EmptyTypes);
+                Button(scene.hud.ui_InventoryMenu.transform, "InventoryMenu." + tab, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), scene.hud, m));
+            }
+            foreach (Component c in scene.game.GetComponentsInChildren<MonoBehaviour>(true).ToArray())
+            {
+                Fill(scene, c, 0);
+            }
+            Wire(scene);
+            scene.game.playerPrefab = Player(scene);
+            Resources.Register("PlayerController", scene.game.playerPrefab);
+
+            GameData.Fill(scene);
+            EngineLoop.EndSceneLoad();
+            return scene;
+        }
+
+        static EventTrigger.Entry Trigger(EventTriggerType type, UnityAction action)
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(data => action());
+            return entry;
+        }
+
+        static Component Controller(Scene scene, Type type, Transform parent)
+        {
+            Component c = scene.Find(type);
+            if (c != null && c.GetType() == type)
+            {
+                return c;
+            }
+            GameObject go = new GameObject(type.Name);
+            go.transform.SetParent(parent);
+            c = go.AddComponent(type);
+            scene.Add(c);
+            return c;
+        }
+
+        // A panel is its own CanvasGroup, so a closed panel's buttons take no taps; its public methods are its buttons.
+        static GameObject Panel(Scene scene, Type type, Transform canvas)
+        {
+            Component existing = scene.Find(type);
+            if (existing != null && existing.GetType() == type)
+            {
+                return existing.gameObject;
+            }
+            GameObject go = new GameObject(type.Name, typeof(RectTransform));
+            go.transform.SetParent(canvas);
+            Component c = go.AddComponent(type);
+            scene.Add(c);
+            if (c is UI_Panel)
+            {
+                Scene.Set(c, "containerRectTrans", go.GetComponent<RectTransform>());
+                Scene.Set(c, "canvasGroup", go.AddComponent<CanvasGroup>());
+                Scene.Set(c, "useCanvas", true);
+            }
+            string prefix = type.Name.Replace("UI_", "") + ".";
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName && !notButtons.Contains(m.Name))
+                {
+                    Button(go.transform, prefix + m.Name, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c, m));
+                }
+            }
+            if (c is UI_Panel)
+            {
+                Button(go.transform, prefix + "Close", ((UI_Panel)c).Close);
+            }
+            if (c is UI_Options)
+            {
+                Button(go.transform, "Options.ReturnToMenu", () => scene.hud.ui_Menu.ReturnToMenu());
+            }
+            // A serialized button field named after its method is that button (freeGemButton, yesButton, googleSignin).
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(Button) || f.FieldType == typeof(GameObject)))
+            {
+                string method;
+                Transform button = go.transform.Find(prefix + (buttonFields.TryGetValue(f.Name, out method) ? method : char.ToUpper(f.Name[0]) + f.Name.Substring(1).Replace("Button", "")));
+                if (button != null)
+                {
+                    f.SetValue(c, f.FieldType == typeof(Button) ? (object)button.GetComponent<Button>() : button.gameObject);
+                }
+            }
+            Fill(scene, c, 0);
+            return go;
+        }
+
+        static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" } };
+
+        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey" };
+
+        public static Button Button(Transform parent, string name, UnityAction onClick)
+        {
+            Transform t = parent.Find(name);
+            GameObject go = t != null ? t.gameObject : new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent);
+            Button b = go.GetComponent<Button>() ?? go.AddComponent<Button>();
+            if (go.GetComponent<Image>() == null)
+            {
+                go.AddComponent<Image>();
+            }
+            b.onClick.AddListener(onClick);
+            return b;
+        }
+
+        // Every serialized reference the editor would have set: controllers and panels point at the scene's one of their
+        // type, UI parts and other parts are children named after the field, prefab fields hold prefabs; empty arrays, lists,
+        // strings and serializable classes as Unity's serializer leaves them.
+        public static void Fill(Scene scene, Component c, int depth)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly || t == c.GetType(); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    {
+                        continue;
+                    }
+                    object value = f.GetValue(c);
+                    if (value is UnityEngine.Object o ? o != null : value != null)
+                    {
+                        continue;
+                    }
+                    object made = Make(scene, c, f, depth);
+                    if (made != null)
+                    {
+                        f.SetValue(c, made);
+                    }
+                }
+                if (t == c.GetType() && t.Assembly == typeof(MonoBehaviour).Assembly)
+                {
+                    break;
+                }
+            }
+        }
+
+        static object Make(Scene scene, Component owner, FieldInfo f, int depth)
+        {
+            Type type = f.FieldType;
+            if (type == typeof(string))
+            {
+                return "";
+            }
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (type == typeof(Sprite))
+            {
+                return Sprite.CreatePlaceholder(f.Name, 16, 16);
+            }
+            if (type == typeof(GameObject))
+            {
+                Type prefab;
+                if (f.Name.EndsWith("refab") && (prefabs.TryGetValue(owner.GetType().Name + "." + f.Name, out prefab) || prefabs.TryGetValue(f.Name, out prefab)))
+                {
+                    return Prefab(scene, f.Name, prefab);
+                }
+                return depth < 4 ? Child(owner, f.Name, typeof(RectTransform)) : null;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                Component single = scene.Find(type);
+                if (single != null)
+                {
+                    return single;
+                }
+                if (type.IsAbstract || type == typeof(PlayerController) || depth >= 4 || (type.Assembly == game && !type.Name.StartsWith("UI_") && depth > 0))
+                {
+                    return null;
+                }
+                GameObject child = Child(owner, f.Name, typeof(RectTransform));
+                if (type == typeof(StaticFogController))
+                {
+                    child.AddComponent<SpriteRenderer>();
+                }
+                Component made = type == typeof(Transform) || type == typeof(RectTransform) ? child.transform : child.AddComponent(type);
+                if (type.Assembly == game)
+                {
+                    Fill(scene, made, depth + 1);
+                }
+                return made;
+            }
+            if (!type.IsValueType && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetCustomAttribute<SerializableAttribute>() != null && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                return Activator.CreateInstance(type);
+            }
+            return null;
+        }
+
+        static GameObject Child(Component owner, string name, params Type[] components)
+        {
+            GameObject go = new GameObject(name, components);
+            go.transform.SetParent(owner.transform);
+            return go;
+        }
+
+        public static GameObject Prefab(Scene scene, string name, params Type[] components)
+        {
+            GameObject go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            go.transform.SetParent(EngineLoop.prefabRoot);
+            foreach (Component c in go.GetComponents<Component>().Where(c => c.GetType().Assembly == game))
+            {
+                Fill(scene, c, 1);
+            }
+            return go;
+        }
+
+        // The references that are not one of a type: the character select's three slots, the level panel's five skills,
+        // the message item's one text. (The options' return-to-menu button is the in-game menu's, with its confirmation and save.)
+        static void Wire(Scene scene)
+        {
+            HudController hud = scene.hud;
+            UI_CharacterSelect select = hud.ui_CharacterSelect;
+            TextMeshProUGUI[] texts = new TextMeshProUGUI[3];
+            GameObject[] deletes = new GameObject[3], resets = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                int slot = i;
+                texts[i] = Button(select.transform, "CharacterSelect.Slot" + (i + 1), () => select.SelectSlot(slot)).gameObject.AddComponent<TextMeshProUGUI>();
+                deletes[i] = Button(select.transform, "CharacterSelect.Delete" + (i + 1), () => select.DeleteSlot(slot)).gameObject;
+                resets[i] = Button(select.transform, "CharacterSelect.ResetWorld" + (i + 1), () => select.ResetWorld(slot)).gameObject;
+            }
+            Scene.Set(select, "slotTexts", texts);
+            Scene.Set(select, "deleteButtons", deletes);
+            Scene.Set(select, "resetButtons", resets);
+            Scene.Set(hud.ui_MainMenu, "shown", true);
+            Scene.Set(hud.ui_Level, "skillLevels", Enumerable.Range(0, 5).Select(i => new GameObject("Level.Skill" + i, typeof(TextMeshProUGUI))).Select(g =>
+            {
+                g.transform.SetParent(hud.ui_Level.transform);
+                return g.GetComponent<TextMeshProUGUI>();
+            }).ToArray());
+            ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
+            GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
+            message.GetComponent<UI_MessageItem>().text = null;
+        }
+
+        // The player prefab: PlayerController with its weapon, movement, body and collider, on the player layer.
+        static GameObject Player(Scene scene)
+        {
+            GameObject go = new GameObject("PlayerController", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PlayerController), typeof(PlayerMovement), typeof(PhotonView));
+            go.layer = Definitions.kPlayerLayer;
+            go.transform.SetParent(EngineLoop.prefabRoot);
+            go.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+            GameObject weapon = new GameObject("Weapon", typeof(BoxCollider2D), typeof(PlayerWeapon));
+            weapon.transform.SetParent(go.transform);
+            weapon.layer = Definitions.kWeaponLayer;
+            weapon.GetComponent<BoxCollider2D>().isTrigger = true;
+            Scene.Set(weapon.GetComponent<PlayerWeapon>(), "myCollider", weapon.GetComponent<BoxCollider2D>());
+            Scene.Set(go.GetComponent<PlayerController>(), "myWeapon", weapon.GetComponent<PlayerWeapon>());
+            weapon.GetComponent<PlayerWeapon>().enemyMask = (1 << 8) | (1 << 9) | (1 << 10) | (1 << 14) | (1 << 16);
+            foreach (Component c in go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == game))
+            {
+                Fill(scene, c, 1);
+            }
+            ((Transform)Scene.Get(weapon.GetComponent<PlayerWeapon>(), "actionSpot")).localPosition = new Vector3(0.53f, 0.53f, 0);
+            return go;
+        }
+    }
+}
