@@ -12,7 +12,7 @@ namespace Host
     // The game data, as the project's asset files would have held it: a small set of items, tools, seeds, recipes,
     // machines, units, ground and object tiles with their brushes, spawn tables, quests and shop lists, with blank
     // placeholder sprites; their prefabs under EngineLoop.prefabRoot; and the scene fields that point at them.
-    public static class GameData
+    public static partial class GameData
     {
         public const int Floors = 6;        // the surface and five cave floors, one per cave wall kind of MapGenerator
         public const int MapSize = 200;     // MapGenerator.size; the tilemaps' GridWidth
@@ -240,7 +240,6 @@ namespace Host
 
             // ---- lists ----
             ItemAssetList itemList = New<ItemAssetList>("ItemAssetList");
-            itemList.items = items.ToArray();
             ResourceAssetList resources = New<ResourceAssetList>("ResourceAssetList");
             resources.items = items.OfType<ResourceAsset>().ToArray();
             AmmoAssetList ammo = New<AmmoAssetList>("AmmoAssetList");
@@ -339,6 +338,9 @@ namespace Host
             PlayerController player = scene.game.playerPrefab != null ? scene.game.playerPrefab.GetComponent<PlayerController>() : null;
             if (player != null && player.asset == null) player.asset = playerAsset;
 
+            // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
+
+            itemList.items = items.ToArray();
             Pools();
             foreach (ScriptableObject so in made)
             {
