@@ -63,6 +63,10 @@ namespace Host
                 Panel(scene, f.FieldType, canvas.transform);
             }
             Panel(scene, typeof(UI_Bar), canvas.transform);
+            UI_Bar hunger = new GameObject("UI_Bar.Hunger", typeof(RectTransform)).AddComponent<UI_Bar>();
+            hunger.transform.SetParent(canvas.transform);
+            hunger.sliderType = UI_Bar.SliderType.Hunger;
+            Fill(scene, hunger, 0);
             Panel(scene, typeof(UI_TrashButton), canvas.transform).name = "Hud.Trash";
             Fill(scene, scene.hud, 0);
             UI_Button attack = Panel(scene, typeof(UI_Button), canvas.transform).GetComponent<UI_Button>();
@@ -303,6 +307,17 @@ namespace Host
             Scene.Set(select, "deleteButtons", deletes);
             Scene.Set(select, "resetButtons", resets);
             Scene.Set(hud.ui_MainMenu, "shown", true);
+            // the status row, one slot per StatusEffect value in the enum's order
+            hud.ui_Status.statuses = Enum.GetNames(typeof(StatusEffect)).Select(n =>
+            {
+                UI_StatusEffect slot = new GameObject("Status." + n, typeof(RectTransform), typeof(Image)).AddComponent<UI_StatusEffect>();
+                slot.transform.SetParent(hud.ui_Status.transform);
+                slot.image = slot.GetComponent<Image>();
+                slot.image.sprite = Sprite.CreatePlaceholder(n);
+                slot.counter = new GameObject("Counter", typeof(RectTransform), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+                slot.counter.transform.SetParent(slot.transform);
+                return slot;
+            }).ToArray();
             Scene.Set(hud.ui_Level, "skillLevels", Enumerable.Range(0, 5).Select(i => new GameObject("Level.Skill" + i, typeof(TextMeshProUGUI))).Select(g =>
             {
                 g.transform.SetParent(hud.ui_Level.transform);
@@ -332,6 +347,8 @@ namespace Host
                 Fill(scene, c, 1);
             }
             ((Transform)Scene.Get(weapon.GetComponent<PlayerWeapon>(), "actionSpot")).localPosition = new Vector3(0.53f, 0.53f, 0);
+            GameObject mount = (GameObject)Scene.Get(go.GetComponent<PlayerController>(), "mount");
+            Scene.Set(go.GetComponent<PlayerController>(), "mountLeg", Enumerable.Range(0, 4).Select(i => Child(mount.GetComponent<Transform>(), "Leg" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray());
             return go;
         }
     }

@@ -1018,6 +1018,7 @@ public class PlayerController : UnitBody {
 
 	void RemovePoison() {
 		Timing.KillCoroutines(poisonTag);		
+		statusEffects.Remove(StatusEffect.Poison);
 		gc.hud.ui_Status.UpdateStatus(StatusEffect.Poison, 0);
 	}
 

@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    // The player's data: a fire blade, a staff and its magic bolt, potions and foods for the status effects, a mount, a summoner
+    // and its pet, a fishing rod and the fish in the water, an immunity ring, a burning cave
+    // monster and the resurrection stone; the items are made at the crafting table.
+    public static partial class GameData
+    {
+        public const int FishTile = 500, ResStoneTile = 501;
+
+        static void FillPlayer(Scene scene)
+        {
+            ItemAsset wood = items.First(i => i.id == 1), stone = items.First(i => i.id == 2), bar = items.First(i => i.id == 4);
+            ItemAsset gem = items.First(i => i.id == 5), apple = items.First(i => i.id == 30), wheat = items.First(i => i.id == 51);
+
+            // ---- a staff: magic bolts that magic defence (not defence) reduces ----
+            AmmoAsset bolt = Obj<AmmoAsset>(501, "Magic Bolt", 0);
+            bolt.damage = 3;
+            bolt.duration = 1f;
+            bolt.speed = 8f;
+            bolt.deathOnCollision = true;
+            AmmoPrefab(bolt);
+            MagicAmmo magic = bolt.prefab.AddComponent<MagicAmmo>();
+            Ammo plain = bolt.prefab.GetComponent<Ammo>();
+            magic.asset = bolt;
+            magic.myTransform = plain.myTransform;
+            magic.spriteTransform = plain.spriteTransform;
+            magic.sprite = plain.sprite;
+            magic.myCollider = plain.myCollider;
+            Object.DestroyImmediate(plain);
+            WeaponAsset staff = Weapon(500, "Apprentice Staff", 2, 0.3f, 40, 20);
+            Set(staff, "useMagicAmmo", true);
+            staff.staffAmmo = bolt;
+            WeaponAsset blade = Weapon(516, "Ember Blade", 4, 0.4f, 80, 25);
+            Set(blade, "knockBack", true);
+            blade.defaultEnchant = ItemProperty.FireEnchanted;
+            AmmoAssetList ammo = scene.Get<WorldStateController>().ammoAssetList;
+            ammo.items = ammo.items.Append(bolt).ToArray();
+
+            // ---- potions and foods (cooldown and duration in seconds) ----
+            FoodAsset haste = Potion(502, "Haste Potion", "hasteValue", 50);
+            FoodAsset ironSkin = Potion(503, "Iron Skin Potion", "defenseValue", 3);
+            FoodAsset regen = Potion(504, "Regen Potion", "hpRecover", 2);
+            Set(regen, "regen", true);
+            FoodAsset antidote = Potion(505, "Antidote", "removePoison", true);
+            FoodAsset mushroom = Stack(Item<FoodAsset>(506, "Poison Mushroom", 1));
+            mushroom.food = true;
+            Set(mushroom, "hungerRecover", 10);
+            Set(mushroom, "poisonious", true);
+            Set(mushroom, "poisonValue", 1);
+            Set(mushroom, "duration", 5);
+            StatsFoodAsset heart = Stack(Item<StatsFoodAsset>(507, "Heart Fruit", 30));
+            heart.food = true;
+            heart.permaHp = 10;
+            Set(heart, "hpRecover", 10);
+            AccessoryAsset ring = Item<AccessoryAsset>(508, "Antidote Ring", 20);
+            ring.ring = true;
+            ring.itemProperty = ItemProperty.ImmunePoison;
+
+            // ---- a mount (surface only) and a summoner with its pet ----
+            MountAsset horse = Item<MountAsset>(509, "Horse Saddle", 30);
+            horse.mount = true;
+            Set(horse, "speed", 1.5f);
+            horse.body = Sprite.CreatePlaceholder("Horse.Body");
+            horse.head = Sprite.CreatePlaceholder("Horse.Head");
+            horse.tail = Sprite.CreatePlaceholder("Horse.Tail");
+            horse.arm = Sprite.CreatePlaceholder("Horse.Leg");
+            PetUnitAsset pup = Obj<PetUnitAsset>(510, "Pup", 0);
+            pup.baseHp = 20;
+            pup.minDamage = pup.maxDamage = 1;
+            pup.attackLayers = 1 << Definitions.kEnemyLayer;
+            pup.collisionLayers = 1 << Definitions.kAttackableObjectLayer;
+            pup.drops = new ItemDrop[0];
+            pup.animController = new RuntimeAnimatorController { name = "Pup.Controller" };
+            UnitPrefab(pup);
+            pup.prefab.layer = pup.prefab.transform.GetChild(0).gameObject.layer = Definitions.kPetLayer;
+            SummonerAsset whistle = Item<SummonerAsset>(511, "Pup Whistle", 15);
+            whistle.toSummon = pup;
+
+            // ---- a fishing rod and the fish that the object layer puts on water ----
+            FishingRodAsset rod = Item<FishingRodAsset>(512, "Fishing Rod", 5);
+            rod.tool = true;
+            rod.baseHp = 30;
+            Set(rod, "fishingRod", true);
+            Set(rod, "power", 1);
+            rod.colliderOffset = toolOffset;
+            FoodAsset fish = Stack(Item<FoodAsset>(513, "Fish", 3));
+            fish.food = true;
+            Set(fish, "hungerRecover", 30);
+            ResourceAsset school = Resource(514, "Fish School", FishTile, 1, 0);
+            school.exp = 2;
+            Loot(school, 1, 1, Drop(fish, 1f));
+
+            // ---- the resurrection stone: where the player comes back after death ----
+            ItemAsset resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), ResStoneTile, 3);
+            Flags(resStone, "pickable");
+            Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
+
+            ResourceAssetList resources = scene.Get<WorldStateController>().resourceAssetList;
+            resources.items = resources.items.Append(school).ToArray();
+            // ---- a cave monster whose hits burn; its loot a poisonous mushroom ----
+            UnitAsset imp = Unit(517, "Fire Imp", 8, 1.2f, 1, 2, 3);
+            imp.statusEffect = StatusEffect.Burning;
+            Set(imp, "statusChance", 0.3f);
+            Set(imp, "statusDuration", 3);
+            Set(imp, "statusValue", 2);
+            Loot(imp, 1, 1, Drop(mushroom, 0.5f), Drop(heart, 0.05f));
+            UnitAssetList units = scene.Get<WorldStateController>().unitAssetList;
+            units.items = units.items.Append(imp).ToArray();
+
+            MapController map = scene.Get<MapController>();
+            map.floorObjectLayer[0].Tileset.AddTile(FishTile, TileFor(school));
+            map.floorObjectLayer[0].Tileset.AddTile(ResStoneTile, TileFor(resStone));
+            foreach (FloorSpawnAsset f in map.spawnList.spawns)
+            {
+                if (f != map.spawnList.spawns[0]) f.spawns = f.spawns.Append(new FloorSpawnAsset.UnitSpawn { asset = imp, chance = 0.5f, nightChance = 0.5f }).ToArray();
+                f.tileSpawn = f.tileSpawn.Append(Res(BrushType.Water, 0.92f, (school, 0.08f))).ToArray();
+            }
+
+            MachineAsset table = items.OfType<MachineAsset>().First(m => m.customCraftList != null);
+            table.customCraftList.items = table.customCraftList.items.Concat(new[]
+            {
+                Recipe(500, staff, 1, Req(wood, 4), Req(gem, 1)),
+                Recipe(501, haste, 1, Req(wheat, 2), Req(apple, 1)),
+                Recipe(502, ironSkin, 1, Req(stone, 3), Req(apple, 1)),
+                Recipe(503, regen, 1, Req(apple, 3)),
+                Recipe(504, antidote, 1, Req(wheat, 1), Req(apple, 1)),
+                Recipe(505, ring, 1, Req(bar, 1), Req(gem, 1)),
+                Recipe(506, horse, 1, Req(wood, 10), Req(bar, 2)),
+                Recipe(507, whistle, 1, Req(wood, 2), Req(bar, 1)),
+                Recipe(508, rod, 1, Req(wood, 3)),
+                Recipe(509, resStone, 1, Req(stone, 10), Req(gem, 1)),
+                Recipe(510, heart, 1, Req(apple, 2), Req(gem, 2)),
+                Recipe(511, blade, 1, Req(wood, 3), Req(bar, 2)),
+            }).ToArray();
+            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, mushroom, heart, ring, horse, whistle, rod, fish, resStone })
+            {
+                if (a.prefab == null) Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
+            }
+        }
+
+        static FoodAsset Potion(int id, string name, string field, object value)
+        {
+            FoodAsset p = Stack(Item<FoodAsset>(id, name, 10));
+            p.food = true;
+            p.potion = true;
+            Set(p, field, value);
+            Set(p, "duration", 10);
+            Set(p, "eatingCoolDown", 5);
+            return p;
+        }
+    }
+}
