@@ -159,7 +159,7 @@ namespace Host
             return go;
         }
 
-        static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" } };
+        static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" }, { "adButton", "WatchAd" } };
 
         static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey" };
 
@@ -311,6 +311,39 @@ namespace Host
             ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
             GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
             message.GetComponent<UI_MessageItem>().text = null;
+            WireShop(scene);
+        }
+
+        // The gem store's price rows (its buy buttons), the offers on the HUD (each button its own group), the bundle's three
+        // slots, the gift wheel's six gifts, the read-only item shop on the HUD, the Facebook share on the death screen and
+        // the leaderboards in the options.
+        static void WireShop(Scene scene)
+        {
+            HudController hud = scene.hud;
+            Func<Transform, string, TextMeshProUGUI> text = (parent, name) => Child(parent, name, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            Transform[] rows = Enumerable.Range(1, 6).Select(i => hud.ui_Purchase.transform.Find("Purchase.BuyPackage" + i)).ToArray();
+            Scene.Set(hud.ui_Purchase, "prices", rows.Select(r => text(r, "price")).ToArray());
+            Scene.Set(hud.ui_Purchase, "titles", rows.Select((r, i) => { TextMeshProUGUI t = text(r, "title"); t.text = (int)PPPP.coinsValue[i] + " Gems"; return t; }).ToArray());
+            Transform promo = hud.ui_Promotion.transform;
+            Scene.Set(hud.ui_Promotion, "adChestButton", promo.Find("Promotion.AdChestClick").gameObject.AddComponent<CanvasGroup>());
+            Scene.Set(hud.ui_Promotion, "gemsButton", promo.Find("Promotion.FreeGemClick").gameObject.AddComponent<CanvasGroup>());
+            GameObject upsell = promo.Find("Promotion.PurchaseUpsell").gameObject;
+            Scene.Set(hud.ui_Promotion, "upsellGO", upsell);
+            foreach (string f in new[] { "upsellGems", "upsellPrice", "upsellTime" }) ((Component)Scene.Get(hud.ui_Promotion, f)).transform.SetParent(upsell.transform);
+            Scene.Set(hud.ui_Promotion, "bundleGO", Button(promo, "Promotion.Bundle", () => BundleSaleController.instance.Show()).gameObject);
+            Scene.Set(hud.ui_BundleSale, "bundleSlots", Enumerable.Range(0, 3).Select(i =>
+            {
+                UI_InventorySlot slot = Child(hud.ui_BundleSale, "BundleSale.Slot" + i, typeof(RectTransform), typeof(UI_InventorySlot)).GetComponent<UI_InventorySlot>();
+                Fill(scene, slot, 1);
+                return slot;
+            }).ToArray());
+            Image[] gifts = Enumerable.Range(0, 6).Select(i => Child(hud.ui_GiftSpin, "GiftSpin.Gift" + i, typeof(RectTransform), typeof(Image)).GetComponent<Image>()).ToArray();
+            Scene.Set(hud.ui_GiftSpin, "giftIcons", gifts);
+            Scene.Set(hud.ui_GiftSpin, "giftQty", gifts.Select(g => text(g.transform, "qty")).ToArray());
+            Button(promo.parent, "Hud.Shop", () => scene.game.shop.ShowShop(scene.game.iap.DefaultList.Select(a => a.item).ToArray(), "Shop"));
+            scene.Get<SocialController>().fbShareButton = Button(hud.ui_Gameover.transform, "Gameover.PostFacebook", () => SocialController.instance.PostFacebook());
+            Button(hud.ui_Options.transform, "Options.LevelScores", () => SocialController.instance.GetLevelScores());
+            Button(hud.ui_Options.transform, "Options.NightsScores", () => SocialController.instance.GetDaysScores());
         }
 
         // The player prefab: PlayerController with its weapon, movement, body and collider, on the player layer.

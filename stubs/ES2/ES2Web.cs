@@ -1,6 +1,5 @@
-// Stand-in for ES2Web and ES2Settings (Easy Save 2 web backup): talks to no server; UploadRaw stores the bytes under persistentDataPath/web/<webFilename>, Download reads them back, so backup and restore work offline.
+// Stand-in for ES2Web and ES2Settings (Easy Save 2 web backup): UploadRaw posts the bytes to the web server stand-in (WebServerStandIn), which keeps them by web file name.
 using System.Collections;
-using System.IO;
 using UnityEngine;
 
 public class ES2Settings
@@ -23,8 +22,6 @@ public class ES2Web
     public bool isDone;
     public bool isError;
     public string error;
-    public string errorCode;
-    byte[] downloaded;
 
     public ES2Web(string url)
     {
@@ -37,47 +34,17 @@ public class ES2Web
         if (settings != null) this.settings = settings;
     }
 
-    string StorePath
-    {
-        get
-        {
-            string name = string.IsNullOrEmpty(settings.webFilename) ? "ES2Web.txt" : settings.webFilename;
-            foreach (char c in Path.GetInvalidFileNameChars()) name = name.Replace(c, '_');
-            return Path.Combine(Application.persistentDataPath, "web", name);
-        }
-    }
-
+    // Posts the bytes to the web server stand-in at url, which keeps them under the web file name.
     public IEnumerator UploadRaw(byte[] data)
     {
         isDone = false; isError = false; error = null;
-        string path = StorePath;
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllBytes(path, data ?? new byte[0]);
+        WWWForm form = new WWWForm();
+        form.AddField("webfilename", settings.webFilename ?? string.Empty);
+        form.AddField("tag", settings.tag ?? string.Empty);
+        form.AddBinaryData("data", data ?? new byte[0], string.IsNullOrEmpty(settings.webFilename) ? "ES2Web.txt" : settings.webFilename);
+        WebServerStandIn.Handle(url, form, out error);
+        isError = error != null;
         isDone = true;
         yield break;
-    }
-
-    public IEnumerator Download()
-    {
-        isDone = false; isError = false; error = null; downloaded = null;
-        string path = StorePath;
-        if (File.Exists(path))
-            downloaded = File.ReadAllBytes(path);
-        else
-        {
-            isError = true;
-            error = "File does not exist on server.";
-            errorCode = "05";
-        }
-        isDone = true;
-        yield break;
-    }
-
-    public byte[] GetRaw() { return downloaded; }
-
-    // Writes what Download fetched to a local ES2 file.
-    public void SaveToFile(string path)
-    {
-        if (downloaded != null) ES2.SaveRaw(downloaded, path);
     }
 }

@@ -64,6 +64,7 @@ public static class WebServerStandIn
         else if (EndsWith(path, "PSG3Restored.php")) reply = Restored(fields);
         else if (EndsWith(path, "psg3validation.php")) reply = PurchaseValidation(fields);
         else if (EndsWith(path, "imageUpload.php")) reply = ImageUpload(form, out error);
+        else if (EndsWith(path, "PSG3V.php")) reply = SaveBackup(form, out error);
         else
         {
             error = "404 Not Found";
@@ -83,10 +84,12 @@ public static class WebServerStandIn
         return fields.TryGetValue(name, out v) && v != null ? v : string.Empty;
     }
 
-    // "timestamp,latest version,force update 0/1,client ip,block non-Google single player 0/1"
+    // "timestamp,latest version,force update 0/1,client ip,block non-Google single player 0/1". The timestamp reads a day
+    // and a half ahead of UTC: the ad chest and the gift wheel (TimeHacker) take a server time 1 to 2 days ahead of the
+    // device's clock as the sign of an untouched clock.
     private static string ServerCheck()
     {
-        long ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        long ts = DateTimeOffset.UtcNow.AddHours(36).ToUnixTimeSeconds();
         return ts.ToString(CultureInfo.InvariantCulture) + "," + LatestVersion + ",0," + ClientAddress + ",0";
     }
 
@@ -149,6 +152,22 @@ public static class WebServerStandIn
         Directory.CreateDirectory(dir);
         string name = Path.GetFileName(file.Key);
         File.WriteAllBytes(Path.Combine(dir, name.Length > 0 ? name : "image.png"), file.Value);
+        return "1";
+    }
+
+    // ES2Web's upload of a save file: the "data" file kept under webserver/backup/ by its web file name.
+    private static string SaveBackup(WWWForm form, out string error)
+    {
+        error = null;
+        KeyValuePair<string, byte[]> file;
+        if (form == null || !form.files.TryGetValue("data", out file))
+        {
+            error = "400 Bad Request";
+            return null;
+        }
+        string dir = Path.Combine(Folder, "backup");
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, Path.GetFileName(file.Key)), file.Value);
         return "1";
     }
 
