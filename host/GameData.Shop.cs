@@ -1,10 +1,11 @@
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 namespace Host
 {
     // The shop's data: the rewarded-ad networks behind AdMediation, in the order of the AdNetworks enum, which AdMediation
-    // uses as an index.
+    // uses as an index; a cheap tool in the shop's default list.
     public static partial class GameData
     {
         static void FillShop(Scene scene)
@@ -13,6 +14,8 @@ namespace Host
             AdNetwork unityAds = Network<UnityAdsNetwork>(ads, AdNetworks.UnityAds, "unity-ads-game-id");
             AdNetwork admob = Network<AdmobNetwork>(ads, AdNetworks.Admob, "admob-rewarded-unit-id");
             Scene.Set(ads, "networks", new[] { unityAds, admob });
+            IAPAssetList equip = (IAPAssetList)Scene.Get(scene.Get<IAPController>(), "equipItems");
+            equip.iapList = equip.iapList.Concat(new[] { Offer(items.First(i => i.name == "Wooden Axe"), 1, 8) }).ToArray();
         }
 
         static T Network<T>(AdMediation ads, AdNetworks kind, string id) where T : AdNetwork

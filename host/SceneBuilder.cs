@@ -315,8 +315,8 @@ namespace Host
         }
 
         // The gem store's price rows (its buy buttons), the offers on the HUD (each button its own group), the bundle's three
-        // slots, the gift wheel's six gifts, the read-only item shop on the HUD, the Facebook share on the death screen and
-        // the leaderboards in the options.
+        // slots, the gift wheel's six gifts, the shop's sell zone, the read-only item shop on the HUD, the Facebook share on
+        // the death screen and the leaderboards in the options.
         static void WireShop(Scene scene)
         {
             HudController hud = scene.hud;
@@ -340,6 +340,11 @@ namespace Host
             Image[] gifts = Enumerable.Range(0, 6).Select(i => Child(hud.ui_GiftSpin, "GiftSpin.Gift" + i, typeof(RectTransform), typeof(Image)).GetComponent<Image>()).ToArray();
             Scene.Set(hud.ui_GiftSpin, "giftIcons", gifts);
             Scene.Set(hud.ui_GiftSpin, "giftQty", gifts.Select(g => text(g.transform, "qty")).ToArray());
+            UI_SellSlot sell = (UI_SellSlot)Scene.Get(hud.ui_IAP, "sellSlot");
+            sell.gameObject.name = "IAP.Sell";
+            EventTrigger zone = sell.gameObject.AddComponent<EventTrigger>();
+            zone.triggers.Add(Trigger(EventTriggerType.PointerEnter, sell.Enter));
+            zone.triggers.Add(Trigger(EventTriggerType.PointerExit, sell.Exit));
             Button(promo.parent, "Hud.Shop", () => scene.game.shop.ShowShop(scene.game.iap.DefaultList.Select(a => a.item).ToArray(), "Shop"));
             scene.Get<SocialController>().fbShareButton = Button(hud.ui_Gameover.transform, "Gameover.PostFacebook", () => SocialController.instance.PostFacebook());
             Button(hud.ui_Options.transform, "Options.LevelScores", () => SocialController.instance.GetLevelScores());

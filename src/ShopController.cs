@@ -32,6 +32,7 @@ public class ShopController : MonoBehaviour
     public void OnShopItemSelected(int slot)
     {
         Debug.Log(slot);
+        Slot_onSelectSlot(slot);
     }
 
     /// <summary>

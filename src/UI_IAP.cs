@@ -102,7 +102,11 @@ public class UI_IAP : UI_Panel {
         if (onBuy != null) onBuy();
     }
 
+    /// <summary>
+    /// The backpack opens beside the shop, so its slots can be dropped on the sell zone.
+    /// </summary>
     public void ShopTab() {
+        GameController.instance.hud.SellMode(true);
         SetTab(shopTab, true);
         SetTab(questTab, false);
     }

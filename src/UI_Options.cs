@@ -28,6 +28,7 @@ public class UI_Options : UI_Panel {
 		c.a = music ? 1 : .4f;
 		musicImage.color = c;
 		googleClear.gameObject.SetActive (false);
+		SocialController.instance.googleAuthenticated += googleAuthenticated;
 	}
 
 	void googleAuthenticated ()
