@@ -136,7 +136,6 @@ public class ShopTests
     {
         string folder = Folder();
         Session s = Idle(Start(folder), 118).NewGame();
-        s.Do("wait 1");
         Assert.True(s.Game.hud.ui_GiftSpin.Active);
         s.Do("click GiftSpin.Spin", "wait 4");
         string result = ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_GiftSpin, "resultText")).text;
