@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Host
 {
     // The shop's data: the rewarded-ad networks behind AdMediation, in the order of the AdNetworks enum, which AdMediation
-    // uses as an index; a cheap tool in the shop's default list.
+    // uses as an index; a cheap tool for coins and one paid in iron bars in the shop's default list.
     public static partial class GameData
     {
         static void FillShop(Scene scene)
@@ -15,7 +15,12 @@ namespace Host
             AdNetwork admob = Network<AdmobNetwork>(ads, AdNetworks.Admob, "admob-rewarded-unit-id");
             Scene.Set(ads, "networks", new[] { unityAds, admob });
             IAPAssetList equip = (IAPAssetList)Scene.Get(scene.Get<IAPController>(), "equipItems");
-            equip.iapList = equip.iapList.Concat(new[] { Offer(items.First(i => i.name == "Wooden Axe"), 1, 8) }).ToArray();
+            equip.iapList = equip.iapList.Concat(new[] { Offer(Named("Wooden Axe"), 1, 8), Offer(Named("Iron Pickaxe"), 1, 3, Named("Iron Bar")) }).ToArray();
+        }
+
+        static ItemAsset Named(string name)
+        {
+            return items.First(i => i.name == name);
         }
 
         static T Network<T>(AdMediation ads, AdNetworks kind, string id) where T : AdNetwork

@@ -57,6 +57,12 @@ public class ShopTests
         s.Do("click ShopSlot_2", "click IAP.Buy");
         Assert.Equal(12, s.Game.inventory.GetCurrency);
         Assert.Equal(1, Owned(s, axe));
+
+        ObjectAsset bar = Item(s, "Iron Bar");
+        s.Game.inventory.AddToInventory(bar, 4);
+        s.Do("click ShopSlot_3", "click IAP.Buy");
+        Assert.Equal(1, Owned(s, bar));
+        Assert.Equal(1, Owned(s, Item(s, "Iron Pickaxe")));
     }
 
     [Fact]
@@ -101,15 +107,18 @@ public class ShopTests
     }
 
     [Fact]
-    public void BundleOfferOpensTheBundleAndItsPurchaseIsDeclined()
+    public void UpsellAndBundleOffersShowAndTheirPurchasesAreDeclined()
     {
-        Session s = Start().NewGame();
-        s.Do("click Promotion.Bundle", "click BundleSale.Slot1");
+        Session s = Start();
+        PlayerPrefs.SetFloat("psg3_promo", (float)Helpers.ConvertToUnixTimestamp(System.DateTime.UtcNow.AddHours(48)));
+        s.NewGame().Do("click Promotion.PurchaseUpsell", "click Promotion.Bundle", "click BundleSale.Slot1");
+        Assert.Contains("1d 23h", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_Promotion, "upsellTime")).text);
         Assert.True(s.Game.hud.ui_BundleSale.Active);
         Assert.Contains("Med Kit", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_BundleSale, "itemTitle")).text);
         s.Do("click BundleSale.Purchase", "wait 0.1");
         Assert.False(s.Game.hud.ui_BundleSale.Active);
         Assert.Contains("IAP IAP=OnPurchaseFailed psg3_bundle FailReason: PaymentDeclined", Analytics.Events);
+        Assert.Contains("IAP IAP=OnPurchaseFailed psg3_promo FailReason: PaymentDeclined", Analytics.Events);
     }
 
     [Fact]
@@ -147,6 +156,12 @@ public class ShopTests
         s.Game.spin.ShowSpin();
         s.Do("click GiftSpin.Spin", "wait 4");
         Assert.Equal(owned, Owned(s, gift));
+
+        int all = s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i));
+        AdsStandIn.FinishAdsForTest = true;
+        Object.FindObjectOfType<AdmobNetwork>().Load();
+        s.Do("wait 0.1", "click GiftSpin.WatchAd", "wait 1.5", "click GiftSpin.Spin", "wait 4");
+        Assert.True(s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i)) > all, "an ad buys one more spin");
 
         Session again = Idle(Start(folder), 121);
         Assert.False(again.Game.hud.ui_GiftSpin.Active, "no second free spin the same day");
