@@ -303,7 +303,18 @@ namespace Host
             Scene.Set(select, "deleteButtons", deletes);
             Scene.Set(select, "resetButtons", resets);
             Scene.Set(hud.ui_MainMenu, "shown", true);
-            Scene.Set(hud.ui_Level, "skillLevels", Enumerable.Range(0, 5).Select(i => new GameObject("Level.Skill" + i, typeof(TextMeshProUGUI))).Select(g =>
+            // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
+            GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
+            UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();
+            UnityEngine.Object.DestroyImmediate(((Button)Scene.Get(questItem, "button")).gameObject);
+            Scene.Set(questItem, "canvasGroup", questRow.AddComponent<CanvasGroup>());
+            Button questButton = questRow.AddComponent<Button>();
+            questButton.onClick.AddListener(questItem.Select);
+            Scene.Set(questItem, "button", questButton);
+            Button complete = (Button)Scene.Get(hud.ui_IAP.UI_Quest, "completedButton");
+            complete.gameObject.name = "Quest.CompleteQuest";
+            complete.onClick.AddListener(hud.ui_IAP.UI_Quest.CompleteQuest);
+            Scene.Set(hud.ui_Level, "skillLevels", Enumerable.Range(0, 5).Select(i => new GameObject("Level." + (LevelSkills)i, typeof(TextMeshProUGUI))).Select(g =>
             {
                 g.transform.SetParent(hud.ui_Level.transform);
                 return g.GetComponent<TextMeshProUGUI>();

@@ -191,6 +191,7 @@ public class LevelController : MonoBehaviour
         for (int i = 0; i < currentLevel.Length; i++)
         {
             currentLevel[i] = 0;
+            exp[i] = 0;
         }
     }
 

@@ -45,10 +45,7 @@ public class QuestAsset : ScriptableObject
     {
         loaded = true;
         // Load Completed
-        if (ES2.Exists(SavePath))
-        {
-            completed = true;
-        }
+        completed = ES2.Exists(SavePath);
     }
 
     void MySave()
@@ -91,16 +88,14 @@ public class QuestAsset : ScriptableObject
 
     public bool ConsumesRequired { get { return consumesRequired; } }
     /// <summary>
-    /// Loads lazily on first read, so GameController must be ready by then.
+    /// Read from the current slot's save on every read (another slot, or a slot made again, has its
+    /// own), so GameController must be ready by then.
     /// </summary>
     public bool Completed 
     { 
         get
         { 
-            if (!loaded)
-            {
-                Load();
-            }
+            Load();
             return completed;
         } 
     }

@@ -178,7 +178,7 @@ public class SoundController : MonoBehaviour
     }
 
     /// <summary>
-    /// Skips only when the same track is already playing. Otherwise the old track fades out over 1
+    /// Skips when the same track is already playing. Otherwise the old track fades out over 1
     /// second and the new one fades in over 0.5 seconds at the given volume.
     /// </summary>
     void SwitchMusic(Music from, Music to, float volumn = 1, float fadeToVolume = 0.25f)
@@ -187,6 +187,10 @@ public class SoundController : MonoBehaviour
             return;
 
         _currentMusic = to;
+
+        // With music switched off the track is only recorded; MusicToggle(true) plays it.
+        if (PlayerPrefs.GetInt("music", 1) == 0)
+            return;
 
         if (from != Music.None)
             AudioController.PauseMusic(1);

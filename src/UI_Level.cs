@@ -3,7 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Skill levels (indexed by LevelSkills), the overall level and its rank icon.
+/// Skill levels (indexed by LevelSkills), the overall level and its rank icon. The skill levels
+/// come from LevelController.onLevelGain (a slot's saved levels are raised as it loads), and start
+/// from 0 when a slot is picked.
 /// </summary>
 public class UI_Level : UI_Panel {
 
@@ -17,8 +19,18 @@ public class UI_Level : UI_Panel {
         LevelController.onLevelGain += OnLevelGain;
     }
 
+    void Start() {
+        GameController.instance.hud.ui_CharacterSelect.onSlotSelect += OnSlotSelect;
+    }
+
     void OnDestroy() {
         LevelController.onLevelGain -= OnLevelGain;
+    }
+
+    void OnSlotSelect(int slot) {
+        for (int i = 0; i < skillLevels.Length; i++) {
+            OnLevelGain((LevelSkills)i, 0);
+        }
     }
 
     void OnLevelGain(LevelSkills skill, int level) {

@@ -86,6 +86,7 @@ public class UI_Quest : MonoBehaviour
     {
         GameObject go = Instantiate(questPrefab);
         go.transform.SetParent(questList, false);
+        go.name = "QuestSlot_" + questSlots.Count;
 
         UI_QuestItem slot = go.GetComponent<UI_QuestItem>();
         slot.Init(asset, canComplete, completedSprite);
