@@ -1860,7 +1860,7 @@ public class MapController : MonoBehaviour
 		}
 		else
 		{
-			GameController.instance.hud.ui_Message.Show(LanguageController.instance.Translate(Translations.kQuestNeedsCompleted) + GameController.instance.quest.FloorQuestName(this.currentFloor), false);
+			GameController.instance.hud.ui_Message.Show(string.Format(LanguageController.instance.Translate(Translations.kQuestNeedsCompleted), GameController.instance.quest.FloorQuestName(this.currentFloor)), false);
 		}
 	}
 

@@ -111,12 +111,12 @@ public class QuestController : MonoBehaviour
 			if(GiveReplacement(questId))
 			{
 				// When AddToInventory returns -1, the item is dropped as loot at the player's
-				// position.
+				// position, in the same quantity.
 				if(GameController.instance.inventory.AddToInventory(gemReplace, 1) == -1)
 					GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, gemReplace, true);
 			} else {
 				if(GameController.instance.inventory.AddToInventory(rewards[i].item, rewards[i].Quantity) == -1)
-					GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, rewards[i].item, true);
+					GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, rewards[i].item, true, -1, rewards[i].Quantity);
 			}
 		}
 		GameController.instance.level.GainExp(skill, exp, true);
