@@ -1,12 +1,11 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 namespace Host
 {
-    // The player's data: a fire blade, a staff and its magic bolt, potions and foods for the status effects, a mount, a summoner
-    // and its pet, a fishing rod and the fish in the water, an immunity ring, a burning cave
-    // monster and the resurrection stone; the items are made at the crafting table.
+    // The player's data: a fire blade, a staff and its magic bolt, potions and a max-HP fruit, a mount, a summoner
+    // and its pet, a fishing rod and the fish in the water, an immunity ring and the resurrection stone; the items
+    // are made at the crafting table.
     public static partial class GameData
     {
         public const int FishTile = 500, ResStoneTile = 501;
@@ -15,6 +14,7 @@ namespace Host
         {
             ItemAsset wood = items.First(i => i.id == 1), stone = items.First(i => i.id == 2), bar = items.First(i => i.id == 4);
             ItemAsset gem = items.First(i => i.id == 5), apple = items.First(i => i.id == 30), wheat = items.First(i => i.id == 51);
+            MachineAsset table = items.OfType<MachineAsset>().First(m => m.id == 60);
 
             // ---- a staff: magic bolts that magic defence (not defence) reduces ----
             AmmoAsset bolt = Obj<AmmoAsset>(501, "Magic Bolt", 0);
@@ -40,18 +40,12 @@ namespace Host
             AmmoAssetList ammo = scene.Get<WorldStateController>().ammoAssetList;
             ammo.items = ammo.items.Append(bolt).ToArray();
 
-            // ---- potions and foods (cooldown and duration in seconds) ----
+            // ---- potions and a max-HP fruit (cooldown and duration in seconds), a ring against poison ----
             FoodAsset haste = Potion(502, "Haste Potion", "hasteValue", 50);
             FoodAsset ironSkin = Potion(503, "Iron Skin Potion", "defenseValue", 3);
             FoodAsset regen = Potion(504, "Regen Potion", "hpRecover", 2);
             Set(regen, "regen", true);
             FoodAsset antidote = Potion(505, "Antidote", "removePoison", true);
-            FoodAsset mushroom = Stack(Item<FoodAsset>(506, "Poison Mushroom", 1));
-            mushroom.food = true;
-            Set(mushroom, "hungerRecover", 10);
-            Set(mushroom, "poisonious", true);
-            Set(mushroom, "poisonValue", 1);
-            Set(mushroom, "duration", 5);
             StatsFoodAsset heart = Stack(Item<StatsFoodAsset>(507, "Heart Fruit", 30));
             heart.food = true;
             heart.permaHp = 10;
@@ -94,33 +88,25 @@ namespace Host
             school.exp = 2;
             Loot(school, 1, 1, Drop(fish, 1f));
 
-            // ---- the resurrection stone: where the player comes back after death ----
-            ItemAsset resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), ResStoneTile, 3);
-            Flags(resStone, "pickable");
-            Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
+            // ---- the resurrection stone, where the player comes back after death (unless the placed objects' data has it) ----
+            ItemAsset resStone = items.FirstOrDefault(i => i.prefab != null && i.prefab.GetComponent<ResurrectionStone>() != null);
+            if (resStone == null)
+            {
+                resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), ResStoneTile, 3);
+                Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
+                scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(ResStoneTile, TileFor(resStone));
+                table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10), Req(gem, 1))).ToArray();
+            }
 
             ResourceAssetList resources = scene.Get<WorldStateController>().resourceAssetList;
             resources.items = resources.items.Append(school).ToArray();
-            // ---- a cave monster whose hits burn; its loot a poisonous mushroom ----
-            UnitAsset imp = Unit(517, "Fire Imp", 8, 1.2f, 1, 2, 3);
-            imp.statusEffect = StatusEffect.Burning;
-            Set(imp, "statusChance", 0.3f);
-            Set(imp, "statusDuration", 3);
-            Set(imp, "statusValue", 2);
-            Loot(imp, 1, 1, Drop(mushroom, 0.5f), Drop(heart, 0.05f));
-            UnitAssetList units = scene.Get<WorldStateController>().unitAssetList;
-            units.items = units.items.Append(imp).ToArray();
-
             MapController map = scene.Get<MapController>();
             map.floorObjectLayer[0].Tileset.AddTile(FishTile, TileFor(school));
-            map.floorObjectLayer[0].Tileset.AddTile(ResStoneTile, TileFor(resStone));
             foreach (FloorSpawnAsset f in map.spawnList.spawns)
             {
-                if (f != map.spawnList.spawns[0]) f.spawns = f.spawns.Append(new FloorSpawnAsset.UnitSpawn { asset = imp, chance = 0.5f, nightChance = 0.5f }).ToArray();
                 f.tileSpawn = f.tileSpawn.Append(Res(BrushType.Water, 0.92f, (school, 0.08f))).ToArray();
             }
 
-            MachineAsset table = items.OfType<MachineAsset>().First(m => m.customCraftList != null);
             table.customCraftList.items = table.customCraftList.items.Concat(new[]
             {
                 Recipe(500, staff, 1, Req(wood, 4), Req(gem, 1)),
@@ -132,11 +118,10 @@ namespace Host
                 Recipe(506, horse, 1, Req(wood, 10), Req(bar, 2)),
                 Recipe(507, whistle, 1, Req(wood, 2), Req(bar, 1)),
                 Recipe(508, rod, 1, Req(wood, 3)),
-                Recipe(509, resStone, 1, Req(stone, 10), Req(gem, 1)),
                 Recipe(510, heart, 1, Req(apple, 2), Req(gem, 2)),
                 Recipe(511, blade, 1, Req(wood, 3), Req(bar, 2)),
             }).ToArray();
-            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, mushroom, heart, ring, horse, whistle, rod, fish, resStone })
+            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, rod, fish, resStone })
             {
                 if (a.prefab == null) Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
             }
