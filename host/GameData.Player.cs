@@ -8,7 +8,7 @@ namespace Host
     // are made at the crafting table.
     public static partial class GameData
     {
-        public const int FishTile = 500, ResStoneTile = 501;
+        public const int FishTile = 500, StoneTile = 501;
 
         static void FillPlayer(Scene scene)
         {
@@ -92,9 +92,9 @@ namespace Host
             ItemAsset resStone = items.FirstOrDefault(i => i.prefab != null && i.prefab.GetComponent<ResurrectionStone>() != null);
             if (resStone == null)
             {
-                resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), ResStoneTile, 3);
+                resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), StoneTile, 3);
                 Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
-                scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(ResStoneTile, TileFor(resStone));
+                scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(StoneTile, TileFor(resStone));
                 table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10), Req(gem, 1))).ToArray();
             }
 
