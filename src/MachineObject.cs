@@ -26,7 +26,7 @@ public class MachineObject : PlacableObject
         base.InitPlaced(pos, prop, delay, currentFloor, mine);
         statusImage.enabled = false;
         if (MyAsset.LifeTime != -1)
-            Timing.RunCoroutine(_DespawnTimer());
+            Timing.RunCoroutine(_DespawnTimer(), instanceIdString);
     }
 
     #region Save / Load
@@ -82,7 +82,7 @@ public class MachineObject : PlacableObject
                     ReadyForHarvest();
 
                 if (MyAsset.LifeTime != -1)
-                    Timing.RunCoroutine(_DespawnTimer());
+                    Timing.RunCoroutine(_DespawnTimer(), instanceIdString);
             }
             catch (System.IO.EndOfStreamException)
             {
