@@ -42,7 +42,63 @@ namespace Host
             campfire.recipes[0].quantity = 2;
             Status(Prefab<MachineObject>(campfire, Definitions.kAttackableObjectLayer, false));
 
-            // an incubator hatches an egg into a chick that eats at the feeder and lays eggs when grown
+            // the farm (unless the animals' data made it already): an incubator hatching eggs into chicks, and the feeder
+            if (Find<MachineAsset>(583) == null)
+            {
+                Farm(scene, wood, stone, wheat, table, objects);
+            }
+            ItemAsset egg = Find<ItemAsset>(584);
+
+            // a showcase: a one-slot storage box that draws what it holds
+            StorageAsset showcase = Placed(Item<StorageAsset>(587, "Showcase", 6), ShowcaseTile, 2);
+            Set(showcase, "slots", 1);
+            showcase.displayItemYBuffer = 0.3f;
+            Showcase display = Prefab<Showcase>(showcase, Definitions.kAttackableObjectLayer, false);
+            Scene.Set(display, "showItem", Child(display.gameObject, "ShowItem").AddComponent<SpriteRenderer>());
+
+            // a locked chest: shows its loot, opens with its key
+            LockedTreasureAsset chest = Placed(Item<LockedTreasureAsset>(588, "Treasure Chest", 20), ChestTile, 3);
+            Flags(chest, "handsable");
+            chest.drops = new[] { Drop(gem, 1f, 1, 3), Drop(egg, 1f, 1, 2), Drop(adChest, 1f), Drop(bar, 1f, 2, 4) };
+            Prefab<TreasureChest>(chest, Definitions.kAttackableObjectLayer, false);
+            TreasureKeyAsset key = Item<TreasureKeyAsset>(589, "Chest Key", 5);
+            Set(key, "opens", new ObjectAsset[] { chest });
+
+            // the resurrection stone (its id is the one MapController limits to one, on the surface), the ad chest placed
+            ItemAsset resStone = Placed(Item<ItemAsset>(581, "Resurrection Stone", 30), ResStoneTile, 3);
+            Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
+            Placed(adChest, AdChestTile, 1);
+            Flags(adChest, "handsable");
+            Prefab<AdChest>(adChest, Definitions.kAttackableObjectLayer, false);
+
+            foreach (ItemAsset a in new ItemAsset[] { fertilizer, bread, key })
+            {
+                Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
+            }
+            foreach ((int tile, ItemAsset a) in new (int, ItemAsset)[] { (SprinklerTile, sprinkler), (ShowcaseTile, showcase), (ChestTile, chest), (ResStoneTile, resStone), (AdChestTile, adChest), (CampfireTile, campfire) })
+            {
+                objects.AddTile(tile, TileFor(a));
+            }
+            table.customCraftList.items = table.customCraftList.items.Concat(new[]
+            {
+                Recipe(40, fertilizer, 2, Req(wheat, 1), Req(apple, 1)),
+                Recipe(41, sprinkler, 1, Req(bar, 1), Req(stone, 2)),
+                Recipe(42, campfire, 1, Req(wood, 3), Req(stone, 1)),
+                Recipe(45, showcase, 1, Req(wood, 4), Req(stone, 2)),
+                Recipe(46, chest, 1, Req(wood, 6), Req(bar, 1)),
+                Recipe(47, key, 1, Req(bar, 1)),
+                Recipe(48, resStone, 1, Req(stone, 10), Req(gem, 1)),
+            }).ToArray();
+        }
+
+        static T Find<T>(int id) where T : ObjectAsset
+        {
+            return items.FirstOrDefault(i => i.id == id) as T;
+        }
+
+        // An incubator hatches an egg into a chick that eats at the feeder and lays eggs when grown.
+        static void Farm(Scene scene, ItemAsset wood, ItemAsset stone, ItemAsset wheat, MachineAsset table, Tileset objects)
+        {
             ItemAsset egg = Stack(Item<ItemAsset>(584, "Egg", 2));
             FeederAsset feeder = Placed(Item<FeederAsset>(586, "Feeder", 4), FeederTile, 2);
             feeder.accepts = wheat;
@@ -68,58 +124,13 @@ namespace Host
             HatchedPrefab(chick);
             UnitAssetList units = scene.Get<WorldStateController>().unitAssetList;
             units.items = units.items.Append(chick).ToArray();
-            MachineAsset incubator = Machine(Placed(Item<MachineAsset>(583, "Incubator", 15), IncubatorTile, 3), "Hatch Egg", 4, egg, chick, 1, Req(egg, 1));
+            MachineAsset incubator = Machine(Placed(Item<MachineAsset>(583, "Incubator", 15), IncubatorTile, 3), "Hatch Egg", 4, egg, chick, 2, Req(egg, 1));
             incubator.exp = 2;
             Status(Prefab<Incubator>(incubator, Definitions.kAttackableObjectLayer, false));
-
-            // a showcase: a one-slot storage box that draws what it holds
-            StorageAsset showcase = Placed(Item<StorageAsset>(587, "Showcase", 6), ShowcaseTile, 2);
-            Set(showcase, "slots", 1);
-            showcase.displayItemYBuffer = 0.3f;
-            Showcase display = Prefab<Showcase>(showcase, Definitions.kAttackableObjectLayer, false);
-            Scene.Set(display, "showItem", Child(display.gameObject, "ShowItem").AddComponent<SpriteRenderer>());
-
-            // a locked chest: shows its loot, opens with its key
-            LockedTreasureAsset chest = Placed(Item<LockedTreasureAsset>(588, "Treasure Chest", 20), ChestTile, 3);
-            Flags(chest, "handsable");
-            chest.drops = new[] { Drop(gem, 1f, 1, 3), Drop(egg, 1f, 1, 2), Drop(adChest, 1f), Drop(bar, 1f, 2, 4) };
-            Prefab<TreasureChest>(chest, Definitions.kAttackableObjectLayer, false);
-            TreasureKeyAsset key = Item<TreasureKeyAsset>(589, "Chest Key", 5);
-            Set(key, "opens", new ObjectAsset[] { chest });
-
-            // the resurrection stone (its id is the one MapController limits to one, on the surface), the ad chest placed
-            ItemAsset resStone = Placed(Item<ItemAsset>(581, "Resurrection Stone", 30), ResStoneTile, 3);
-            Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
-            Placed(adChest, AdChestTile, 1);
-            Flags(adChest, "handsable");
-            Prefab<AdChest>(adChest, Definitions.kAttackableObjectLayer, false);
-
-            foreach (ItemAsset a in new ItemAsset[] { fertilizer, bread, egg, key })
-            {
-                Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
-            }
-            foreach ((int tile, ItemAsset a) in new (int, ItemAsset)[] { (SprinklerTile, sprinkler), (IncubatorTile, incubator), (FeederTile, feeder),
-                (ShowcaseTile, showcase), (ChestTile, chest), (ResStoneTile, resStone), (AdChestTile, adChest), (CampfireTile, campfire) })
-            {
-                objects.AddTile(tile, TileFor(a));
-            }
-            table.customCraftList.items = table.customCraftList.items.Concat(new[]
-            {
-                Recipe(40, fertilizer, 2, Req(wheat, 1), Req(apple, 1)),
-                Recipe(41, sprinkler, 1, Req(bar, 1), Req(stone, 2)),
-                Recipe(42, campfire, 1, Req(wood, 3), Req(stone, 1)),
-                Recipe(43, incubator, 1, Req(stone, 6), Req(wood, 2)),
-                Recipe(44, feeder, 1, Req(wood, 4)),
-                Recipe(45, showcase, 1, Req(wood, 4), Req(stone, 2)),
-                Recipe(46, chest, 1, Req(wood, 6), Req(bar, 1)),
-                Recipe(47, key, 1, Req(bar, 1)),
-                Recipe(48, resStone, 1, Req(stone, 10), Req(gem, 1)),
-            }).ToArray();
-        }
-
-        static T Find<T>(int id) where T : ObjectAsset
-        {
-            return (T)(ObjectAsset)items.First(i => i.id == id);
+            Prefab<LootItem>(egg, Definitions.kItemLayer, true, 0.5f);
+            objects.AddTile(IncubatorTile, TileFor(incubator));
+            objects.AddTile(FeederTile, TileFor(feeder));
+            table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(43, incubator, 1, Req(stone, 6), Req(wood, 2)), Recipe(44, feeder, 1, Req(wood, 4)) }).ToArray();
         }
 
         static MachineAsset Machine(MachineAsset m, string recipe, int id, ObjectAsset holding, ObjectAsset product, int hours, params ItemRequirement[] required)

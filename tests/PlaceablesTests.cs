@@ -141,13 +141,13 @@ public class PlaceablesTests
         Face(1, 0);
         Hit(5);
         Assert.Equal(0, Has(3) + Has(1));
-        Wait(11);
+        Wait(21);
         Hit(8);
         Assert.Equal(1, Got(4));
         Face(0, 1);
         Hit(8);
         Assert.Single(Object.FindObjectsOfType<HatchedUnit>().Where(u => u.Alive));
-        Wait(23);
+        Wait(11);
         Assert.True(campfire.Alive, "the broken campfire's timer does not end the next one");
         Wait(5);
         Assert.False(campfire.Alive);
