@@ -311,6 +311,67 @@ namespace Host
             ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
             GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
             message.GetComponent<UI_MessageItem>().text = null;
+            WireOnline(scene);
+        }
+
+        // Online: the lobby panel's container with a tab per mode holding its find/create buttons, the region picker,
+        // the PVP toggle and open-game counts; the in-game buttons (players, chat, emotes); the room rows' buttons; the
+        // input fields; the scene PhotonViews on the controllers that send RPCs.
+        static void WireOnline(Scene scene)
+        {
+            HudController hud = scene.hud;
+            UI_Multiplayer mp = hud.ui_Multiplayer;
+            Transform container = Child(mp, "Multiplayer.Container", typeof(RectTransform)).transform;
+            Scene.Set(mp, "containerRectTrans", container.GetComponent<RectTransform>());
+            string[][] tabs = { new[] { "adventurePanel", "Game" }, new[] { "arenaPanel", "ArenaGame" }, new[] { "dungeonPanel", "DungeonGame" }, new[] { "pvpArenaPanel", "PVPArenaGame" } };
+            foreach (Button b in mp.GetComponentsInChildren<Button>(true).Where(b => b.transform.parent == mp.transform))
+            {
+                string[] tab = tabs.FirstOrDefault(t => new[] { "Find", "CreatePrivate", "CreatePublic" }.Any(v => b.name == "Multiplayer." + v + t[1]));
+                b.transform.SetParent(tab != null ? ((Component)Scene.Get(mp, tab[0])).transform : container);
+            }
+            foreach (string[] tab in tabs)
+            {
+                ((Component)Scene.Get(mp, tab[0])).transform.SetParent(container);
+            }
+            Toggle pvp = (Toggle)Scene.Get(mp, "pvpToggle");
+            pvp.name = "Multiplayer.PVP";
+            pvp.transform.SetParent(((Component)Scene.Get(mp, "adventurePanel")).transform);
+            pvp.onValueChanged.AddListener(on => mp.TogglePVP());
+            ((Component)Scene.Get(mp, "uid")).transform.SetParent(container);
+            Scene.Set(mp, "openedGames", new[] { "Survival", "Arena", "Dungeon", "PVPArena" }.Select(m => Child(container.GetComponent<RectTransform>(), "Multiplayer.Open" + m, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>()).ToArray());
+            Transform pick = ((GameObject)Scene.Get(mp, "serverPick")).transform;
+            foreach (string region in new[] { "us", "eu", "asia" })
+            {
+                Button(pick, "Multiplayer." + region.ToUpper(), () => mp.CustomMultiplayer(region));
+            }
+            Button(container, "Multiplayer.Chat", hud.ui_Chat.ToggleChat);
+            Button(container, "Multiplayer.Clans", hud.ui_Clans.Show);
+            Transform options = hud.ui_multiplayerGameOptions.transform;
+            Button(options, "Hud.Players", hud.MultiplayerOptionsToggle);
+            Button(options, "Hud.Chat", hud.ui_Chat.ToggleChat);
+            Button(options, "Hud.Emotes", hud.ui_Emotes.TogglePanel);
+            for (int i = 0; i < 3; i++)
+            {
+                int emote = i;
+                Button(hud.ui_Emotes.transform, "Emotes.Send" + i, () => hud.ui_Emotes.SendEmote(emote));
+            }
+            UI_RoomPlayer row = ((GameObject)Scene.Get(hud.ui_MultiplayerOptions, "roomPlayerPrefab")).GetComponent<UI_RoomPlayer>();
+            row.kickButton.name = "RoomPlayer.Kick";
+            row.kickButton.onClick.AddListener(row.Kick);
+            row.friendButton.name = "RoomPlayer.AddFriend";
+            row.friendButton.onClick.AddListener(row.AddFriend);
+            UI_ArenaMap arena = ((GameObject)Scene.Get(hud.ui_Arena, "prefab")).GetComponent<UI_ArenaMap>();
+            Button(arena.transform, "ArenaMap.Select", arena.Select);
+            ((Component)Scene.Get(hud.ui_AccountCreate, "input")).gameObject.name = "AccountCreate.Name";
+            ((Component)Scene.Get(hud.ui_Chat, "input")).gameObject.name = "Chat.Text";
+            ((Component)Scene.Get(hud.ui_Clans, "input")).gameObject.name = "Clans.Title";
+            int viewId = 1;
+            foreach (Component c in new Component[] { scene.game.multiplayer, scene.game.arenaController, scene.game.dungeonController })
+            {
+                PhotonView view = c.gameObject.AddComponent<PhotonView>();
+                view.viewID = viewId++;
+                Scene.Set(c, "photonView", view);
+            }
         }
 
         // The player prefab: PlayerController with its weapon, movement, body and collider, on the player layer.

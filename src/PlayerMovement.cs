@@ -172,9 +172,28 @@ public class PlayerMovement : MonoBehaviour
 		Vector2 cell = map.CurrentMap.GetMapPosition(probe);
 		if (cell.x < 0 || cell.y < 0 || cell.x >= map.CurrentMap.GridWidth || cell.y >= map.CurrentMap.GridHeight)
 		{
-			return false;
+			return GameController.instance.multiplayer.OtherMode && OnModeArea(probe);
 		}
 		return map.CheckFloorObjectWalkable(probe);
+	}
+
+	/// <summary>
+	/// In the arena, dungeon and PVP arena the player stands on the mode's own tilemaps (waiting
+	/// area, arena, dungeon layout), off the floors: any painted, walkable cell of an active one.
+	/// </summary>
+	static bool OnModeArea(Vector2 probe)
+	{
+		CreativeSpore.SuperTilemapEditor.TileData data = new CreativeSpore.SuperTilemapEditor.TileData();
+		foreach (CreativeSpore.SuperTilemapEditor.Tilemap t in Object.FindObjectsOfType<CreativeSpore.SuperTilemapEditor.Tilemap>())
+		{
+			Vector2 c = t.GetMapPosition(probe);
+			data.SetData(t.GetTileData((int)c.x, (int)c.y));
+			if (t.gameObject.activeInHierarchy && data.tileId != 65535 && TilesetHelpers.WalkableBrush(data.brushId))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	static FaceDirection DirectionOf(Vector2 v)
