@@ -323,6 +323,7 @@ namespace Host
             UI_Multiplayer mp = hud.ui_Multiplayer;
             Transform container = Child(mp, "Multiplayer.Container", typeof(RectTransform)).transform;
             Scene.Set(mp, "containerRectTrans", container.GetComponent<RectTransform>());
+            mp.useCanvas = false;
             string[][] tabs = { new[] { "adventurePanel", "Game" }, new[] { "arenaPanel", "ArenaGame" }, new[] { "dungeonPanel", "DungeonGame" }, new[] { "pvpArenaPanel", "PVPArenaGame" } };
             foreach (Button b in mp.GetComponentsInChildren<Button>(true).Where(b => b.transform.parent == mp.transform))
             {
@@ -355,6 +356,7 @@ namespace Host
                 int emote = i;
                 Button(hud.ui_Emotes.transform, "Emotes.Send" + i, () => hud.ui_Emotes.SendEmote(emote));
             }
+            ((GameObject)Scene.Get(hud.ui_MultiplayerOptions, "pvp")).AddComponent<TextMeshProUGUI>().text = "PVP";
             UI_RoomPlayer row = ((GameObject)Scene.Get(hud.ui_MultiplayerOptions, "roomPlayerPrefab")).GetComponent<UI_RoomPlayer>();
             row.kickButton.name = "RoomPlayer.Kick";
             row.kickButton.onClick.AddListener(row.Kick);

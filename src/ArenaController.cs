@@ -5,8 +5,8 @@ using MovementEffects;
 /// <summary>
 /// Arena runs. The host picks an arena (UI_Arena → InitArena); everyone in the room is moved into
 /// the arena map, the host spawns each wave and, when a wave is cleared, every player gets the
-/// wave's rewards; after the last wave the medals, then all go back to the waiting area. Clients
-/// follow through RPCs on this object's PhotonView.
+/// wave's rewards; after the last wave the medals, then all go back to the waiting area (also when
+/// the host dies). Clients follow through RPCs on this object's PhotonView.
 /// </summary>
 public class ArenaController : MonoBehaviour {
 
@@ -34,6 +34,24 @@ public class ArenaController : MonoBehaviour {
 
     public bool Running {
         get { return running; }
+    }
+
+    void Start() {
+        GameController.instance.onPlayerCreated += () => GameController.instance.player.onPlayerDead += PlayerDead;
+    }
+
+    /// <summary>
+    /// The run ends when the host dies: the others go back to the waiting area, and the host
+    /// respawns there (GameController.Respawn).
+    /// </summary>
+    void PlayerDead() {
+        if (!running || !GameController.instance.multiplayer.MasterRpc) {
+            return;
+        }
+        if (photonView != null) {
+            photonView.RPC("RpcExitArena", PhotonTargets.Others);
+        }
+        Reset(false);
     }
 
     public void TurnOn() {

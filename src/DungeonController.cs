@@ -5,8 +5,8 @@ using MovementEffects;
 /// <summary>
 /// Dungeon runs. The host enters a portal (DungeonPortal → InitDungeon(id)); everyone in the
 /// room goes into that dungeon's layout, the host fills it with rolled monsters, mini bosses,
-/// bosses and treasures, and when the bosses are dead all return to the waiting area. Clients
-/// follow through RPCs on this object's PhotonView.
+/// bosses and treasures, and when the bosses are dead (or the host dies) all return to the waiting
+/// area. Clients follow through RPCs on this object's PhotonView.
 /// </summary>
 public class DungeonController : MonoBehaviour {
 
@@ -31,6 +31,24 @@ public class DungeonController : MonoBehaviour {
 
     public bool Running {
         get { return running; }
+    }
+
+    void Start() {
+        GameController.instance.onPlayerCreated += () => GameController.instance.player.onPlayerDead += PlayerDead;
+    }
+
+    /// <summary>
+    /// The run ends when the host dies: the others go back to the waiting area, and the host
+    /// respawns there (GameController.Respawn).
+    /// </summary>
+    void PlayerDead() {
+        if (!running || !GameController.instance.multiplayer.MasterRpc) {
+            return;
+        }
+        if (photonView != null) {
+            photonView.RPC("RpcExitDungeon", PhotonTargets.Others);
+        }
+        Reset(false);
     }
 
     public void TurnOn() {

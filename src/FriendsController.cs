@@ -48,6 +48,10 @@ public class FriendsController : MonoBehaviour {
         ES2.Save(Friends, SavePath);
     }
 
+    public string[] AccountIds {
+        get { return new List<string>(Friends.Values).ToArray(); }
+    }
+
     public bool Find(PhotonPlayer player, string accountId) {
         if (player != null && !string.IsNullOrEmpty(player.userId) && Friends.ContainsKey(player.userId)) {
             return true;

@@ -3,8 +3,9 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// In-room chat: the last lines received or sent, an input field and Send. Sending goes to the
-/// other players through MultiplayerController.SendChat.
+/// Chat: the last lines received or sent, an input field and Send. In a room, sending goes to the
+/// other players through MultiplayerController.SendChat; in the lobby, to the lobby channel (or
+/// "@name text" privately) through LobbyChatController, whose messages come back here.
 /// </summary>
 public class UI_Chat : UI_Panel {
 
@@ -19,6 +20,10 @@ public class UI_Chat : UI_Panel {
         CanvasOn(false);
     }
 
+    void Start() {
+        LobbyChatController.instance.onChatReceived += (from, text, priv) => ReceivedText(from + (priv ? " (private): " : ": ") + text);
+    }
+
     public void ReceivedText(string text) {
         lines.Add(text);
         if (lines.Count > maxLines) lines.RemoveAt(0);
@@ -28,10 +33,14 @@ public class UI_Chat : UI_Panel {
     public void Send() {
         string text = input.text.Trim();
         if (text.Length == 0) return;
+        input.text = string.Empty;
+        if (!GameController.instance.multiplayer.inRoom) {
+            LobbyChatController.instance.SendChat(text);
+            return;
+        }
         text = GameController.instance.charCreator.CharName + ": " + text;
         GameController.instance.multiplayer.SendChat(text);
         ReceivedText(text);
-        input.text = string.Empty;
     }
 
     public void ClearChat() {

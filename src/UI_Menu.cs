@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// In-game menu: save, options, return to the title screen (saving first) and quit, each leaving
-/// the game asked for confirmation.
+/// In-game menu: save, options, return to the title screen (saving first; online by leaving the
+/// room and server) and quit, each leaving the game asked for confirmation.
 /// </summary>
 public class UI_Menu : UI_Panel {
 
@@ -26,7 +26,12 @@ public class UI_Menu : UI_Panel {
         GameController.instance.hud.ui_Confirm.Ask(Translations.kConfirmMenu, () => {
             Close();
             GameController.instance.Save(true);
-            GameController.instance.ReturnToMenu();
+            // Online, leaving goes through the disconnect, whose event returns to the menu.
+            if (GameController.instance.multiplayer.online) {
+                GameController.instance.networkController.Disconnect();
+            } else {
+                GameController.instance.ReturnToMenu();
+            }
         });
     }
 
