@@ -22,6 +22,7 @@ namespace Host
             {
                 Paint(t);
             }
+            Walls(map.arenaMap);
             Set(map, "arenaStartPosition", new Vector2(340, 8));
             Set(map, "dungeonStartPosition", new Vector2(370, 8));
             Set(map, "pvpArenaStartPosition", new Vector2(400, 8));
@@ -61,6 +62,7 @@ namespace Host
             instance.map.Tileset = ground;
             instance.map.SetGridBounds(0, 0, 29, 19);
             Paint(instance.map);
+            Walls(instance.map);
             instance.entrance = Points(layout, "Entrance", new Vector2(422, 10))[0];
             instance.monsterSpawns = Points(layout, "Monster", new Vector2(430, 6), new Vector2(430, 14), new Vector2(435, 10));
             instance.miniBossSpawns = Points(layout, "MiniBoss", new Vector2(440, 10));
@@ -80,6 +82,7 @@ namespace Host
             pvpMap.Tileset = ground;
             pvpMap.SetGridBounds(0, 0, 19, 19);
             Paint(pvpMap);
+            Walls(pvpMap);
             Scene.Set(pvp, "map", pvpMap);
             GameObject holder = (GameObject)Scene.Get(pvp, "spawnPointHolder");
             holder.transform.position = new Vector3(490, 10, 0);
@@ -104,6 +107,19 @@ namespace Host
                 {
                     t.SetTile(x, y, (int)BrushType.Grass, (int)BrushType.Grass);
                 }
+            }
+        }
+
+        // The solid border around a fighting map, so that monsters stay on it.
+        static void Walls(Tilemap t)
+        {
+            float w = t.GridWidth, h = t.GridHeight;
+            foreach (Vector4 b in new[] { new Vector4(-0.5f, h / 2, 1, h + 2), new Vector4(w + 0.5f, h / 2, 1, h + 2), new Vector4(w / 2, -0.5f, w + 2, 1), new Vector4(w / 2, h + 0.5f, w + 2, 1) })
+            {
+                GameObject wall = Child(t.gameObject, "Wall");
+                wall.layer = Definitions.kMap;
+                wall.transform.localPosition = new Vector3(b.x, b.y, 0);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(b.z, b.w);
             }
         }
 

@@ -161,7 +161,7 @@ namespace Host
 
         static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" } };
 
-        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey" };
+        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList" };
 
         public static Button Button(Transform parent, string name, UnityAction onClick)
         {

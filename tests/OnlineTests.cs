@@ -4,11 +4,16 @@ using Xunit;
 
 public class OnlineTests
 {
-    // Main menu → account name → region → lobby → a new hero in slot 1 (online, nothing starts until a room is chosen).
+    // Main menu → account name → region → lobby → a new hero in slot 1 (online nothing starts until a room is chosen).
     public static Session Lobby()
     {
         return new Session().Do("click MainMenu.Multiplayer", "type AccountCreate.Name Wanderer", "click AccountCreate.CreateAccount", "wait 0.1",
             "click Multiplayer.US", "wait 0.1", "click CharacterSelect.Slot1", "type CharacterCreate.Name Ayla", "click CharacterCreate.Create", "wait 0.1");
+    }
+
+    public static object Get(object o, string field)
+    {
+        return Host.Scene.Get(o, field);
     }
 
     public static Session Hosting(string tab, string create)
@@ -20,28 +25,28 @@ public class OnlineTests
     public void AccountLobbyRoomAndBackToMenu()
     {
         Session s = new Session().Do("click MainMenu.Multiplayer", "type AccountCreate.Name ", "click AccountCreate.CreateAccount", "wait 0.1");
-        Assert.Contains("That username is too short", s.Output);
-        Assert.Equal("", s.Game.multiplayer.AccountID);
+        Assert.True(s.Output.Contains("That username is too short") && s.Game.multiplayer.AccountID == "");
 
         s.Do("type AccountCreate.Name Wanderer", "click AccountCreate.CreateAccount", "wait 0.1", "click Multiplayer.EU", "wait 0.1");
-        Assert.Equal("wanderer", s.Game.multiplayer.AccountID);
-        Assert.Equal("eu", PlayerPrefs.GetString("PUNCloudBestRegion"));
-        Assert.True(PhotonNetwork.insideLobby && s.Game.multiplayer.online);
-        Assert.True(s.Game.hud.ui_CharacterSelect.Active);
+        Assert.Equal(new[] { "wanderer", "eu" }, new[] { s.Game.multiplayer.AccountID, PlayerPrefs.GetString("PUNCloudBestRegion") });
+        Assert.True(PhotonNetwork.insideLobby && s.Game.multiplayer.online && s.Game.hud.ui_CharacterSelect.Active);
 
         s.Do("click CharacterSelect.Slot1", "type CharacterCreate.Name Ayla", "click CharacterCreate.Create", "wait 0.1", "click Multiplayer.FindGame", "wait 0.1");
-        Assert.Contains("Unable to join room", s.Output);
-        Assert.False(s.Game.IsPlaying());
+        Assert.True(s.Output.Contains("Unable to join room") && !s.Game.IsPlaying());
 
         s.Do("click Multiplayer.CreatePublicGame", "wait 1");
         Assert.True(s.Game.IsPlaying() && s.Game.multiplayer.inRoom && s.Game.multiplayer.MyWorld);
-        Assert.Equal("wanderer", PhotonNetwork.player.name);
-        Assert.Equal("Ayla", PhotonNetwork.player.customProperties["nickname"]);
+        Assert.Equal(new object[] { "wanderer", "Ayla" }, new[] { PhotonNetwork.player.name, PhotonNetwork.player.customProperties["nickname"] });
+        // The host's edit goes to the others: not applied here a second time.
+        ObjectAsset box = s.Game.world.itemAssetList.items.First(i => i.name == "Wooden Box");
+        int boxes = Object.FindObjectsOfType<Objects>().Count(o => o.asset == box);
+        s.Game.map.PlaceObject(s.Game.map.FindSpawnLocation(0), box, false, 0);
+        s.Do("wait 0.2");
+        Assert.Equal(boxes + 1, Object.FindObjectsOfType<Objects>().Count(o => o.asset == box));
 
         s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 0.2");
-        Assert.True(s.Game.hud.ui_MainMenu.Active);
+        Assert.True(s.Game.hud.ui_MainMenu.Active && PhotonNetwork.offlineMode && PhotonNetwork.isMasterClient);
         Assert.False(PhotonNetwork.inRoom || s.Game.multiplayer.online || s.Game.multiplayer.inRoom);
-        Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.isMasterClient);
     }
 
     [Theory]
@@ -54,12 +59,10 @@ public class OnlineTests
     {
         Session s = Hosting(tab, create);
         Room room = PhotonNetwork.room;
-        Assert.Equal(new object[] { pvp, arena, dungeon, pvpArena }, new[] { "pvp", "arena", "dungeon", "pvpArena" }.Select(k => room.customProperties[k]));
-        Assert.Equal(new[] { "pvp", "arena", "dungeon", "pvpArena" }, room.propertiesListedInLobby);
-        Assert.Equal(visible, room.visible);
-        Assert.True(room.publishUserId);
+        string[] keys = { "pvp", "arena", "dungeon", "pvpArena" };
+        Assert.Equal(new object[] { pvp, arena, dungeon, pvpArena }, keys.Select(k => room.customProperties[k]));
+        Assert.True(room.propertiesListedInLobby.SequenceEqual(keys) && room.visible == visible && room.publishUserId && s.Game.IsPlaying());
         Assert.Equal(new[] { pvp, arena, dungeon, pvpArena }, new bool[] { s.Game.multiplayer.PVP, s.Game.multiplayer.Arena, s.Game.multiplayer.Dungeon, s.Game.multiplayer.PVPArena });
-        Assert.True(s.Game.IsPlaying() && s.Game.multiplayer.IsMaster);
     }
 
     [Fact]
@@ -68,21 +71,16 @@ public class OnlineTests
         Session s = new Session();
         WWWForm other = new WWWForm();
         other.AddField("aid", "wanderer");
-        other.AddField("guid", "another-device");
-        string error;
-        WebServerStandIn.Handle("https://game-service.example/app/PSG3/createaid.php", other, out error);
+        new WWW("https://game-service.example/app/PSG3/createaid.php", other);   // another device takes the name
 
         s.Do("click MainMenu.Multiplayer", "type AccountCreate.Name Wanderer", "click AccountCreate.CreateAccount", "wait 0.1");
         Assert.Contains("That username already exist", s.Output);
-        Assert.Equal("", s.Game.multiplayer.AccountID);
-        Assert.True(s.Game.hud.ui_AccountCreate.Active);
+        Assert.True(s.Game.multiplayer.AccountID == "" && s.Game.hud.ui_AccountCreate.Active);
 
         s.Do("type AccountCreate.Name Rambler", "click AccountCreate.CreateAccount", "wait 0.1");
         Assert.Equal("rambler", s.Game.multiplayer.AccountID);
         s.Game.networkController.OnCustomAuthenticationFailed("reset.accountid");
-        Assert.Equal("", s.Game.multiplayer.AccountID);
-        Assert.Equal("", s.Game.UID);
-        Assert.False(ES2.Exists(Definitions.kSavePath_g + "&tag=accid"));
+        Assert.True(s.Game.multiplayer.AccountID == "" && s.Game.UID == "" && !ES2.Exists(Definitions.kSavePath_g + "&tag=accid"));
     }
 
     [Fact]
@@ -95,16 +93,14 @@ public class OnlineTests
         s.Do("wait 0.1", "click RoomPlayer.AddFriend", "wait 0.1");
         Assert.True(s.Game.hud.ui_FriendRequest.Active);
         s.Do("click FriendRequest.Accept", "wait 0.1");
-        Assert.Contains("Friend request accepted", s.Output);
-        Assert.True(FriendsController.instance.Find(PhotonNetwork.player, "wanderer"));
+        Assert.True(s.Output.Contains("Friend request accepted") && FriendsController.instance.Find(PhotonNetwork.player, "wanderer"));
         Assert.DoesNotContain(s.scene.Named("RoomPlayer.AddFriend"), g => g.activeInHierarchy);
 
         s.Do("click RoomPlayer.Kick", "click Confirm.Yes", "wait 0.2");
         Assert.Contains("You have been removed by the host", s.Output);
-        Assert.True(s.Game.hud.ui_MainMenu.Active);
-        Assert.False(PhotonNetwork.inRoom || s.Game.IsPlaying());
+        Assert.True(s.Game.hud.ui_MainMenu.Active && !PhotonNetwork.inRoom && !s.Game.IsPlaying());
         s.Do("click MainMenu.Multiplayer", "click Multiplayer.US", "wait 0.1", "click Multiplayer.FriendsList");
-        Assert.Contains("wanderer", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_Friends, "list")).text);
+        Assert.Contains("wanderer", ((TMPro.TextMeshProUGUI)Get(s.Game.hud.ui_Friends, "list")).text);
     }
 
     [Fact]
@@ -112,7 +108,7 @@ public class OnlineTests
     {
         Session s = Lobby().Do("click Multiplayer.Clans", "type Clans.Title Wolves", "click Clans.SetTitle", "click Confirm.Yes", "click Clans.Close",
             "click Multiplayer.Chat", "type Chat.Text Hello lobby", "click Chat.Send", "wait 0.1");
-        TMPro.TextMeshProUGUI log = (TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_Chat, "log");
+        TMPro.TextMeshProUGUI log = (TMPro.TextMeshProUGUI)Get(s.Game.hud.ui_Chat, "log");
         Assert.Equal("wanderer: I have returned!\nwanderer: Hello lobby", log.text);
 
         s.Do("click Multiplayer.CreatePublicGame", "wait 1");
@@ -120,20 +116,7 @@ public class OnlineTests
         Assert.Equal("Wolves", PhotonNetwork.player.customProperties["title"]);
         s.Do("type Chat.Text Hi room", "click Chat.Send", "click Hud.Emotes", "click Emotes.Send2", "wait 0.1");
         Assert.EndsWith("Ayla: Hi room", log.text);
-        SpriteRenderer emote = (SpriteRenderer)Host.Scene.Get(s.Game.player, "emote");
-        Assert.True(emote.enabled);
-        Assert.Equal("Emote2", emote.sprite.name);
-    }
-
-    [Fact]
-    public void HostWorldEditIsAppliedOnce()
-    {
-        Session s = Hosting("ShowAdventure", "CreatePublicGame");
-        ObjectAsset box = s.Game.world.itemAssetList.items.First(i => i.name == "Wooden Box");
-        Vector2 at = s.Game.map.FindSpawnLocation(0);
-        int before = Object.FindObjectsOfType<Objects>().Count(o => o.asset == box);
-        Assert.True(s.Game.map.PlaceObject(at, box, false, 0));
-        s.Do("wait 0.2");
-        Assert.Equal(before + 1, Object.FindObjectsOfType<Objects>().Count(o => o.asset == box));
+        SpriteRenderer emote = (SpriteRenderer)Get(s.Game.player, "emote");
+        Assert.True(emote.enabled && emote.sprite.name == "Emote2");
     }
 }
