@@ -21,6 +21,7 @@ public class UI_Chat : UI_Panel {
     }
 
     void Start() {
+        GameController.instance.networkController.onDisconnected += Close;
         LobbyChatController.instance.onChatReceived += (from, text, priv) => ReceivedText(from + (priv ? " (private): " : ": ") + text);
     }
 
