@@ -18,11 +18,6 @@ namespace Host
             equip.iapList = equip.iapList.Concat(new[] { Offer(Named("Wooden Axe"), 1, 8), Offer(Named("Iron Pickaxe"), 1, 3, Named("Iron Bar")) }).ToArray();
         }
 
-        static ItemAsset Named(string name)
-        {
-            return items.First(i => i.name == name);
-        }
-
         static T Network<T>(AdMediation ads, AdNetworks kind, string id) where T : AdNetwork
         {
             T network = Child(ads.gameObject, typeof(T).Name).AddComponent<T>();

@@ -27,6 +27,12 @@ namespace Host
 
         // Called by SceneBuilder.Build between EngineLoop.BeginSceneLoad() and EndSceneLoad(), after every controller and
         // panel exists (and before any Awake runs).
+        // An item made so far, by its name (for the areas' data).
+        static ItemAsset Named(string name)
+        {
+            return items.First(i => i.name == name);
+        }
+
         public static void Fill(Scene scene)
         {
             made = new List<ScriptableObject>();
@@ -342,6 +348,7 @@ namespace Host
             FillQuests(scene);
             FillShop(scene);
             FillPlaceables(scene);
+            FillOnline(scene);
 
             itemList.items = items.ToArray();
             Pools();
