@@ -27,6 +27,12 @@ namespace Host
 
         // Called by SceneBuilder.Build between EngineLoop.BeginSceneLoad() and EndSceneLoad(), after every controller and
         // panel exists (and before any Awake runs).
+        // An item made so far, by its name (for the areas' data).
+        static ItemAsset Named(string name)
+        {
+            return items.First(i => i.name == name);
+        }
+
         public static void Fill(Scene scene)
         {
             made = new List<ScriptableObject>();
@@ -341,6 +347,8 @@ namespace Host
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
             FillQuests(scene);
             FillShop(scene);
+            FillPlaceables(scene);
+            FillOnline(scene);
             FillPlayer(scene);
 
             itemList.items = items.ToArray();
