@@ -12,8 +12,7 @@ namespace Host
 
         static void FillPlayer(Scene scene)
         {
-            ItemAsset wood = items.First(i => i.id == 1), stone = items.First(i => i.id == 2), bar = items.First(i => i.id == 4);
-            ItemAsset gem = items.First(i => i.id == 5), apple = items.First(i => i.id == 30), wheat = items.First(i => i.id == 51);
+            ItemAsset wood = items.First(i => i.id == 1), stone = items.First(i => i.id == 2), apple = items.First(i => i.id == 30);
             MachineAsset table = items.OfType<MachineAsset>().First(m => m.id == 60);
 
             // ---- a staff: magic bolts that magic defence (not defence) reduces ----
@@ -95,7 +94,7 @@ namespace Host
                 resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), StoneTile, 3);
                 Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
                 scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(StoneTile, TileFor(resStone));
-                table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10), Req(gem, 1))).ToArray();
+                table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10))).ToArray();
             }
 
             ResourceAssetList resources = scene.Get<WorldStateController>().resourceAssetList;
@@ -109,17 +108,17 @@ namespace Host
 
             table.customCraftList.items = table.customCraftList.items.Concat(new[]
             {
-                Recipe(500, staff, 1, Req(wood, 4), Req(gem, 1)),
-                Recipe(501, haste, 1, Req(wheat, 2), Req(apple, 1)),
+                Recipe(500, staff, 1, Req(wood, 4), Req(stone, 2)),
+                Recipe(501, haste, 1, Req(apple, 2)),
                 Recipe(502, ironSkin, 1, Req(stone, 3), Req(apple, 1)),
                 Recipe(503, regen, 1, Req(apple, 3)),
-                Recipe(504, antidote, 1, Req(wheat, 1), Req(apple, 1)),
-                Recipe(505, ring, 1, Req(bar, 1), Req(gem, 1)),
-                Recipe(506, horse, 1, Req(wood, 10), Req(bar, 2)),
-                Recipe(507, whistle, 1, Req(wood, 2), Req(bar, 1)),
+                Recipe(504, antidote, 1, Req(stone, 1), Req(apple, 1)),
+                Recipe(505, ring, 1, Req(stone, 4), Req(wood, 1)),
+                Recipe(506, horse, 1, Req(wood, 10)),
+                Recipe(507, whistle, 1, Req(wood, 3), Req(stone, 1)),
                 Recipe(508, rod, 1, Req(wood, 3)),
-                Recipe(510, heart, 1, Req(apple, 2), Req(gem, 2)),
-                Recipe(511, blade, 1, Req(wood, 3), Req(bar, 2)),
+                Recipe(510, heart, 1, Req(apple, 3), Req(stone, 2)),
+                Recipe(511, blade, 1, Req(wood, 3), Req(stone, 3)),
             }).ToArray();
             foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, rod, fish, resStone })
             {
