@@ -91,7 +91,7 @@ namespace Host
             ItemAsset resStone = items.FirstOrDefault(i => i.prefab != null && i.prefab.GetComponent<ResurrectionStone>() != null);
             if (resStone == null)
             {
-                resStone = Placed(Item<ItemAsset>(515, "Resurrection Stone", 20), StoneTile, 3);
+                resStone = Placed(Item<ItemAsset>(581, "Resurrection Stone", 20), StoneTile, 3);
                 Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
                 scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(StoneTile, TileFor(resStone));
                 table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10))).ToArray();
