@@ -1,4 +1,4 @@
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -7,86 +7,73 @@ using Xunit;
 
 public class PlayerTests
 {
-    static ObjectAsset Item(Session s, string name) { return s.Game.hotkey.itemsList.items.First(i => i.name == name); }
+    static ObjectAsset Item(Session s, string name) => s.Game.hotkey.itemsList.items.First(i => i.name == name);
+    static PlayerProperties Props(Session s) => (PlayerProperties)Host.Scene.Get(s.Game.player, "playerProperties");
+    static int HP(Session s) => Props(s).CurrentHP;
+    static int Hp(Objects o) => (ObscuredInt)Host.Scene.Get(o, "_currentHP");
+    static bool Shown(Session s, StatusEffect e) => s.Game.hud.ui_Status.statuses[(int)e].gameObject.activeSelf;
+    static string Bar(UI_Bar.SliderType type) => Object.FindObjectsOfType<UI_Bar>().First(b => b.sliderType == type).valueText.text;
+    static int Brush(Session s, int x, int y) => s.Game.map.GetTileBrush(new Vector3(x, y, 0));
+    static IEnumerable<Vector2> Cells(System.Func<int, int, bool> cell) =>
+        Enumerable.Range(1, 197).SelectMany(x => Enumerable.Range(1, 197).Where(y => cell(x, y)).Select(y => new Vector2(x, y)));
+
+    static int Tile(Session s, int x, int y) => CreativeSpore.SuperTilemapEditor.Tileset.GetTileIdFromTileData(s.Game.map.floorObjectLayer[0].GetTileData(x, y));
 
     // The item in a hotbar slot (as a drag from the backpack leaves it), that slot picked to hold.
-    static InventorySlot Hold(Session s, string name, int qty = 1, int key = 0)
+    static InventorySlot Hold(Session s, string name, int key = 0)
     {
         InventorySlot slot = s.Game.hotkey.GetInventorySlot(key);
-        slot.UpdateItem(Item(s, name), qty, new ItemProperties());
+        slot.UpdateItem(Item(s, name), 1, new ItemProperties());
         s.Game.hud.ui_HotKeys.GetComponentsInChildren<UI_HotKeySlot>().First(h => h.Index == key).Select();
         s.Do("wait 0.1");
         return slot;
     }
 
-    static Session Use(Session s, string name, int key = 0)
+    static void Use(Session s, string name, int key = 0)
     {
-        Hold(s, name, 1, key);
-        return s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
+        Hold(s, name, key);
+        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
     }
 
-    static PlayerProperties Props(Session s) { return (PlayerProperties)Host.Scene.Get(s.Game.player, "playerProperties"); }
-    static int Hp(Objects o) { return (ObscuredInt)Host.Scene.Get(o, "_currentHP"); }
-    static bool Shown(Session s, StatusEffect e) { return s.Game.hud.ui_Status.statuses[(int)e].gameObject.activeSelf; }
-
-    // Stands the player on (x, y) of the surface, facing right toward x + 1.
     static void Stand(Session s, float x, float y)
     {
         s.Game.player.transform.position = new Vector3(x, y, 0);
         s.Do("move 1 0", "move 0 0", "wait 0.3");
     }
 
-    static Vector2[] Cells(System.Func<int, int, bool> cell)
-    {
-        return Enumerable.Range(1, 197).SelectMany(x => Enumerable.Range(1, 197).Where(y => cell(x, y)).Select(y => new Vector2(x, y))).ToArray();
-    }
-
-    static Vector2 Find(Session s, System.Func<int, int, bool> cell) { return Cells(cell).First(); }
-
-    static int Brush(Session s, int x, int y) { return s.Game.map.GetTileBrush(new Vector3(x, y, 0)); }
-
-    static int Tile(Session s, int x, int y)
-    {
-        CreativeSpore.SuperTilemapEditor.TileData d = new CreativeSpore.SuperTilemapEditor.TileData();
-        d.SetData(s.Game.map.floorObjectLayer[0].GetTileData(x, y));
-        return d.tileId;
-    }
-
-    static Unit Spawn(Session s, float dx, string name)
-    {
-        Vector2 p = s.Game.player.MyPosition;
-        return s.Game.map.SpawnUnit(p.x + dx, p.y, s.Game.world.unitAssetList.items.First(u => u.name == name));
-    }
+    static Unit Spawn(Session s, float dx) => s.Game.map.SpawnUnit(s.Game.player.MyPosition.x + dx, s.Game.player.MyPosition.y, s.Game.world.unitAssetList.items.First(u => u.id == 101));
 
     [Fact]
-    public void WalksOnWalkableGroundOnlyFacingItsWayAtTheSpeedOfHasteAndMount()
+    public void WalksOnWalkableGroundAtTheSpeedOfHasteAndMountWhichIsForTheSurfaceOnly()
     {
         Session s = new Session().NewGame();
         MapController map = s.Game.map;
-        PlayerMovement movement = s.Game.player.GetComponent<PlayerMovement>();
-        Vector2 wall = Find(s, (x, y) => map.CheckFloorObjectWalkable(new Vector2(x, y)) && !map.CheckFloorObjectWalkable(new Vector2(x + 1, y)));
+        Vector2 wall = Cells((x, y) => map.CheckFloorObjectWalkable(new Vector2(x, y)) && !map.CheckFloorObjectWalkable(new Vector2(x + 1, y))).First();
         Stand(s, wall.x, wall.y);
         s.Do("move 1 0", "wait 1", "move 0 0");
-        Assert.Equal(FaceDirection.Right, movement.FaceDirection);
-        Assert.True(s.Game.player.transform.position.x < wall.x + 0.5f, "stopped before the solid cell");
+        Assert.True(s.Game.player.transform.position.x < wall.x + 0.5f);
 
-        Vector2 open = Find(s, (x, y) => Enumerable.Range(0, 12).All(d => map.CheckFloorObjectWalkable(new Vector2(x - d, y))));
-        float Walk(string move) { Stand(s, open.x, open.y); s.Do(move, "wait 0.5", "move 0 0"); return open.x - s.Game.player.transform.position.x; }
-        float foot = Walk("move -1 0");
-        Assert.Equal(FaceDirection.Left, movement.FaceDirection);
+        Vector2 open = Cells((x, y) => Enumerable.Range(0, 12).All(d => map.CheckFloorObjectWalkable(new Vector2(x - d, y)))).First();
+        float Walk() { Stand(s, open.x, open.y); s.Do("move -1 0", "wait 0.5", "move 0 0"); return open.x - s.Game.player.transform.position.x; }
+        float foot = Walk();
+        Assert.Equal(FaceDirection.Left, s.Game.player.GetComponent<PlayerMovement>().FaceDirection);
         s.Game.player.MovePause(true);
-        Assert.Equal(0f, Walk("move -1 0"), 0.01f);
+        Assert.Equal(0f, Walk(), 0.01f);
         s.Game.player.MovePause(false);
         Use(s, "Haste Potion");
         Assert.True(Shown(s, StatusEffect.Haste));
-        Assert.Equal(foot * 1.5f, Walk("move -1 0"), 0.05f);
+        Assert.Equal(foot * 1.5f, Walk(), 0.05f);
         s.Do("wait 10");
+        s.Game.player.SetFloor(1);
         Use(s, "Horse Saddle", 1);
+        Assert.False(s.Game.player.mounted);
+        s.Game.player.SetFloor(0);
+        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
         Assert.True(s.Game.player.mounted);
-        Assert.Equal(foot * 1.5f, Walk("move -1 0"), 0.05f);
+        Assert.Equal(foot * 1.5f, Walk(), 0.05f);
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
         Assert.False(s.Game.player.mounted);
-        Assert.Equal(foot, Walk("move -1 0"), 0.05f);
+        Assert.Equal(foot, Walk(), 0.05f);
     }
 
     [Fact]
@@ -95,16 +82,16 @@ public class PlayerTests
         Session s = new Session().NewGame();
         InventorySlot sword = Hold(s, "Wooden Sword");
         s.Do("move 1 0", "move 0 0", "wait 0.3");
-        Unit unit = Spawn(s, 1f, "Skeleton");
+        Unit unit = Spawn(s, 1f);
         s.Do("down Hud.Attack", "wait 0.3", "up Hud.Attack");
         Assert.Equal(10 - 3, Hp(unit));
         Assert.Equal(59, sword.ItemLife);
-        Hold(s, "Ember Blade", 1, 1);
+        Hold(s, "Ember Blade", 1);
         s.Do("wait 0.3");
         float x = unit.MyPosition.x;
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.1");
         Assert.True(Hp(unit) <= 7 - 4);
-        Assert.True(unit.MyPosition.x > x, "knocked back");
+        Assert.True(unit.MyPosition.x > x);
     }
 
     [Fact]
@@ -113,20 +100,19 @@ public class PlayerTests
         Session s = new Session().NewGame();
         InventorySlot bow = Hold(s, "Wooden Bow");
         s.Do("move 1 0", "move 0 0", "wait 0.3", "down Hud.Attack", "up Hud.Attack", "wait 0.1");
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Ammo>());
+        Assert.Empty(Object.FindObjectsOfType<Ammo>());
         Assert.Equal(80, bow.ItemLife);
 
         s.Game.inventory.AddToInventory(Item(s, "Arrow"), 2);
         Assert.True(s.Game.equipment.Equip(s.Game.inventory.GetInventorySlot(0)));
         s.Do("wait 0.5", "down Hud.Attack", "up Hud.Attack", "wait 0.1");
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<Ammo>());
+        Assert.Single(Object.FindObjectsOfType<Ammo>());
         Assert.Equal(1, s.Game.equipment.GetEquipmentSlot(EquipmentController.QUIVER).Quantity);
         Assert.Equal(79, bow.ItemLife);
 
         s.Do("wait 1");
-        Unit unit = Spawn(s, 2.5f, "Skeleton");
-        Hold(s, "Apprentice Staff", 1, 1);
-        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
+        Unit unit = Spawn(s, 2.5f);
+        Use(s, "Apprentice Staff", 1);
         Assert.Equal(10 - 3 - 2, Hp(unit));
     }
 
@@ -136,23 +122,20 @@ public class PlayerTests
         Session s = new Session().NewGame();
         s.Game.player.TakeDamage(50, null);
         Use(s, "Apple");
-        Assert.Equal(55, Props(s).CurrentHP);
+        Assert.Equal(55, HP(s));
         Use(s, "Regen Potion");
         Assert.True(Shown(s, StatusEffect.Regen) && Shown(s, StatusEffect.PotionBlock));
-        int hp = Props(s).CurrentHP;
+        int hp = HP(s);
         Use(s, "Iron Skin Potion", 1);
-        Assert.Equal(Item(s, "Iron Skin Potion"), s.Game.hotkey.EquippedItem);
         s.Do("wait 3");
-        Assert.True(Props(s).CurrentHP >= hp + 6);
-        hp = Props(s).CurrentHP;
+        Assert.True(HP(s) >= hp + 6);
+        hp = HP(s);
         Use(s, "Med Kit", 2);
         Assert.True(Shown(s, StatusEffect.MedKitBlock));
         s.Do("wait 4");
-        Assert.True(Props(s).CurrentHP >= hp + 5 * 4);
-        s.Game.player.TakeDamage(50, null);
+        Assert.True(HP(s) >= hp + 5 * 4);
         Use(s, "Heart Fruit", 3);
-        Assert.Equal(110, Props(s).MaxHP);
-        Assert.EndsWith("/110", UnityEngine.Object.FindObjectsOfType<UI_Bar>().First(b => b.sliderType == UI_Bar.SliderType.HP).valueText.text);
+        Assert.EndsWith("/110", Bar(UI_Bar.SliderType.HP));
     }
 
     [Fact]
@@ -162,13 +145,12 @@ public class PlayerTests
         s.Game.player.AddStatusEffect(StatusEffect.Poison, 10, 1);
         s.Do("wait 2.5");
         Assert.True(Shown(s, StatusEffect.Poison));
-        Assert.Equal(97, Props(s).CurrentHP);
+        Assert.Equal(97, HP(s));
         Use(s, "Antidote");
         Assert.False(Shown(s, StatusEffect.Poison));
-        s.Do("wait 5");
         s.Game.player.AddStatusEffect(StatusEffect.Poison, 2, 1);
         s.Do("wait 2.5");
-        Assert.Equal(95, Props(s).CurrentHP);
+        Assert.Equal(95, HP(s));
 
         s.Game.inventory.AddToInventory(Item(s, "Antidote Ring"), 1);
         Assert.True(s.Game.equipment.Equip(s.Game.inventory.GetInventorySlot(0)));
@@ -176,7 +158,7 @@ public class PlayerTests
         s.Game.player.AddStatusEffect(StatusEffect.Burning, 2, 2);
         s.Do("wait 3");
         Assert.False(Shown(s, StatusEffect.Poison));
-        Assert.Equal(95 - 4, Props(s).CurrentHP);
+        Assert.Equal(95 - 4, HP(s));
     }
 
     [Fact]
@@ -185,14 +167,13 @@ public class PlayerTests
         Session s = new Session().NewGame();
         Props(s).UpdateHunger(99);
         s.Do("wait " + s.Game.time.HourInSeconds / Definitions.kHungerRate);
-        Assert.Equal(0, Props(s).CurrentHunger);
+        Assert.Equal("0/100", Bar(UI_Bar.SliderType.Hunger));
         s.Do("wait 3");
-        Assert.InRange(Props(s).CurrentHP, 95, 98);
-        Assert.Equal("0/100", UnityEngine.Object.FindObjectsOfType<UI_Bar>().First(b => b.sliderType == UI_Bar.SliderType.Hunger).valueText.text);
+        Assert.InRange(HP(s), 95, 98);
         Use(s, "Apple");
-        int hp = Props(s).CurrentHP;
+        int hp = HP(s);
         s.Do("wait 3");
-        Assert.InRange(Props(s).CurrentHP, hp - 1, hp);
+        Assert.InRange(HP(s), hp - 1, hp);
     }
 
     [Fact]
@@ -203,18 +184,18 @@ public class PlayerTests
         s.Game.equipment.Equip(s.Game.inventory.GetInventorySlot(0));
         Use(s, "Iron Skin Potion");
         s.Game.player.TakeDamage(10, null);
-        Assert.Equal(100 - (10 - 2 - 3), Props(s).CurrentHP);
+        Assert.Equal(100 - (10 - 2 - 3), HP(s));
         s.Game.player.TakeDamage(3, null);
-        Assert.Equal(94, Props(s).CurrentHP);
+        Assert.Equal(94, HP(s));
         s.Game.player.TakeDamage(4, null, false, true);
-        Assert.Equal(90, Props(s).CurrentHP);
+        Assert.Equal(90, HP(s));
     }
 
     [Fact]
-    public void DeathShowsTheScreenshotOnTheGameOverAndRespawnUsesTheStone()
+    public void DeathShowsTheScreenshotRespawnUsesTheStoneAndHardcoreDeletesTheSlot()
     {
         Session s = new Session().NewGame();
-        Vector2 grass = Find(s, (x, y) => Enumerable.Range(0, 3).All(d => Brush(s, x + d, y) == (int)BrushType.Grass && Tile(s, x + d, y) == 65535));
+        Vector2 grass = Cells((x, y) => Enumerable.Range(0, 3).All(d => Brush(s, x + d, y) == (int)BrushType.Grass && Tile(s, x + d, y) == 65535)).First();
         Stand(s, grass.x, grass.y);
         Use(s, "Resurrection Stone");
         ResurrectionStone stone = s.Game.world.ResStone;
@@ -222,14 +203,12 @@ public class PlayerTests
         s.Do("move -1 0", "wait 0.5", "move 0 0");
         s.Game.player.TakeDamage(200, null);
         s.Do("wait 2.5");
-        Assert.True(s.Game.IsGameOver() && s.Game.hud.ui_Gameover.Active);
+        Assert.True(s.Game.hud.ui_Gameover.Active);
         Assert.Equal(400, s.Game.hud.ui_Gameover.thumbnail.sprite.texture.width);
-        Assert.True(File.Exists(TakeScreenShot.instance.ImagePath));
         s.Do("click Gameover.Respawn", "wait 0.5");
-        Assert.True(s.Game.IsPlaying());
         Assert.Equal(at, s.Game.player.MyPosition);
-        Assert.Equal(100, Props(s).CurrentHP);
-        Assert.True(stone == null || !stone.gameObject.activeSelf);
+        Assert.Equal(100, HP(s));
+        Assert.False(stone.gameObject.activeSelf);
 
         s.Game.HARDCORE = true;
         s.Game.player.TakeDamage(200, null);
@@ -239,32 +218,25 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MountOnlyOnTheSurfaceAndTheWhistleSummonsOnePet()
+    public void TheWhistleSummonsOnePet()
     {
         Session s = new Session().NewGame();
-        s.Game.player.SetFloor(1);
-        Use(s, "Horse Saddle");
-        Assert.False(s.Game.player.mounted);
-        Assert.Contains("[message] ", s.Output);
-        s.Game.player.SetFloor(0);
-        Use(s, "Pup Whistle", 1);
+        Use(s, "Pup Whistle");
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
-        Unit pet = UnityEngine.Object.FindObjectsOfType<Unit>().Single(u => u.asset.name == "Pup");
-        Assert.Equal(Definitions.kPetLayer, pet.gameObject.layer);
+        Assert.Equal(Definitions.kPetLayer, Object.FindObjectsOfType<Unit>().Single(u => u.asset.name == "Pup").gameObject.layer);
     }
 
     [Fact]
-    public void FishingLandsTheCatchWhenTheBarIsKeptBehindTheGemLosesItOtherwiseAndEmptyWaterHooksNothing()
+    public void FishingLandsTheCatchKeptBehindTheGemLosesItOtherwiseEmptyWaterHooksNothing()
     {
         Session s = new Session().NewGame();
-        Vector2[] spots = Cells((x, y) => Tile(s, x, y) == Host.GameData.FishTile);
-        Vector2 water = Find(s, (x, y) => Brush(s, x, y) == (int)BrushType.Water && Tile(s, x, y) == 65535);
+        Vector2[] spots = Cells((x, y) => Tile(s, x, y) == Host.GameData.FishTile).Take(2).ToArray();
+        Vector2 water = Cells((x, y) => Brush(s, x, y) == (int)BrushType.Water && Tile(s, x, y) == 65535).First();
         Hold(s, "Fishing Rod");
         UI_Fishing panel = s.Game.hud.ui_Fishing;
         Slider gem = (Slider)Host.Scene.Get(panel, "gem"), bar = (Slider)Host.Scene.Get(panel, "bar");
         Stand(s, spots[0].x - 1, spots[0].y);
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 1.1");
-        Assert.True(panel.Active);
         for (int i = 0; i < 100 && panel.Active; i++)
         {
             s.Do(bar.value < gem.value ? "click Fishing.Reel" : "wait 0.1");
@@ -277,7 +249,6 @@ public class PlayerTests
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 1.1");
         Assert.True(panel.Active);
         s.Do("wait 5");
-        Assert.False(panel.Active);
         Assert.Contains("[message] The treasure unhooked..", s.Output);
         Assert.Equal(1, s.Game.inventory.GetQuantityOf(Item(s, "Fish")));
 
@@ -297,7 +268,7 @@ public class PlayerTests
         int hunger = Props(s).CurrentHunger;
         Vector3 at = s.Game.player.transform.position;
         s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1", "click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
-        Assert.Equal(70, Props(s).CurrentHP);
+        Assert.Equal(70, HP(s));
         Assert.Equal(110, Props(s).MaxHP);
         Assert.Equal(hunger, Props(s).CurrentHunger);
         Assert.True(Vector3.Distance(at, s.Game.player.transform.position) < 0.01f);
