@@ -13,6 +13,18 @@ public class HoleDown : Objects
         }
     }
 
+    protected override void Setup()
+    {
+        base.Setup();
+        InitSaveData();
+    }
+
+    public override WorldObjectSaveData Save()
+    {
+        UpdateBasicSaveData();
+        return saveData;
+    }
+
     public override bool UseStairs()
     {
         EnterStairs();

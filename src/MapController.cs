@@ -315,8 +315,8 @@ public class MapController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removes the base-tile, old object, seed and current-floor keys for a slot path. The new
-	/// object dictionaries and the cleared-cell lists use other tags and are not touched here.
+	/// Removes the base-tile, object (old and new format), cleared-cell, seed and current-floor
+	/// keys for a slot path.
 	/// </summary>
 	public void ResetMapContent(string path)
 	{
@@ -324,6 +324,8 @@ public class MapController : MonoBehaviour
 		{
 			ES2.Delete(path + "&tag=mapData" + i);
 			ES2.Delete(path + "&tag=mapFloorData" + i);
+			ES2.Delete(path + "&tag=nmapFloorData" + i);
+			ES2.Delete(path + "&tag=mapCData" + i);
 		}
 
 		ES2.Delete(path + "&tag=mapSd");
@@ -1696,6 +1698,11 @@ public class MapController : MonoBehaviour
             this.onObjectPlaced.Invoke(pos, item, false);
         }
 
+        if(itemAsset.id == 309)
+        {
+            this.PlaceStairs(pos, floor);
+        }
+
         // A mapObjectTileId of 0 or less adds no tile here, while LoadObject below uses > -1, so
         // id 0 is written on load but not on placement.
         if(itemAsset.mapObjectTileId > 0)
@@ -1860,7 +1867,7 @@ public class MapController : MonoBehaviour
 		}
 		else
 		{
-			GameController.instance.hud.ui_Message.Show(LanguageController.instance.Translate(Translations.kQuestNeedsCompleted) + GameController.instance.quest.FloorQuestName(this.currentFloor), false);
+			GameController.instance.hud.ui_Message.Show(string.Format(LanguageController.instance.Translate(Translations.kQuestNeedsCompleted), GameController.instance.quest.FloorQuestName(this.currentFloor)), false);
 		}
 	}
 
@@ -2538,11 +2545,13 @@ public class MapController : MonoBehaviour
 		}
 
 		int id = this.tileData.brushId;
-		this.ChangeTileTo(x, z, this.CurrentFloor, asset.DigTo(hoe));
+		// A dig roll with no result (-1) leaves the tile as it is.
+		int digTo = asset.DigTo(hoe);
+		if(digTo != -1) this.ChangeTileTo(x, z, this.CurrentFloor, digTo);
 		
 		// Cleared cave cells are recorded only by the host in its own world, since only that world
 		// saves them.
-		if(PhotonNetwork.isMasterClient && GameController.instance.multiplayer.MyWorld && this.CurrentFloor > 0)
+		if(digTo != -1 && PhotonNetwork.isMasterClient && GameController.instance.multiplayer.MyWorld && this.CurrentFloor > 0)
 		{
 			this.caveCleared[this.CurrentFloor - 1].Add(pos);
 		}
