@@ -168,23 +168,23 @@ namespace Host
                 Ground(BrushType.Meadow, TypeTile.Meadow, 2, 0, toHole, "shovelable", "hoeable"),
                 Ground(BrushType.Sand, TypeTile.Sand, 2, 0, toHole, "shovelable", "hoeable"),
                 Ground(BrushType.Blank, TypeTile.CaveFloor, 2, 0, toHole, "shovelable", "hoeable"),
-                Ground(BrushType.Rubble, TypeTile.Rubble, 2, 0, toHole, "shovelable"),
-                Ground(BrushType.Gravel, TypeTile.Gravel, 2, 0, toHole, "shovelable"),
-                Ground(BrushType.Shoveled, TypeTile.Dirt, 1, 0, To(BrushType.Tilled), "hoeable"),
+                Ground(BrushType.Rubble, TypeTile.Rubble, 2, 0, To(BrushType.Shoveled, 0.5f), "shovelable"),
+                Ground(BrushType.Gravel, TypeTile.Gravel, 2, 0, To(BrushType.Shoveled, 0.5f), "shovelable"),
+                Ground(BrushType.Shoveled, TypeTile.Hole, 1, 0, To(BrushType.Tilled), "hoeable"),
                 Ground(BrushType.Tilled, TypeTile.Tilled, 1, 0, To(BrushType.Dirt), "shovelable"),
-                Ground(BrushType.TilledWatered, TypeTile.Tilled, 1, 0, To(BrushType.Dirt), "shovelable"),
+                Ground(BrushType.TilledWatered, TypeTile.Watered, 1, 0, To(BrushType.Dirt), "shovelable"),
                 Ground(BrushType.WoodFloor, TypeTile.Floor, 2, 0, toHole, "shovelable", "axeable"),
                 Ground(BrushType.Water, TypeTile.Water, 5, 0, null),
                 Ground(BrushType.Swamp, TypeTile.Swamp, 3, 0, null),
                 Ground(BrushType.Cliff, TypeTile.Cliff, 1, 0, null),
                 Ground(BrushType.Bedrock, TypeTile.Bedrock, 1, 0, null),
                 Ground(BrushType.Rock, TypeTile.Rock, 3, 1, To(BrushType.Rubble), "pickable"),
-                Ground(BrushType.Stone, TypeTile.Rock, 4, 1, To(BrushType.Gravel), "pickable"),
+                Ground(BrushType.Stone, TypeTile.Stone, 4, 1, To(BrushType.Gravel), "pickable"),
                 Ground(BrushType.CaveRock, TypeTile.CaveRock, 3, 1, To(BrushType.Blank), "pickable"),
-                Ground(BrushType.CaveStone, TypeTile.CaveRock, 4, 1, To(BrushType.Blank), "pickable"),
-                Ground(BrushType.DeepRock, TypeTile.CaveRock, 5, 2, To(BrushType.Blank), "pickable"),
-                Ground(BrushType.Magma, TypeTile.CaveRock, 6, 3, To(BrushType.Blank), "pickable"),
-                Ground(BrushType.CrystalRock, TypeTile.CaveRock, 6, 3, To(BrushType.Blank), "pickable"),
+                Ground(BrushType.CaveStone, TypeTile.CaveStone, 4, 1, To(BrushType.Blank), "pickable"),
+                Ground(BrushType.DeepRock, TypeTile.DeepRock, 5, 2, To(BrushType.Blank), "pickable"),
+                Ground(BrushType.Magma, TypeTile.Magma, 6, 3, To(BrushType.Blank), "pickable"),
+                Ground(BrushType.CrystalRock, TypeTile.Crystal, 6, 3, To(BrushType.Blank), "pickable"),
             };
             Loot(ground.First(g => g.myBrush == BrushType.WoodFloor), 1, 1, Drop(floor, 1f));
             foreach (TileMapTileAsset g in ground.Where(g => g.Pickable))
@@ -245,21 +245,22 @@ namespace Host
             AmmoAssetList ammo = New<AmmoAssetList>("AmmoAssetList");
             ammo.items = new[] { arrowShot };
 
-            // ---- spawn tables, one per floor: resources by brush (with a "nothing" weight), a day and a night monster ----
+            // ---- spawn tables, one per floor: resources by brush (with a "nothing" weight, so that a floor holds fewer than the
+            // 700 objects up to which RegenResources regrows it), a day and a night monster ----
             WorldSpawnAsset world = New<WorldSpawnAsset>("WorldSpawnAsset");
             world.spawns = new FloorSpawnAsset[Floors];
             world.spawns[0] = Floor("Floor0", 6, slime, skeleton,
-                Res(BrushType.Grass, 0.87f, (tree, 0.1f), (rock, 0.02f), (holeDown, 0.002f)),
-                Res(BrushType.Dirt, 0.93f, (tree, 0.04f), (rock, 0.03f)),
-                Res(BrushType.Meadow, 0.8f, (tree, 0.2f)),
-                Res(BrushType.Sand, 0.98f, (rock, 0.02f)),
-                Res(BrushType.Rubble, 0.75f, (rock, 0.25f)),
-                Res(BrushType.Gravel, 0.8f, (rock, 0.15f), (oreRock, 0.05f)));
+                Res(BrushType.Grass, 0.986f, (tree, 0.01f), (rock, 0.002f), (holeDown, 0.002f)),
+                Res(BrushType.Dirt, 0.97f, (tree, 0.02f), (rock, 0.01f)),
+                Res(BrushType.Meadow, 0.97f, (tree, 0.03f)),
+                Res(BrushType.Sand, 0.995f, (rock, 0.005f)),
+                Res(BrushType.Rubble, 0.9f, (rock, 0.1f)),
+                Res(BrushType.Gravel, 0.9f, (rock, 0.05f), (oreRock, 0.05f)));
             for (int f = 1; f < Floors; f++)
             {
                 world.spawns[f] = Floor("Floor" + f, 8, f < 3 ? slime : skeleton, skeleton,
-                    Res(BrushType.Blank, 0.95f, (rock, 0.03f), (oreRock, 0.01f + 0.01f * f)),
-                    Res(BrushType.Gravel, 0.75f, (rock, 0.1f), (oreRock, 0.15f)));
+                    Res(BrushType.Blank, 0.975f, (rock, 0.012f), (oreRock, 0.008f + 0.004f * f)),
+                    Res(BrushType.Gravel, 0.87f, (rock, 0.05f), (oreRock, 0.08f)));
             }
 
             // ---- the map: tilesets, per-floor tilemaps, waiting areas ----
@@ -452,9 +453,9 @@ namespace Host
             return g;
         }
 
-        static BrushChance[] To(BrushType brush)
+        static BrushChance[] To(BrushType brush, float chance = 1f)
         {
-            return new[] { new BrushChance { type = brush, chance = 1f } };
+            return new[] { new BrushChance { type = brush, chance = chance } };
         }
 
         static void Loot(ObjectAsset a, int min, int max, params ItemDrop[] drops)
@@ -717,16 +718,15 @@ namespace Host
             return t;
         }
 
-        // The ground tileset: for every brush the generator and the game's code paint, a brush whose tile (same id) points
-        // at the brush's TileMapTileAsset.
+        // The ground tileset: for every brush the generator and the game's code paint, a brush that paints its
+        // TileMapTileAsset's own tile (myTile, e.g. water 4 and swamp 5 as TilesetHelpers reads them), which points at it.
         static Tileset GroundTileset(List<TileMapTileAsset> ground)
         {
             Tileset set = New<Tileset>("GroundTileset");
             foreach (TileMapTileAsset g in ground)
             {
-                int id = (int)g.myBrush;
-                set.AddTile(id, TileFor(g));
-                set.AddBrush(id, id, g.myBrush.ToString());
+                set.AddTile(g.MyTileId, TileFor(g));
+                set.AddBrush(g.MyBrushId, g.MyTileId, g.myBrush.ToString());
             }
             return set;
         }
