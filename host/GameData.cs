@@ -340,6 +340,9 @@ namespace Host
             if (player != null && player.asset == null) player.asset = playerAsset;
 
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
+            FillQuests(scene);
+            FillShop(scene);
+            FillPlaceables(scene);
 
             itemList.items = items.ToArray();
             Pools();
