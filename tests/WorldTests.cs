@@ -42,10 +42,10 @@ public class WorldTests
     static Session Menu(Session s) { return s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1"); }
 
     // An item put in hotbar slot `slot`, which is tapped to hold it (an empty slot holds nothing).
-    static void Hold(Session s, int slot, int id = 0, int qty = 1)
+    static void Hold(Session s, int slot, string name = null, int qty = 1)
     {
-        if (id > 0) s.Game.hotkey.GetInventorySlot(slot).UpdateItem(s.Game.map.items.Item(id), qty, new ItemProperties());
-        s.Do("click HotKey_" + slot);
+        if (name != null) s.Game.hotkey.GetInventorySlot(slot).UpdateItem(s.Game.map.items.items.First(i => i.name == name), qty, new ItemProperties());
+        s.Do("click " + Object.FindObjectsOfType<UI_HotKeySlot>().First(h => h.Index == slot).name);
     }
 
     static void Swing(Session s, int times = 1)
@@ -59,7 +59,7 @@ public class WorldTests
         Session s = Start();
         MapController m = s.Game.map;
         var c = Ground(s, BrushType.Sand);
-        Hold(s, 0, 309);
+        Hold(s, 0, "Stairs Down");
         Swing(s);
         Assert.Equal(GD.StairsDownTile, Cell(s, c, true).tileId);
         Assert.Equal(GD.StairsUpTile, Cell(s, c, true, 1).tileId);
@@ -82,43 +82,43 @@ public class WorldTests
     {
         Session s = Start();
         var c = Ground(s, BrushType.Grass);
-        Hold(s, 0, 13);  // hoe: grass takes two hits, then tilled soil
+        Hold(s, 0, "Wooden Hoe");  // grass takes two hits, then it is tilled soil
         Swing(s, 2);
         Assert.Equal((int)BrushType.TilledWet, Cell(s, c).brushId);
-        Hold(s, 1, 15);  // water bucket
+        Hold(s, 1, "Water Bucket");
         Swing(s);
         Assert.Equal((int)BrushType.TilledWatered, Cell(s, c).brushId);
 
         Ground(s, BrushType.Grass);
-        Hold(s, 2, 12);  // shovel: a hole, which a floor tile fills
+        Hold(s, 2, "Wooden Shovel");  // a hole, which a floor tile fills
         Swing(s, 2);
         Assert.Equal((int)BrushType.Shoveled, Cell(s, c).brushId);
-        Hold(s, 3, 64, 2);
+        Hold(s, 3, "Wood Floor", 2);
         Swing(s);
         Assert.Equal((int)BrushType.WoodFloor, Cell(s, c).brushId);
-        Hold(s, 4, 63);  // a wall on the object layer blocks the way
+        Hold(s, 4, "Wood Wall");  // a wall on the object layer blocks the way
         Swing(s);
         Assert.Equal((int)WallBrushType.WoodWall, Cell(s, c, true).brushId);
         Assert.False(s.Game.map.CheckFloorObjectWalkable(new Vector2(c.x + 0.5f, c.y + 0.5f)));
 
         Ground(s, BrushType.Water);
-        Hold(s, 5, 14);  // an empty bucket at water becomes a water bucket
+        Hold(s, 5, "Bucket");  // filled at water
         Swing(s);
         Assert.Equal("Water Bucket", s.Game.hotkey.EquippedItem.name);
 
         Ground(s, BrushType.Grass, GD.TreeTile);
-        Hold(s, 6, 10);  // axe (power 2) on a tree of three hits
+        Hold(s, 6, "Wooden Axe");  // power 2 on a tree of three hits
         Swing(s, 2);
         Assert.Equal(65535, Cell(s, c, true).tileId);
         s.Do("wait 0.5", "move 1 0", "wait 0.4", "move 0 0", "wait 0.1");  // walking over the loot picks it up
-        Assert.True(s.Game.inventory.GetQuantityOf(s.Game.map.items.Item(1)) > 0);
+        Assert.True(s.Game.inventory.GetQuantityOf(s.Game.map.items.items.First(i => i.name == "Wood")) > 0);
 
         c = Ground(s, BrushType.DeepRock);
-        Hold(s, 7, 11);  // a wooden pickaxe is too weak for deep rock, an iron one is not
+        Hold(s, 7, "Wooden Pickaxe");  // too weak for deep rock, an iron one is not
         Swing(s);
         Assert.Contains("[message] You need a better tool", s.Output);
         Assert.Equal((int)BrushType.DeepRock, Cell(s, c).brushId);
-        Hold(s, 8, 17);
+        Hold(s, 8, "Iron Pickaxe");
         Swing(s, 3);
         Assert.Equal((int)BrushType.Blank, Cell(s, c).brushId);
     }
@@ -148,7 +148,7 @@ public class WorldTests
         string folder = Folder();
         Session s = Start(folder);
         var c = Ground(s, BrushType.Sand);
-        Hold(s, 0, 309);
+        Hold(s, 0, "Stairs Down");
         Swing(s);
         int seed = (int)Host.Scene.Get(s.Game.map, "seed"), units = Object.FindObjectsOfType<Unit>().Length;
         Menu(s);
@@ -191,7 +191,7 @@ public class WorldTests
         MapController m = s.Game.map;
         var c = Ground(s, BrushType.Rock);
         Vector2 at = new Vector2(c.x + 0.5f, c.y + 0.5f);
-        ObjectAsset table = m.items.Item(60);
+        ObjectAsset table = m.items.items.First(i => i.name == "Crafting Table");
         Assert.False(m.CheckFloorObjectWalkable(at) || m.WalkableTile(at));
         Ground(s, BrushType.Water);  // water: walked on, not built on, not filled
         Assert.True(m.CheckFloorObjectWalkable(at));
