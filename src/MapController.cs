@@ -1185,14 +1185,14 @@ public class MapController : MonoBehaviour
 						this.idValidationCheck.Add(data[i].instanceId);
 					}
 
-					localTileData.SetData(this.map[(int)this.currentFloor].GetTileData(data[i].position));
+					localTileData.SetData(this.map[data[i].floor].GetTileData(data[i].position));
 					// An object saved on a non-walkable brush gets its cell turned into the blank
 					// brush, so the object stays reachable.
 					if(!TilesetHelpers.WalkableBrush(localTileData.brushId))
 					{
 						hasWalls = true;
 
-						this.map[this.CurrentFloor].SetTileData(data[i].position, chunkData);
+						this.map[data[i].floor].SetTileData(data[i].position, chunkData);
 					}
 
 					Objects item = this.LoadObject((int)data[i].position.x, (int)data[i].position.y, asset, false, data[i].floor, true);

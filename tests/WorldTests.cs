@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using GD = Host.GameData;
 
-// The world: floors, tiles, resources and their saving. A new game in a fixed world, the player facing right.
+// The world: floors, tiles, resources and their saving; a new game in a fixed world, the player facing right.
 public class WorldTests
 {
     static Session Start(string folder = null)
@@ -21,7 +21,7 @@ public class WorldTests
         return (Mathf.FloorToInt(p.x + 0.5f), Mathf.FloorToInt(p.y + 0.5f));
     }
 
-    // The cell in front: its object erased, the ground brush set; or an object tile put on it.
+    // The cell in front: object erased, ground brush set, maybe an object tile put on it.
     static (int x, int y) Ground(Session s, BrushType brush, int objectTile = 0)
     {
         var c = Front(s);
@@ -41,7 +41,7 @@ public class WorldTests
 
     static Session Menu(Session s) { return s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1"); }
 
-    // An item put in hotbar slot `slot`, which is tapped to hold it (an empty slot holds nothing).
+    // An item put in hotbar slot `slot`, which is then tapped.
     static void Hold(Session s, int slot, string name = null, int qty = 1)
     {
         if (name != null) s.Game.hotkey.GetInventorySlot(slot).UpdateItem(s.Game.map.items.items.First(i => i.name == name), qty, new ItemProperties());
@@ -82,7 +82,7 @@ public class WorldTests
     {
         Session s = Start();
         var c = Ground(s, BrushType.Grass);
-        Hold(s, 0, "Wooden Hoe");  // grass takes two hits, then it is tilled soil
+        Hold(s, 0, "Wooden Hoe");  // two hits till grass
         Swing(s, 2);
         Assert.Equal((int)BrushType.TilledWet, Cell(s, c).brushId);
         Hold(s, 1, "Water Bucket");
@@ -102,7 +102,7 @@ public class WorldTests
         Assert.False(s.Game.map.CheckFloorObjectWalkable(new Vector2(c.x + 0.5f, c.y + 0.5f)));
 
         Ground(s, BrushType.Water);
-        Hold(s, 5, "Bucket");  // filled at water
+        Hold(s, 5, "Bucket");
         Swing(s);
         Assert.Equal("Water Bucket", s.Game.hotkey.EquippedItem.name);
 
@@ -110,11 +110,11 @@ public class WorldTests
         Hold(s, 6, "Wooden Axe");  // power 2 on a tree of three hits
         Swing(s, 2);
         Assert.Equal(65535, Cell(s, c, true).tileId);
-        s.Do("wait 0.5", "move 1 0", "wait 0.4", "move 0 0", "wait 0.1");  // walking over the loot picks it up
-        Assert.True(s.Game.inventory.GetQuantityOf(s.Game.map.items.items.First(i => i.name == "Wood")) > 0);
+        s.Do("wait 0.5", "move 1 0", "wait 0.4", "move 0 0", "wait 0.1");  // walking over the loot
+        Assert.True(s.Game.inventory.GetQuantityOf(s.Game.map.items.Item(1)) > 0);
 
         c = Ground(s, BrushType.DeepRock);
-        Hold(s, 7, "Wooden Pickaxe");  // too weak for deep rock, an iron one is not
+        Hold(s, 7, "Wooden Pickaxe");  // too weak for deep rock
         Swing(s);
         Assert.Contains("[message] You need a better tool", s.Output);
         Assert.Equal((int)BrushType.DeepRock, Cell(s, c).brushId);
@@ -150,7 +150,11 @@ public class WorldTests
         var c = Ground(s, BrushType.Sand);
         Hold(s, 0, "Stairs Down");
         Swing(s);
-        int seed = (int)Host.Scene.Get(s.Game.map, "seed"), units = Object.FindObjectsOfType<Unit>().Length;
+        MapController m = s.Game.map;  // stairs on floor 1 under a rock of the surface
+        m.ChangeTileTo(c.x, c.y + 2, 0, (int)BrushType.Rock);
+        m.ChangeTileTo(c.x, c.y + 2, 1, (int)BrushType.Blank);
+        Assert.True(m.PlaceObject(new Vector2(c.x, c.y + 2), m.items.Item(309), false, 1));
+        int seed = (int)Host.Scene.Get(m, "seed"), units = Object.FindObjectsOfType<Unit>().Length;
         Menu(s);
 
         s = new Session(folder).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
@@ -159,11 +163,12 @@ public class WorldTests
         Assert.Equal(GD.StairsUpTile, Cell(s, c, true, 1).tileId);
         Assert.Contains(Object.FindObjectsOfType<HoleDown>(), h => h.asset.id == 309);
         Assert.True(units > 0 && Object.FindObjectsOfType<Unit>().Length >= units);
+        Assert.Equal((int)BrushType.Rock, Cell(s, (c.x, c.y + 2), false, 0).brushId);
 
         Menu(s).Do("click MainMenu.Play", "click CharacterSelect.ResetWorld1", "screen");
         Assert.Contains("reset the world", s.Output);
         s.Do("click Confirm.Yes", "wait 1", "click CharacterSelect.Slot1", "wait 2");
-        Assert.Equal(0, Count(s.Game.map, 0, (g, o) => g.tileId == 65535));  // the new surface is drawn whole
+        Assert.Equal(0, Count(s.Game.map, 0, (g, o) => g.tileId == 65535));  // a whole new surface
         Assert.DoesNotContain(Object.FindObjectsOfType<HoleDown>(), h => h.asset.id == 309);
     }
 
@@ -191,12 +196,12 @@ public class WorldTests
         MapController m = s.Game.map;
         var c = Ground(s, BrushType.Rock);
         Vector2 at = new Vector2(c.x + 0.5f, c.y + 0.5f);
-        ObjectAsset table = m.items.items.First(i => i.name == "Crafting Table");
+        ObjectAsset table = m.items.Item(60);
         Assert.False(m.CheckFloorObjectWalkable(at) || m.WalkableTile(at));
         Ground(s, BrushType.Water);  // water: walked on, not built on, not filled
         Assert.True(m.CheckFloorObjectWalkable(at));
         Assert.False(m.PlaceObject(at, table) || m.FillTile(at, BrushType.WoodFloor) || m.PlaceWallTile(at, WallBrushType.WoodWall));
-        Ground(s, BrushType.Sand, (int)MapFloorObjectTile.HoleDown);  // a hole is walked on, a tree is not; neither is built on
+        Ground(s, BrushType.Sand, (int)MapFloorObjectTile.HoleDown);  // walked on, unlike a tree; not built on
         Assert.True(m.CheckFloorObjectWalkable(at));
         Assert.False(m.PlaceObject(at, table) || m.PlaceWallTile(at, WallBrushType.WoodWall));
         Ground(s, BrushType.Sand, GD.TreeTile);
@@ -213,7 +218,7 @@ public class WorldTests
         while (m.ToolTheTile(at, 2, false, false, true) == -2) { }
         Assert.Equal((int)BrushType.Blank, Cell(s, c).brushId);
 
-        var dug = new System.Collections.Generic.HashSet<int>();  // shovelled gravel becomes a hole half the time, else it stays
+        var dug = new System.Collections.Generic.HashSet<int>();  // gravel dug: a hole half the time, else it stays
         for (int i = 0; i < 10; i++)
         {
             Ground(s, BrushType.Gravel);
