@@ -27,15 +27,20 @@ public class PlaceablesTests
     ObjectAsset A(int id) { return g.world.itemAssetList.Item(id); }
     int Has(int id) { return g.inventory.GetQuantityOf(A(id)) + g.hotkey.GetQuantityOf(A(id)); }
 
+    // The names the slots have on screen: backpack, hotbar, chest.
+    string Bag(int i) { return g.hud.ui_Inventory.GetComponentsInChildren<UI_InventorySlot>(true).First(x => x.Index == i).name; }
+    string Key(int i) { return g.hud.ui_HotKeys.GetComponentsInChildren<UI_HotKeySlot>(true).First(x => x.Index == i).name; }
+    string Box(int i) { return g.hud.ui_Storage.GetComponentsInChildren<UI_StorageSlot>(true).First(x => x.Index == i).name; }
+
     void Give(int id, int qty, int hotkey = -1)
     {
         int slot = g.inventory.GetSameOrEmptySlot(A(id), qty);
         g.inventory.AddToInventory(A(id), qty);
-        if (hotkey >= 0) s.Do("click Hud.Inventory", "drag InventorySlot_" + slot + " HotKey_" + hotkey, "click Hud.Inventory");
+        if (hotkey >= 0) s.Do("click Hud.Inventory", "drag " + Bag(slot) + " " + Key(hotkey), "click Hud.Inventory");
     }
 
     void Face(int x, int y) { s.Do("move " + x + " " + y, "move 0 0", "wait 0.5"); }
-    void Hit(int hotkey, int times = 1) { for (int i = 0; i < times; i++) s.Do("click HotKey_" + hotkey, "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.4"); }
+    void Hit(int hotkey, int times = 1) { for (int i = 0; i < times; i++) s.Do("click " + Key(hotkey), "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.4"); }
     void Wait(int seconds) { Time.fixedStep = 0.25f; try { s.Do("wait " + seconds); } finally { Time.fixedStep = 1f / 30f; } }
     void Reload() { s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1", "click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2"); }
 
@@ -194,11 +199,11 @@ public class PlaceablesTests
         Hit(1);
         Face(1, 0);
         Hit(8);
-        s.Do("drag HotKey_2 StorageSlot_0", "drag InventorySlot_0 StorageSlot_1", "drag StorageSlot_1 HotKey_3", "click Hud.Inventory");
+        s.Do("drag " + Key(2) + " " + Box(0), "drag " + Bag(0) + " " + Box(1), "drag " + Box(1) + " " + Key(3), "click Hud.Inventory");
         Assert.Equal(2, g.hotkey.GetQuantityOf(A(5)));
         Face(0, 1);
         Hit(8);
-        s.Do("drag HotKey_3 StorageSlot_0", "click Hud.Inventory");
+        s.Do("drag " + Key(3) + " " + Box(0), "click Hud.Inventory");
         Assert.Equal("Gem", ((SpriteRenderer)F(At<Showcase>(), "showItem")).sprite.name);
         Reload();
         Assert.Equal("Gem", ((SpriteRenderer)F(Object.FindObjectsOfType<Showcase>().Single(b => b.Alive), "showItem")).sprite.name);
