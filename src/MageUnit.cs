@@ -29,7 +29,7 @@ public class MageUnit : RangedUnit {
         // again.
         DeadEffect();
         gameObject.SetActive(false);
-        MovementEffects.Timing.RunCoroutine(_Teleport().CancelWith(gameObject));
+        MovementEffects.Timing.RunCoroutine(_Teleport());
         
         if (GameController.instance.multiplayer.MasterRpc) {
             photonView.RPC("RpcTeleport", PhotonTargets.Others);

@@ -21,6 +21,8 @@ public class RangedUnit : Unit
         }
         if (!coolingDown && Alive && target != null)
         {
+            // stands where it is to shoot, rather than walking on into its target
+            myRigid.velocity = Vector2.zero;
             base.DoAttack();
             Vector2 start = SpritePosition;
             Vector2 dir = (target.SpritePosition - start).normalized;
