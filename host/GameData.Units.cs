@@ -63,6 +63,7 @@ namespace Host
             foreach (UnitAsset u in new[] { slime, skeleton, archer, mage })
             {
                 u.sightRange = 6f;
+                Set(u, "despawnTimer", 30f);
             }
 
             // ---- farm: egg, chick, feeder and incubator (the placed objects' ones when they exist), the hen it grows into ----
@@ -106,12 +107,12 @@ namespace Host
             Set(chick, "attackRange", 0.8f);
             Set(chick, "despawnTimer", 0f);
             Set(chick, "spawnSpace", 0);
-            Set(chick, "giveTimer", 30f);
+            Set(chick, "giveTimer", 15f);
             chick.collisionLayers = 1 << Definitions.kAttackableObjectLayer;
             chick.adultHood = hen;
             chick.hourToAdult = 6;
-            chick.hourToFeed = 3;
-            chick.hourToLayEgg = 6;
+            chick.hourToFeed = 4;
+            chick.hourToLayEgg = 4;
             chick.findFoodRange = 6f;
             chick.feeder = feeder;
             chick.feederLayerMask = 1 << Definitions.kAttackableObjectLayer;

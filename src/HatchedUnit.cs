@@ -57,6 +57,9 @@ public class HatchedUnit : Unit {
                 currentHP = data.hp;
                 adult = data.adult;
                 canGive = data.canGive;
+                if (canGive != true) {
+                    MovementEffects.Timing.RunCoroutine(_CanGiveReset());
+                }
 
                 // Delayed so the HP bar exists before it is shown.
                 if (currentHP < asset.HP) {
