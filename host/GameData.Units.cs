@@ -124,11 +124,9 @@ namespace Host
             chick.petItem = pet;
             Loot(chick, 1, 1, Drop(feather, 1f, 1, 2));
 
-            // ---- NPCs: the farmer sells farm goods and starts a quest, the scribe trades recipe pages; both settle at a stall ----
-            QuestAsset eggs = Quest(20, "Fresh Eggs", egg, 2, LevelSkills.Farming, 15, new QuestNeeds { item = gem, quantity = 1 });
+            // ---- NPCs: the farmer sells farm goods (his quest is the quests' merchant chain), the scribe trades recipe pages ----
             NPCAsset farmer = Npc<NPCUnit>(110, "Farmer", stall);
             farmer.sellList = Offers("FarmerList", Offer(egg, 1, 10), Offer(wheat, 5, 10), Offer(lure, 1, 30), Offer(collar, 1, 20), Offer(seed, 3, 6));
-            farmer.questStart = eggs;
             NPCAsset scribe = Npc<NPCScribe>(111, "Scribe", stall);
             scribe.sellList = Offers("ScribeList", Offer(page, 1, 25));
             Set(scribe, "despawnTimer", 240f);

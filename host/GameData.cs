@@ -340,6 +340,8 @@ namespace Host
 
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
             FillUnits(scene);
+            FillQuests(scene);
+            FillShop(scene);
 
             itemList.items = items.ToArray();
             Pools();
@@ -634,7 +636,7 @@ namespace Host
             body.freezeRotation = true;
             CircleCollider2D col = go.AddComponent<CircleCollider2D>();
             col.radius = 0.3f;
-            CircleCollider2D attack = go.AddComponent<CircleCollider2D>();
+            CircleCollider2D attack = Child(go, "Attack").AddComponent<CircleCollider2D>();     // a weapon's swing hits the body only
             attack.radius = 0.6f;
             attack.isTrigger = true;
             go.AddComponent<EnergyBarSpawnerUGUI>();

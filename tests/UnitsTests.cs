@@ -29,6 +29,19 @@ public class UnitsTests
         s.Do("click HotKey_" + slot);
     }
 
+    // Places the held object on a free side of the player, facing it.
+    static Objects Place(Session s, int slot, int id)
+    {
+        Hold(s, slot, id, 1);
+        foreach (string dir in new[] { "-1 0", "1 0", "0 1", "0 -1" })
+        {
+            s.Do("move " + dir, "wait 0.2", "move 0 0", "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.6");
+            Objects placed = UnityEngine.Object.FindObjectsOfType<Objects>().FirstOrDefault(o => o.asset.id == id && o.Alive);
+            if (placed != null) return placed;
+        }
+        return null;
+    }
+
     static Unit Spawn(Session s, int id, float dx, float dy)
     {
         Vector2 p = s.Game.player.MyPosition;
@@ -121,17 +134,16 @@ public class UnitsTests
     public void FarmerSettlesAtTheStallAndOpensHisShopTheScribeTradesPages()
     {
         Session s = Quiet();
-        Hold(s, 0, 112, 1);
-        s.Do("move -1 0", "wait 0.2", "move 0 0", "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.6");
-        PlacableObject stall = UnityEngine.Object.FindObjectsOfType<PlacableObject>().Single(o => o.asset.id == 112);
-        NPCUnit farmer = (NPCUnit)Spawn(s, 110, -6, 2);
+        Objects stall = Place(s, 0, 112);
+        Vector2 side = stall.MyPosition - s.Game.player.MyPosition;
+        NPCUnit farmer = (NPCUnit)Spawn(s, 110, side.x - side.y * 5, side.y + side.x * 5);
         s.Do("wait 7");
         Assert.Same(stall, farmer.target);
         Assert.True((bool)Host.Scene.Get(farmer, "stationed"));
         Reach(s, farmer, () => s.Game.hud.ui_IAP.Active);
         string screen = s.Do("screen").Output;
         Assert.Contains("title: \"Farmer\"", screen);
-        Assert.Contains("title: \"Fresh Eggs\"", screen);
+        Assert.Contains("Farmer's Harvest", screen);
         Assert.Contains("<Chicken Lure>", screen);
         s.Do("click InventoryMenu.Close");
 
@@ -147,14 +159,12 @@ public class UnitsTests
     {
         Session s = Quiet();
         s.Game.time.hourInSeconds = 2;
-        Hold(s, 0, 583, 1);
-        s.Do("move -1 0", "wait 0.2", "move 0 0", "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.6");
+        Place(s, 0, 583);
         Hold(s, 1, 584, 2);
         s.Do("down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 5.5", "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.5");
         HatchedUnit chick = UnityEngine.Object.FindObjectOfType<HatchedUnit>();
         Assert.NotNull(chick);
-        Hold(s, 2, 586, 1);
-        s.Do("move 1 0", "wait 0.2", "move 0 0", "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.6");
+        Place(s, 2, 586);
         Hold(s, 3, 51, 6);
         for (int i = 0; i < 3; i++) s.Do("down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.5");
         FeederObject feeder = UnityEngine.Object.FindObjectOfType<FeederObject>();
