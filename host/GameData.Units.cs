@@ -20,7 +20,7 @@ namespace Host
             ItemAsset apple = ById<ItemAsset>(30), seed = ById<ItemAsset>(50), arrow = ById<ItemAsset>(22), bar = ById<ItemAsset>(4);
             MachineAsset table = ById<MachineAsset>(60);
             WorldStateController state = scene.Get<WorldStateController>();
-            UnitAsset slime = state.unitAssetList.items[0], skeleton = state.unitAssetList.items[1];
+            UnitAsset slime = state.unitAssetList.Item(100), skeleton = state.unitAssetList.Item(101);
             Tileset objects = scene.Get<MapController>().floorObjectLayer[0].Tileset;
 
             // ---- items: a recipe page, the stall the NPCs settle at, the farm's produce, lure and pet ----
@@ -45,7 +45,7 @@ namespace Host
             UnitAsset archer = Unit(102, "Goblin Archer", 6, 1.2f, 0, 1, 5);
             Ranged<RangedUnit>(archer, goblinArrow, 3.5f);
             Loot(archer, 1, 1, Drop(arrow, 1f, 2, 4), Drop(page, 0.15f), Drop(bar, 0.2f));
-            AmmoAsset bolt = Shot(106, "Magic Bolt", 2, StatusEffect.Burning);
+            AmmoAsset bolt = Shot(106, "Dark Bolt", 2, StatusEffect.Burning);
             UnitAsset mage = Unit(103, "Dark Mage", 8, 1f, 0, 1, 8);
             Ranged<MageUnit>(mage, bolt, 4f);
             Loot(mage, 1, 2, Drop(page, 0.4f), Drop(gem, 0.3f), Drop(apple, 0.5f));
@@ -137,15 +137,15 @@ namespace Host
                 Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
             }
 
-            // ---- the spawn tables: monsters by day and by night, the NPCs by day; the unit list for the world's save ----
+            // ---- the spawn tables: the archer by day and night, the mage below, the NPCs by day; the unit list for the world's save ----
             WorldSpawnAsset world = state.spawnAssetList;
-            world.spawns[0].spawns = new[] { Spawn(slime, 1f, 0.4f), Spawn(archer, 0.3f, 0.6f), Spawn(skeleton, 0f, 1f) };
-            world.spawns[0].npcSpawns = new[] { Spawn(farmer, 0.15f, 0f, true), Spawn(scribe, 0.1f, 0f, true) };
+            world.spawns[0].spawns = world.spawns[0].spawns.Append(Spawn(archer, 0.3f, 0.6f)).ToArray();
+            world.spawns[0].npcSpawns = world.spawns[0].npcSpawns.Concat(new[] { Spawn(farmer, 0.15f, 0f, true), Spawn(scribe, 0.1f, 0f, true) }).ToArray();
             for (int f = 1; f < world.spawns.Length; f++)
             {
-                world.spawns[f].spawns = new[] { Spawn(f < 3 ? slime : skeleton, 1f, 0.5f), Spawn(mage, 0.4f, 0.6f), Spawn(archer, 0.2f, 0.4f), Spawn(skeleton, 0f, 1f) };
+                world.spawns[f].spawns = world.spawns[f].spawns.Concat(new[] { Spawn(mage, 0.4f, 0.6f), Spawn(archer, 0.2f, 0.4f) }).ToArray();
             }
-            state.unitAssetList.items = new[] { slime, skeleton, archer, mage, king, farmer, scribe, chick };
+            state.unitAssetList.items = state.unitAssetList.items.Concat(new[] { archer, mage, king, farmer, scribe, chick }).Distinct().ToArray();
         }
 
         static T ById<T>(int id) where T : ObjectAsset

@@ -236,7 +236,7 @@ public class UnitsTests
         var night = Enumerable.Range(0, 300).Select(i => floor.RollUnit(false).id).ToList();
         Assert.DoesNotContain(101, day);
         Assert.Contains(110, day);
-        Assert.InRange(night.Count(i => i == 101), 110, 190);
+        Assert.InRange(night.Count(i => i == 101), 120, 200);
         Assert.DoesNotContain(110, night);
 
         foreach (FloorSpawnAsset f in s.Game.world.spawnAssetList.spawns) f.limit = 0;
