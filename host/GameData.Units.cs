@@ -126,12 +126,12 @@ namespace Host
 
             // ---- NPCs: the farmer sells farm goods (his quest is the quests' merchant chain), the scribe trades recipe pages ----
             NPCAsset farmer = Npc<NPCUnit>(110, "Farmer", stall);
-            farmer.sellList = Offers("FarmerList", Offer(egg, 1, 10), Offer(wheat, 5, 10), Offer(lure, 1, 30), Offer(collar, 1, 20), Offer(seed, 3, 6));
+            farmer.sellList = Offers("FarmerList", Offer(egg, 1, 2), Offer(wheat, 5, 3), Offer(lure, 1, 8), Offer(collar, 1, 5), Offer(page, 1, 6), Offer(seed, 3, 2));
             NPCAsset scribe = Npc<NPCScribe>(111, "Scribe", stall);
             scribe.sellList = Offers("ScribeList", Offer(page, 1, 25));
             Set(scribe, "despawnTimer", 240f);
 
-            table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(60, stall, 1, Req(wood, 6)), Recipe(61, collar, 1, Req(feather, 2)) }).ToArray();
+            table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(60, stall, 1, Req(wood, 4)), Recipe(61, collar, 1, Req(feather, 2)) }).ToArray();
             foreach (ItemAsset a in new ItemAsset[] { page, feather, collar, pet, lure }.Concat(egg.prefab == null ? new[] { egg } : new ItemAsset[0]))
             {
                 Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);

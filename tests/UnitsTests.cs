@@ -26,7 +26,7 @@ public class UnitsTests
     static void Hold(Session s, int slot, int id, int qty)
     {
         s.Game.hotkey.GetInventorySlot(slot).UpdateItem(Asset<ObjectAsset>(s, id), qty, new ItemProperties());
-        s.Do("click HotKey_" + slot);
+        s.Do("click " + (s.scene.Named("HotKey_" + slot).Any() ? "HotKey_" + slot : "HotKeys.Slot" + (slot + 1)));
     }
 
     // Places the held object on a free side of the player, facing it.
@@ -178,8 +178,9 @@ public class UnitsTests
         s.Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1", "click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
         chick = UnityEngine.Object.FindObjectOfType<HatchedUnit>();
         Assert.True(Adult(chick), "saved with the world");
+        s.Do("click Hud.Inventory");
         Hold(s, 4, 114, 1);
-        s.Do("click ItemInfo.Equip", "move 1 0", "wait 1", "move 0 0", "wait 1");
+        s.Do("click ItemInfo.Equip", "click InventoryMenu.Close", "move 1 0", "wait 1", "move 0 0", "wait 1");
         Assert.Same(s.Game.player, chick.target);
 
         Hold(s, 3, 51, 1);
