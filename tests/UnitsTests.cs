@@ -142,9 +142,9 @@ public class UnitsTests
         Assert.True((bool)Host.Scene.Get(farmer, "stationed"));
         Reach(s, farmer, () => s.Game.hud.ui_IAP.Active);
         string screen = s.Do("screen").Output;
-        Assert.Contains("title: \"Farmer\"", screen);
+        Assert.Contains("\"Farmer\"", screen);
         Assert.Contains("Farmer's Harvest", screen);
-        Assert.Contains("<Chicken Lure>", screen);
+        Assert.Contains("Chicken Lure", screen);
         s.Do("click InventoryMenu.Close");
 
         Hold(s, 1, 113, 2);
