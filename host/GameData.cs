@@ -345,6 +345,7 @@ namespace Host
             if (player != null && player.asset == null) player.asset = playerAsset;
 
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
+            FillUnits(scene);
             FillQuests(scene);
             FillShop(scene);
             FillPlaceables(scene);
@@ -643,7 +644,7 @@ namespace Host
             body.freezeRotation = true;
             CircleCollider2D col = go.AddComponent<CircleCollider2D>();
             col.radius = 0.3f;
-            CircleCollider2D attack = go.AddComponent<CircleCollider2D>();
+            CircleCollider2D attack = Child(go, "Attack").AddComponent<CircleCollider2D>();     // a weapon's swing hits the body only
             attack.radius = 0.6f;
             attack.isTrigger = true;
             go.AddComponent<EnergyBarSpawnerUGUI>();
