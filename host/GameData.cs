@@ -339,6 +339,7 @@ namespace Host
             if (player != null && player.asset == null) player.asset = playerAsset;
 
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
+            FillInventory(scene);
 
             itemList.items = items.ToArray();
             Pools();

@@ -64,6 +64,7 @@ namespace Host
             }
             Panel(scene, typeof(UI_Bar), canvas.transform);
             Panel(scene, typeof(UI_TrashButton), canvas.transform).name = "Hud.Trash";
+            Button(canvas.transform, "Hud.Trash", scene.Get<UI_TrashButton>().Select);
             Fill(scene, scene.hud, 0);
             UI_Button attack = Panel(scene, typeof(UI_Button), canvas.transform).GetComponent<UI_Button>();
             attack.gameObject.name = "Hud.Attack";
@@ -311,6 +312,20 @@ namespace Host
             ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
             GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
             message.GetComponent<UI_MessageItem>().text = null;
+            // The crafting panel's discovery slots, the worn slots, the item info inside the menu, the trash drop zone.
+            Scene.Set(hud.ui_Crafting, "slots", Slots(scene, hud.ui_Crafting, Enumerable.Range(1, Definitions.kDiscoverySlots).Select(i => "Crafting.Slot" + i).ToArray()));
+            Scene.Set(hud.ui_Equipment, "slots", Slots(scene, hud.ui_Equipment, "Equipment.Helmet", "Equipment.Armor", "Equipment.Accessory1", "Equipment.Accessory2", "Equipment.Quiver"));
+            hud.ui_ItemInfo.transform.SetParent(hud.ui_InventoryMenu.transform);
+            hud.ui_DeleteSlot.gameObject.name = "Hud.Delete";
+        }
+
+        static UI_InventorySlot[] Slots(Scene scene, Component panel, params string[] names)
+        {
+            return names.Select(n => Child(panel, n, typeof(RectTransform), typeof(UI_InventorySlot)).GetComponent<UI_InventorySlot>()).Select(s =>
+            {
+                Fill(scene, s, 1);
+                return s;
+            }).ToArray();
         }
 
         // The player prefab: PlayerController with its weapon, movement, body and collider, on the player layer.

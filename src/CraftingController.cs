@@ -5,7 +5,7 @@ using UnityEngine;
 /// Crafting: the hand-crafting list, or a crafting station's own list while its panel is open
 /// (ShowCrafting). A known recipe is crafted from materials in the backpack and then the hotbar.
 /// The Definitions.kDiscoverySlots discovery slots let the player try materials: when they hold a
-/// recipe's materials, Discover crafts it from them and unlocks it.
+/// recipe's materials, Discover unlocks it, and crafts it from them when the amounts are there.
 /// </summary>
 public class CraftingController : MonoBehaviour {
 
@@ -121,8 +121,9 @@ public class CraftingController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Finds a recipe of the current list whose materials are all in the discovery slots, takes
-    /// them from there, gives the product and unlocks the recipe. Returns the recipe, or null.
+    /// Finds the recipe of the current list whose materials, and nothing else, are in the
+    /// discovery slots in any amount, and unlocks it. When the slots also hold the amounts, the
+    /// materials are taken from there and the product given. Returns the recipe, or null.
     /// </summary>
     public CraftingRecipeAsset Discover() {
         GameController gc = GameController.instance;
@@ -131,12 +132,16 @@ public class CraftingController : MonoBehaviour {
         }
         for (int i = 0; i < currentList.items.Length; i++) {
             CraftingRecipeAsset recipe = currentList.items[i];
-            if (recipe == null || recipe.productAsset == null || !recipe.CanCraftFromThese(discoverySlots)) {
+            if (recipe == null || recipe.productAsset == null || !Matches(recipe)) {
                 continue;
+            }
+            gc.craftable.UnlockRecipe(recipe);
+            if (!recipe.CanCraftFromThese(discoverySlots)) {
+                return recipe;
             }
             if (gc.level.CraftLevel < recipe.LevelRequired) {
                 gc.hud.ui_Message.Show(string.Format(gc.lang.Translate(Translations.kCraftLevelTooLow), recipe.LevelRequired), false);
-                return null;
+                return recipe;
             }
             for (int r = 0; r < recipe.required.Length; r++) {
                 int left = recipe.required[r].Quantity;
@@ -148,12 +153,28 @@ public class CraftingController : MonoBehaviour {
                     }
                 }
             }
-            gc.craftable.UnlockRecipe(recipe);
             GiveProduct(recipe);
             return recipe;
         }
         gc.hud.ui_Message.Show(Translations.kNothingHappened, true);
         return null;
+    }
+
+    /// <summary>
+    /// Easy-craft matching: every material of the recipe is in some slot, whatever the amount,
+    /// and no slot holds anything else.
+    /// </summary>
+    bool Matches(CraftingRecipeAsset recipe) {
+        bool any = false;
+        for (int s = 0; s < discoverySlots.Length; s++) {
+            if (discoverySlots[s].item != null) {
+                if (recipe.RecipeContains(discoverySlots[s].item.id) == -1) {
+                    return false;
+                }
+                any = true;
+            }
+        }
+        return any && recipe.CanCraftFromThese(discoverySlots, true);
     }
 
     void GiveProduct(CraftingRecipeAsset recipe) {

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// What the player wears: helmet, armour, two accessories and the quiver. Saved per save slot
 /// under "&amp;tag=equip"; every change raises onEquipmentChanged, which PlayerController turns into
-/// defence, immunities and sprites. An item with a negative enchantment is cursed and cannot be
-/// taken off.
+/// defence, immunities and sprites. An item with a negative enchantment, or equipment that lowers
+/// defence, is cursed and cannot be taken off.
 /// </summary>
 public class EquipmentController : MonoBehaviour {
 
@@ -32,6 +32,8 @@ public class EquipmentController : MonoBehaviour {
         inited = true;
         Load();
         Refresh();
+        // The player made just before listens from its first frame on.
+        Invoke("Refresh", 0f);
     }
 
     public void Refresh() {
@@ -81,7 +83,7 @@ public class EquipmentController : MonoBehaviour {
     }
 
     bool Cursed(InventorySlot slot) {
-        return slot.item != null && slot.properties.Enchant < 0;
+        return slot.item != null && (slot.properties.Enchant < 0 || (slot.item is EquipmentAsset && ((EquipmentAsset)slot.item).Defense < 0));
     }
 
     int TargetSlot(ObjectAsset item) {
@@ -147,7 +149,6 @@ public class EquipmentController : MonoBehaviour {
         }
         ObjectAsset item = worn.item;
         if (GameController.instance.inventory.AddToInventory(item, worn.Quantity, worn.properties, false) == -1) {
-            GameController.instance.hud.ui_Message.Show(Translations.kInventoryFullText, true);
             return false;
         }
         worn.Clear();

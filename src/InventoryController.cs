@@ -102,7 +102,7 @@ public class InventoryController : MonoBehaviour {
     /// <summary>
     /// A stackable item first goes onto a matching hotbar stack with room, then onto a matching
     /// backpack stack, then into the first empty backpack slot. Returns the amount added, or -1
-    /// when nothing fits.
+    /// when nothing fits (and "Inventory is full" shows).
     /// </summary>
     public int AddToInventory(ObjectAsset item, int qty, ItemProperties props = default(ItemProperties), bool useActivatedSlotOnly = false) {
         if (!inited || item == null) {
@@ -116,6 +116,7 @@ public class InventoryController : MonoBehaviour {
         }
         int slot = GetSameOrEmptySlot(item, qty);
         if (slot == -1) {
+            GameController.instance.hud.ui_Message.Show(Translations.kInventoryFullText, true);
             return -1;
         }
         invSlots[slot].UpdateItem(item, qty, props);

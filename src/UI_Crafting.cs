@@ -1,22 +1,36 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Crafting slots beside the backpack, under the hand-crafting or station title. Materials are
-/// dragged in from the backpack or hotbar; Craft asks CraftingController to make (and unlock) the
-/// recipe they hold. Closing returns what is left (CraftingController).
+/// Crafting beside the backpack, under the hand-crafting or station title: the recipes on show
+/// (CraftingController.Recipes), of which a picked one is crafted from the backpack and hotbar, and
+/// the discovery slots, into which materials are dragged from the backpack or hotbar; Discover asks
+/// CraftingController to make (and unlock) the recipe they hold. Closing returns what is left
+/// (CraftingController).
 /// </summary>
 public class UI_Crafting : UI_Panel {
 
     [SerializeField] TextMeshProUGUI title;
     [SerializeField] UI_InventorySlot[] slots;
+    [SerializeField] Transform list;
+    [SerializeField] GameObject slotPrefab;
+    [SerializeField] TextMeshProUGUI itemTitle;
+    [SerializeField] TextMeshProUGUI materials;
+    [SerializeField] Button craftButton;
 
     bool bound;
     int hover = -1;
+    UI_SlotList rows;
+    List<CraftingRecipeAsset> recipes = new List<CraftingRecipeAsset>();
+    CraftingRecipeAsset selected;
 
     protected override void Setup() {
         useCanvas = true;
         CanvasOn(false);
+        rows = new UI_SlotList(list, slotPrefab);
+        rows.onSelect += OnSelect;
     }
 
     public void ShowCrafting(string title) {
@@ -25,6 +39,7 @@ public class UI_Crafting : UI_Panel {
             Bind();
         }
         Show();
+        ShowRecipes();
     }
 
     void Bind() {
@@ -38,6 +53,43 @@ public class UI_Crafting : UI_Panel {
             slots[i].onDragging += inventory.OnDragging;
         }
         bound = true;
+    }
+
+    /// <summary>
+    /// The rows are named Crafting.Recipe1, Crafting.Recipe2... in the list's order.
+    /// </summary>
+    void ShowRecipes() {
+        recipes = GameController.instance.craft.Recipes;
+        List<ObjectAsset> items = new List<ObjectAsset>();
+        List<int> quantities = new List<int>();
+        foreach (CraftingRecipeAsset r in recipes) {
+            items.Add(r.productAsset);
+            quantities.Add(r.Quantity);
+        }
+        rows.Fill(items, quantities);
+        for (int i = 0; i < recipes.Count; i++) {
+            list.GetChild(i).name = "Crafting.Recipe" + (i + 1);
+        }
+        selected = null;
+        itemTitle.text = string.Empty;
+        materials.text = string.Empty;
+        craftButton.interactable = false;
+    }
+
+    /// <summary>
+    /// A picked recipe shows its materials as have/need.
+    /// </summary>
+    void OnSelect(int index) {
+        selected = recipes[index];
+        GameController gc = GameController.instance;
+        itemTitle.text = Helpers.ItemTitleString(selected.productAsset);
+        string text = string.Empty;
+        foreach (ItemRequirement req in selected.required) {
+            int have = gc.inventory.GetQuantityOf(req.item) + gc.hotkey.GetQuantityOf(req.item);
+            text += req.item.Title + " " + have + "/" + req.Quantity + "\n";
+        }
+        materials.text = text.TrimEnd();
+        craftButton.interactable = true;
     }
 
     void OnEnterSlot(int slot) {
@@ -71,8 +123,23 @@ public class UI_Crafting : UI_Panel {
         return true;
     }
 
+    /// <summary>
+    /// Crafts the picked recipe from the backpack and hotbar.
+    /// </summary>
     public void Craft() {
         GameController.instance.sound.PlayClick();
-        GameController.instance.craft.Discover();
+        if (selected != null && GameController.instance.craft.Craft(selected)) {
+            OnSelect(recipes.IndexOf(selected));
+        }
+    }
+
+    /// <summary>
+    /// Tries the materials in the discovery slots; a recipe found joins the list.
+    /// </summary>
+    public void Discover() {
+        GameController.instance.sound.PlayClick();
+        if (GameController.instance.craft.Discover() != null) {
+            ShowRecipes();
+        }
     }
 }

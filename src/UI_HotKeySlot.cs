@@ -10,7 +10,7 @@ public class UI_HotKeySlot : UI_InventorySlot {
 
     public override void Init(InventorySlot slot, bool hotkey, int index) {
         base.Init(slot, true, index);
-        name = "HotKey_" + index;
+        name = "HotKeys.Slot" + (index + 1);
         if (keyNumber != null) keyNumber.text = (index + 1).ToString();
     }
 }

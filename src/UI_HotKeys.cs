@@ -68,6 +68,7 @@ public class UI_HotKeys : MonoBehaviour {
         changed |= hud.ui_Inventory.OnHotKeyUpSlot(up);
         hud.ui_Storage.OnHotKeyUpSlot(up);
         changed |= hud.ui_Crafting.Receive(GameController.instance.hotkey.GetInventorySlot(up));
+        changed |= hud.ui_Equipment.Receive(GameController.instance.hotkey.GetInventorySlot(up));
         changed |= hud.ui_IAP.OnSlotUp(up, true);
         changed |= hud.ui_DeleteSlot.OnSlotUp(up, true);
         if (changed) ReselectCurrentHotkey();

@@ -25,10 +25,23 @@ public class UI_Inventory : UI_Panel {
         dragImage.enabled = false;
     }
 
+    /// <summary>
+    /// The worn slots show with the backpack.
+    /// </summary>
+    protected override void ShowPanel() {
+        base.ShowPanel();
+        GameController.instance.hud.ui_Equipment.Show();
+    }
+
+    protected override void HidePanel() {
+        base.HidePanel();
+        GameController.instance.hud.ui_Equipment.Close();
+    }
+
     public UI_InventorySlot AddUISlot(InventorySlot slot, int index) {
         GameObject go = Instantiate(inventorySlotPrefab);
         go.transform.SetParent(list, false);
-        go.name = "InventorySlot_" + index;
+        go.name = "Inventory.Slot" + (index + 1);
         UI_InventorySlot sl = go.GetComponent<UI_InventorySlot>();
         sl.Init(slot, false, index);
         slots.Add(sl);
@@ -83,6 +96,7 @@ public class UI_Inventory : UI_Panel {
         hud.ui_HotKeys.OnInventoryUpSlot(up);
         hud.ui_Storage.OnInventorySlotUpSlot(up);
         hud.ui_Crafting.Receive(from);
+        hud.ui_Equipment.Receive(from);
         hud.ui_IAP.OnSlotUp(up, false);
         hud.ui_DeleteSlot.OnSlotUp(up, false);
     }
