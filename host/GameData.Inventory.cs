@@ -14,20 +14,20 @@ namespace Host
             table.exp = 2;
 
             // A repair kit gives back its HP of durability to the weapon it is dropped on.
-            ItemAsset kit = Stack(Item<ItemAsset>(70, "Repair Kit", 4));
+            ItemAsset kit = Stack(Item<ItemAsset>(700, "Repair Kit", 4));
             kit.repair = true;
             kit.baseHp = 20;
             kit.exp = 1;
-            AccessoryAsset ring = Item<AccessoryAsset>(71, "Ring of Vigor", 15);
+            AccessoryAsset ring = Item<AccessoryAsset>(701, "Ring of Vigor", 15);
             ring.ring = true;
             ring.itemProperty = ItemProperty.HPRegen;
             Set(ring, "itemPropertyValue", 1);
-            AccessoryAsset shield = Item<AccessoryAsset>(72, "Wooden Shield", 8);
+            AccessoryAsset shield = Item<AccessoryAsset>(702, "Wooden Shield", 8);
             shield.shield = true;
             Set(shield, "isShield", true);
             Set(shield, "defense", 1);
             // Equipment that lowers defence is cursed: once worn it cannot come off.
-            AccessoryAsset cursed = Item<AccessoryAsset>(73, "Cursed Ring", 1);
+            AccessoryAsset cursed = Item<AccessoryAsset>(703, "Cursed Ring", 1);
             cursed.ring = true;
             Set(cursed, "defense", -1);
             ring.deleteConfirmation = shield.deleteConfirmation = true;
@@ -38,10 +38,10 @@ namespace Host
 
             table.customCraftList.items = table.customCraftList.items.Concat(new[]
             {
-                Recipe(30, kit, 1, Req(wood, 2), Req(stone, 1)),
-                Recipe(31, ring, 1, Req(stone, 3)),
-                Recipe(32, shield, 1, Req(wood, 4)),
-                Recipe(33, cursed, 1, Req(stone, 1)),
+                Recipe(700, kit, 1, Req(wood, 2), Req(stone, 1)),
+                Recipe(701, ring, 1, Req(stone, 3)),
+                Recipe(702, shield, 1, Req(wood, 4)),
+                Recipe(703, cursed, 1, Req(stone, 1)),
             }).ToArray();
         }
     }

@@ -312,11 +312,16 @@ namespace Host
             ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
             GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
             message.GetComponent<UI_MessageItem>().text = null;
-            // The crafting panel's discovery slots, the worn slots, the item info inside the menu, the trash drop zone.
+            // The crafting panel's discovery slots, the worn slots, the item info inside the menu, the trash and sell drop zones.
             Scene.Set(hud.ui_Crafting, "slots", Slots(scene, hud.ui_Crafting, Enumerable.Range(1, Definitions.kDiscoverySlots).Select(i => "Crafting.Slot" + i).ToArray()));
             Scene.Set(hud.ui_Equipment, "slots", Slots(scene, hud.ui_Equipment, "Equipment.Helmet", "Equipment.Armor", "Equipment.Accessory1", "Equipment.Accessory2", "Equipment.Quiver"));
             hud.ui_ItemInfo.transform.SetParent(hud.ui_InventoryMenu.transform);
             hud.ui_DeleteSlot.gameObject.name = "Hud.Delete";
+            UI_SellSlot sell = (UI_SellSlot)Scene.Get(hud.ui_IAP, "sellSlot");
+            sell.gameObject.name = "IAP.Sell";
+            EventTrigger sellZone = sell.gameObject.AddComponent<EventTrigger>();
+            sellZone.triggers.Add(Trigger(EventTriggerType.PointerEnter, sell.Enter));
+            sellZone.triggers.Add(Trigger(EventTriggerType.PointerExit, sell.Exit));
         }
 
         static UI_InventorySlot[] Slots(Scene scene, Component panel, params string[] names)

@@ -32,8 +32,6 @@ public class EquipmentController : MonoBehaviour {
         inited = true;
         Load();
         Refresh();
-        // The player made just before listens from its first frame on.
-        Invoke("Refresh", 0f);
     }
 
     public void Refresh() {
