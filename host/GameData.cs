@@ -350,6 +350,7 @@ namespace Host
             FillShop(scene);
             FillPlaceables(scene);
             FillOnline(scene);
+            FillInventory(scene);
 
             itemList.items = items.ToArray();
             Pools();

@@ -50,7 +50,7 @@ public class ShopTests
         Session s = Start().NewGame();
         ObjectAsset stone = Item(s, "Stone"), axe = Item(s, "Wooden Axe");
         s.Game.inventory.AddToInventory(stone, 20);
-        s.Do("click Hud.Inventory", "click InventoryMenu.IAP", "drag InventorySlot_0 IAP.Sell");
+        s.Do("click Hud.Inventory", "click InventoryMenu.IAP", "drag Inventory.Slot1 IAP.Sell");
         Assert.Equal(20, s.Game.inventory.GetCurrency);
         Assert.Equal(0, Owned(s, stone));
 
@@ -79,7 +79,7 @@ public class ShopTests
         Assert.True(s.Game.hud.ui_Purchase.Active, "too few gems opens the gem store");
 
         s.Game.inventory.AddToInventory(Item(s, "Stone"), 20);
-        s.Do("click InventoryMenu.IAP", "drag InventorySlot_0 IAP.Sell");
+        s.Do("click InventoryMenu.IAP", "drag Inventory.Slot1 IAP.Sell");
         while (s.Game.inventory.AddToInventory(sword, 1) != -1) { }
         s.Do("click ShopSlot_2", "click IAP.Buy");
         Assert.Contains("[message] Inventory is full", s.Output);
@@ -110,7 +110,7 @@ public class ShopTests
     public void UpsellAndBundleOffersShowAndTheirPurchasesAreDeclined()
     {
         Session s = Start();
-        PlayerPrefs.SetFloat("psg3_promo", (float)Helpers.ConvertToUnixTimestamp(System.DateTime.UtcNow.AddHours(48)));
+        PlayerPrefs.SetFloat("psg3_promo", (float)Helpers.ConvertToUnixTimestamp(System.DateTime.UtcNow.AddHours(47.5)));
         s.NewGame().Do("click Promotion.PurchaseUpsell", "click Promotion.Bundle", "click BundleSale.Slot1");
         Assert.Contains("1d 23h", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_Promotion, "upsellTime")).text);
         Assert.True(s.Game.hud.ui_BundleSale.Active);
