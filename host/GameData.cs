@@ -351,6 +351,7 @@ namespace Host
             FillPlaceables(scene);
             FillOnline(scene);
             FillInventory(scene);
+            FillPlayer(scene);
 
             itemList.items = items.ToArray();
             Pools();
