@@ -27,6 +27,12 @@ namespace Host
 
         // Called by SceneBuilder.Build between EngineLoop.BeginSceneLoad() and EndSceneLoad(), after every controller and
         // panel exists (and before any Awake runs).
+        // An item made so far, by its name (for the areas' data).
+        static ItemAsset Named(string name)
+        {
+            return items.First(i => i.name == name);
+        }
+
         public static void Fill(Scene scene)
         {
             made = new List<ScriptableObject>();
@@ -340,9 +346,13 @@ namespace Host
             if (player != null && player.asset == null) player.asset = playerAsset;
 
             // Each area's own data (host/GameData.<Area>.cs), then the item list holds every item made.
+            FillUnits(scene);
             FillQuests(scene);
             FillShop(scene);
             FillPlaceables(scene);
+            FillOnline(scene);
+            FillInventory(scene);
+            FillPlayer(scene);
 
             itemList.items = items.ToArray();
             Pools();
@@ -637,7 +647,7 @@ namespace Host
             body.freezeRotation = true;
             CircleCollider2D col = go.AddComponent<CircleCollider2D>();
             col.radius = 0.3f;
-            CircleCollider2D attack = go.AddComponent<CircleCollider2D>();
+            CircleCollider2D attack = Child(go, "Attack").AddComponent<CircleCollider2D>();     // a weapon's swing hits the body only
             attack.radius = 0.6f;
             attack.isTrigger = true;
             go.AddComponent<EnergyBarSpawnerUGUI>();

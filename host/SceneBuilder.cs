@@ -63,7 +63,12 @@ namespace Host
                 Panel(scene, f.FieldType, canvas.transform);
             }
             Panel(scene, typeof(UI_Bar), canvas.transform);
+            UI_Bar hunger = new GameObject("UI_Bar.Hunger", typeof(RectTransform)).AddComponent<UI_Bar>();
+            hunger.transform.SetParent(canvas.transform);
+            hunger.sliderType = UI_Bar.SliderType.Hunger;
+            Fill(scene, hunger, 0);
             Panel(scene, typeof(UI_TrashButton), canvas.transform).name = "Hud.Trash";
+            Button(canvas.transform, "Hud.Trash", scene.Get<UI_TrashButton>().Select);
             Fill(scene, scene.hud, 0);
             UI_Button attack = Panel(scene, typeof(UI_Button), canvas.transform).GetComponent<UI_Button>();
             attack.gameObject.name = "Hud.Attack";
@@ -161,7 +166,7 @@ namespace Host
 
         static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" }, { "adButton", "WatchAd" } };
 
-        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey" };
+        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList" };
 
         public static Button Button(Transform parent, string name, UnityAction onClick)
         {
@@ -303,6 +308,17 @@ namespace Host
             Scene.Set(select, "deleteButtons", deletes);
             Scene.Set(select, "resetButtons", resets);
             Scene.Set(hud.ui_MainMenu, "shown", true);
+            // the status row, one slot per StatusEffect value in the enum's order
+            hud.ui_Status.statuses = Enum.GetNames(typeof(StatusEffect)).Select(n =>
+            {
+                UI_StatusEffect slot = new GameObject("Status." + n, typeof(RectTransform), typeof(Image)).AddComponent<UI_StatusEffect>();
+                slot.transform.SetParent(hud.ui_Status.transform);
+                slot.image = slot.GetComponent<Image>();
+                slot.image.sprite = Sprite.CreatePlaceholder(n);
+                slot.counter = new GameObject("Counter", typeof(RectTransform), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+                slot.counter.transform.SetParent(slot.transform);
+                return slot;
+            }).ToArray();
             // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
             GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
             UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();
@@ -322,7 +338,13 @@ namespace Host
             ((Component)Scene.Get(hud.ui_CharacterCreate, "heroName")).gameObject.name = "CharacterCreate.Name";
             GameObject message = (GameObject)Scene.Get(hud.ui_Message, "messagePrefab");
             message.GetComponent<UI_MessageItem>().text = null;
+            // The crafting panel's discovery slots, the worn slots, the item info inside the menu, the trash and sell drop zones.
+            Scene.Set(hud.ui_Crafting, "slots", Slots(scene, hud.ui_Crafting, Enumerable.Range(1, Definitions.kDiscoverySlots).Select(i => "Crafting.Slot" + i).ToArray()));
+            Scene.Set(hud.ui_Equipment, "slots", Slots(scene, hud.ui_Equipment, "Equipment.Helmet", "Equipment.Armor", "Equipment.Accessory1", "Equipment.Accessory2", "Equipment.Quiver"));
+            hud.ui_ItemInfo.transform.SetParent(hud.ui_InventoryMenu.transform);
+            hud.ui_DeleteSlot.gameObject.name = "Hud.Delete";
             WireShop(scene);
+            WireOnline(scene);
         }
 
         // The gem store's price rows (its buy buttons), the offers on the HUD (each button its own group), the bundle's three
@@ -362,6 +384,77 @@ namespace Host
             Button(hud.ui_Options.transform, "Options.NightsScores", () => SocialController.instance.GetDaysScores());
         }
 
+        // Online: the lobby panel's container with a tab per mode holding its find/create buttons, the region picker,
+        // the PVP toggle and open-game counts; the in-game buttons (players, chat, emotes); the room rows' buttons; the
+        // input fields; the scene PhotonViews on the controllers that send RPCs.
+        static void WireOnline(Scene scene)
+        {
+            HudController hud = scene.hud;
+            UI_Multiplayer mp = hud.ui_Multiplayer;
+            Transform container = Child(mp, "Multiplayer.Container", typeof(RectTransform)).transform;
+            Scene.Set(mp, "containerRectTrans", container.GetComponent<RectTransform>());
+            mp.useCanvas = false;
+            string[][] tabs = { new[] { "adventurePanel", "Game" }, new[] { "arenaPanel", "ArenaGame" }, new[] { "dungeonPanel", "DungeonGame" }, new[] { "pvpArenaPanel", "PVPArenaGame" } };
+            foreach (Button b in mp.GetComponentsInChildren<Button>(true).Where(b => b.transform.parent == mp.transform))
+            {
+                string[] tab = tabs.FirstOrDefault(t => new[] { "Find", "CreatePrivate", "CreatePublic" }.Any(v => b.name == "Multiplayer." + v + t[1]));
+                b.transform.SetParent(tab != null ? ((Component)Scene.Get(mp, tab[0])).transform : container);
+            }
+            foreach (string[] tab in tabs)
+            {
+                ((Component)Scene.Get(mp, tab[0])).transform.SetParent(container);
+            }
+            Toggle pvp = (Toggle)Scene.Get(mp, "pvpToggle");
+            pvp.name = "Multiplayer.PVP";
+            pvp.transform.SetParent(((Component)Scene.Get(mp, "adventurePanel")).transform);
+            pvp.onValueChanged.AddListener(on => mp.TogglePVP());
+            ((Component)Scene.Get(mp, "uid")).transform.SetParent(container);
+            Scene.Set(mp, "openedGames", new[] { "Survival", "Arena", "Dungeon", "PVPArena" }.Select(m => Child(container.GetComponent<RectTransform>(), "Multiplayer.Open" + m, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>()).ToArray());
+            Transform pick = ((GameObject)Scene.Get(mp, "serverPick")).transform;
+            foreach (string region in new[] { "us", "eu", "asia" })
+            {
+                Button(pick, "Multiplayer." + region.ToUpper(), () => mp.CustomMultiplayer(region));
+            }
+            Button(container, "Multiplayer.Chat", hud.ui_Chat.ToggleChat);
+            Button(container, "Multiplayer.Clans", hud.ui_Clans.Show);
+            Transform options = hud.ui_multiplayerGameOptions.transform;
+            Button(options, "Hud.Players", hud.MultiplayerOptionsToggle);
+            Button(options, "Hud.Chat", hud.ui_Chat.ToggleChat);
+            Button(options, "Hud.Emotes", hud.ui_Emotes.TogglePanel);
+            for (int i = 0; i < 3; i++)
+            {
+                int emote = i;
+                Button(hud.ui_Emotes.transform, "Emotes.Send" + i, () => hud.ui_Emotes.SendEmote(emote));
+            }
+            ((GameObject)Scene.Get(hud.ui_MultiplayerOptions, "pvp")).AddComponent<TextMeshProUGUI>().text = "PVP";
+            UI_RoomPlayer row = ((GameObject)Scene.Get(hud.ui_MultiplayerOptions, "roomPlayerPrefab")).GetComponent<UI_RoomPlayer>();
+            row.kickButton.name = "RoomPlayer.Kick";
+            row.kickButton.onClick.AddListener(row.Kick);
+            row.friendButton.name = "RoomPlayer.AddFriend";
+            row.friendButton.onClick.AddListener(row.AddFriend);
+            UI_ArenaMap arena = ((GameObject)Scene.Get(hud.ui_Arena, "prefab")).GetComponent<UI_ArenaMap>();
+            Button(arena.transform, "ArenaMap.Select", arena.Select);
+            ((Component)Scene.Get(hud.ui_AccountCreate, "input")).gameObject.name = "AccountCreate.Name";
+            ((Component)Scene.Get(hud.ui_Chat, "input")).gameObject.name = "Chat.Text";
+            ((Component)Scene.Get(hud.ui_Clans, "input")).gameObject.name = "Clans.Title";
+            int viewId = 1;
+            foreach (Component c in new Component[] { scene.game.multiplayer, scene.game.arenaController, scene.game.dungeonController })
+            {
+                PhotonView view = c.gameObject.AddComponent<PhotonView>();
+                view.viewID = viewId++;
+                Scene.Set(c, "photonView", view);
+            }
+        }
+
+        static UI_InventorySlot[] Slots(Scene scene, Component panel, params string[] names)
+        {
+            return names.Select(n => Child(panel, n, typeof(RectTransform), typeof(UI_InventorySlot)).GetComponent<UI_InventorySlot>()).Select(s =>
+            {
+                Fill(scene, s, 1);
+                return s;
+            }).ToArray();
+        }
+
         // The player prefab: PlayerController with its weapon, movement, body and collider, on the player layer.
         static GameObject Player(Scene scene)
         {
@@ -381,6 +474,8 @@ namespace Host
                 Fill(scene, c, 1);
             }
             ((Transform)Scene.Get(weapon.GetComponent<PlayerWeapon>(), "actionSpot")).localPosition = new Vector3(0.53f, 0.53f, 0);
+            GameObject mount = (GameObject)Scene.Get(go.GetComponent<PlayerController>(), "mount");
+            Scene.Set(go.GetComponent<PlayerController>(), "mountLeg", Enumerable.Range(0, 4).Select(i => Child(mount.GetComponent<Transform>(), "Leg" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray());
             return go;
         }
     }
