@@ -139,7 +139,7 @@ namespace Host
 
             // ---- the spawn tables: the archer by day and night, the mage below, the NPCs by day; the unit list for the world's save ----
             WorldSpawnAsset world = state.spawnAssetList;
-            world.spawns[0].spawns = world.spawns[0].spawns.Append(Spawn(archer, 0.3f, 0.6f)).ToArray();
+            world.spawns[0].spawns = world.spawns[0].spawns.Append(Spawn(archer, 0.15f, 0.5f)).ToArray();
             world.spawns[0].npcSpawns = world.spawns[0].npcSpawns.Concat(new[] { Spawn(farmer, 0.15f, 0f, true), Spawn(scribe, 0.1f, 0f, true) }).ToArray();
             for (int f = 1; f < world.spawns.Length; f++)
             {
@@ -178,7 +178,7 @@ namespace Host
         static void Ranged<T>(UnitAsset u, AmmoAsset ammo, float range) where T : RangedUnit
         {
             Set(u, "attackRange", range);
-            Set(u, "attackSpeed", 2.5f);
+            Set(u, "attackSpeed", 3f);
             Scene.Set(Swap<T>(u, Definitions.kEnemyLayer), "ammo", ammo);
         }
 
