@@ -18,6 +18,7 @@ public class Session
         string folder = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
         PlayerPrefs.Reload();
+        UnityEngine.Random.InitState(7);
         scene = SceneBuilder.Build();
         commands = new Commands(scene, output);
         commands.Frames(2);
