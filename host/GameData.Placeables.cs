@@ -15,8 +15,7 @@ namespace Host
 
         static void FillPlaceables(Scene scene)
         {
-            ItemAsset wood = Find<ItemAsset>(1), stone = Find<ItemAsset>(2), bar = Find<ItemAsset>(4), gem = Find<ItemAsset>(5);
-            ItemAsset wheat = Find<ItemAsset>(51), apple = Find<ItemAsset>(30);
+            ItemAsset wood = Find<ItemAsset>(1), stone = Find<ItemAsset>(2), wheat = Find<ItemAsset>(51);
             MachineAsset table = Find<MachineAsset>(60);
             ResourceAsset adChest = Find<ResourceAsset>(75);
             Tileset objects = scene.Get<MapController>().floorObjectLayer[0].Tileset;
@@ -59,7 +58,7 @@ namespace Host
             // a locked chest: shows its loot, opens with its key
             LockedTreasureAsset chest = Placed(Item<LockedTreasureAsset>(588, "Treasure Chest", 20), ChestTile, 3);
             Flags(chest, "handsable");
-            chest.drops = new[] { Drop(gem, 1f, 1, 3), Drop(egg, 1f, 1, 2), Drop(adChest, 1f), Drop(bar, 1f, 2, 4) };
+            chest.drops = new[] { Drop(egg, 1f, 1, 2), Drop(adChest, 1f) };
             Prefab<TreasureChest>(chest, Definitions.kAttackableObjectLayer, false);
             TreasureKeyAsset key = Item<TreasureKeyAsset>(589, "Chest Key", 5);
             Set(key, "opens", new ObjectAsset[] { chest });
@@ -81,13 +80,13 @@ namespace Host
             }
             table.customCraftList.items = table.customCraftList.items.Concat(new[]
             {
-                Recipe(40, fertilizer, 2, Req(wheat, 1), Req(apple, 1)),
-                Recipe(41, sprinkler, 1, Req(bar, 1), Req(stone, 2)),
+                Recipe(40, fertilizer, 2, Req(wheat, 1), Req(stone, 1)),
+                Recipe(41, sprinkler, 1, Req(stone, 3), Req(wood, 1)),
                 Recipe(42, campfire, 1, Req(wood, 3), Req(stone, 1)),
                 Recipe(45, showcase, 1, Req(wood, 4), Req(stone, 2)),
-                Recipe(46, chest, 1, Req(wood, 6), Req(bar, 1)),
-                Recipe(47, key, 1, Req(bar, 1)),
-                Recipe(48, resStone, 1, Req(stone, 10), Req(gem, 1)),
+                Recipe(46, chest, 1, Req(wood, 6), Req(stone, 2)),
+                Recipe(47, key, 1, Req(stone, 1), Req(wood, 1)),
+                Recipe(48, resStone, 1, Req(stone, 5), Req(wood, 2)),
             }).ToArray();
         }
 

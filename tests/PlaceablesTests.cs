@@ -224,7 +224,7 @@ public class PlaceablesTests
         Hit(1);
         Assert.Equal(0, Has(589));
         Assert.Null(At<TreasureChest>());
-        Assert.True(Got(4, 5, 75, 584) > 0);
+        Assert.True(Got(75, 584) > 0);
     }
 
     [Fact]
