@@ -88,10 +88,11 @@ public class PlayerTests
         Assert.Equal(59, sword.ItemLife);
         Hold(s, "Ember Blade", 1);
         s.Do("wait 0.3");
-        float x = unit.MyPosition.x;
-        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.1");
+        Rigidbody2D body = unit.GetComponent<Rigidbody2D>();
+        float v = body.velocity.x;
+        s.Do("down Hud.Attack", "up Hud.Attack");
         Assert.True(Hp(unit) <= 7 - 4);
-        Assert.True(unit.MyPosition.x > x);
+        Assert.True(body.velocity.x > v + 1f);
     }
 
     [Fact]
