@@ -476,6 +476,10 @@ namespace Host
             ((Transform)Scene.Get(weapon.GetComponent<PlayerWeapon>(), "actionSpot")).localPosition = new Vector3(0.53f, 0.53f, 0);
             GameObject mount = (GameObject)Scene.Get(go.GetComponent<PlayerController>(), "mount");
             Scene.Set(go.GetComponent<PlayerController>(), "mountLeg", Enumerable.Range(0, 4).Select(i => Child(mount.GetComponent<Transform>(), "Leg" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray());
+            foreach (string part in new[] { "mountHead", "mountTail", "mountBody" })
+            {
+                ((Component)Scene.Get(go.GetComponent<PlayerController>(), part)).transform.SetParent(mount.transform);
+            }
             return go;
         }
     }
