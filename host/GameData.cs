@@ -256,7 +256,7 @@ namespace Host
             WorldSpawnAsset world = New<WorldSpawnAsset>("WorldSpawnAsset");
             world.spawns = new FloorSpawnAsset[Floors];
             world.spawns[0] = Floor("Floor0", 6, slime, skeleton,
-                Res(BrushType.Grass, 0.986f, (tree, 0.01f), (rock, 0.002f), (holeDown, 0.002f)),
+                Res(BrushType.Grass, 0.9885f, (tree, 0.008f), (rock, 0.0015f), (holeDown, 0.002f)),
                 Res(BrushType.Dirt, 0.97f, (tree, 0.02f), (rock, 0.01f)),
                 Res(BrushType.Meadow, 0.97f, (tree, 0.03f)),
                 Res(BrushType.Sand, 0.995f, (rock, 0.005f)),
