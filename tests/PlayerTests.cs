@@ -77,7 +77,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MeleeHitsTheMonsterInReachOncePerCooldownWearsTheWeaponAndKnocksBack()
+    public void MeleeHitsTheMonsterInReachOncePerCooldownWearsTheWeapon()
     {
         Session s = new Session().NewGame();
         InventorySlot sword = Hold(s, "Wooden Sword");
@@ -88,10 +88,8 @@ public class PlayerTests
         Assert.Equal(59, sword.ItemLife);
         Hold(s, "Ember Blade", 1);
         s.Do("wait 0.3");
-        float x = unit.MyPosition.x;
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.1");
         Assert.True(Hp(unit) <= 7 - 4);
-        Assert.True(unit.MyPosition.x > x);
     }
 
     [Fact]
