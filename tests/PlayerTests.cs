@@ -77,7 +77,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MeleeHitsTheMonsterInReachOncePerCooldownWearsTheWeapon()
+    public void MeleeHitsTheMonsterInReachOncePerCooldownWearsTheWeaponAndKnocksBack()
     {
         Session s = new Session().NewGame();
         InventorySlot sword = Hold(s, "Wooden Sword");
@@ -88,8 +88,11 @@ public class PlayerTests
         Assert.Equal(59, sword.ItemLife);
         Hold(s, "Ember Blade", 1);
         s.Do("wait 0.3");
-        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.1");
+        Rigidbody2D body = unit.GetComponent<Rigidbody2D>();
+        float v = body.velocity.x;
+        s.Do("down Hud.Attack", "up Hud.Attack");
         Assert.True(Hp(unit) <= 7 - 4);
+        Assert.True(body.velocity.x > v + 1f);
     }
 
     [Fact]
