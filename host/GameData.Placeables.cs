@@ -156,20 +156,7 @@ namespace Host
         static void HatchedPrefab(HatchedUnitAsset u)
         {
             UnitPrefab(u);
-            GameObject go = u.prefab;
-            go.layer = Definitions.kNPCLayer;
-            Unit plain = go.GetComponent<Unit>();
-            HatchedUnit unit = go.AddComponent<HatchedUnit>();
-            unit.asset = u;
-            unit.myTransform = plain.myTransform;
-            unit.spriteTransform = plain.spriteTransform;
-            unit.sprite = plain.sprite;
-            unit.myCollider = plain.myCollider;
-            Scene.Set(unit, "anim", Scene.Get(plain, "anim"));
-            Scene.Set(unit, "attackCollider", Scene.Get(plain, "attackCollider"));
-            Scene.Set(go.GetComponentInChildren<AnimationTrigger>(true), "parent", unit);
-            go.GetComponent<PhotonView>().ObservedComponents = new List<Component> { unit };
-            Object.DestroyImmediate(plain);
+            Swap<HatchedUnit>(u, Definitions.kNPCLayer);
         }
     }
 }
