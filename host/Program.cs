@@ -8,7 +8,7 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            Scene scene = SceneBuilder.Build();
+            Scene scene = SceneBuilder.Build(Array.IndexOf(args, "--hardcore") >= 0);
             Commands commands = new Commands(scene, Console.Out);
             commands.Frames(2);
             string line;

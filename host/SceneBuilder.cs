@@ -34,7 +34,7 @@ namespace Host
             { "UI_TreasureChest.slotPrefab", typeof(UI_TreasureSlot) }, { "questPrefab", typeof(UI_QuestItem) }, { "storageSlotPrefab", typeof(UI_StorageSlot) }, { "prefab", typeof(UI_ArenaMap) },
         };
 
-        public static Scene Build()
+        public static Scene Build(bool hardcore = false)
         {
             EngineLoop.Reset();
             EngineLoop.BeginSceneLoad();
@@ -46,6 +46,7 @@ namespace Host
 
             GameObject controllers = new GameObject("GameController");
             scene.game = controllers.AddComponent<GameController>();
+            scene.game.HARDCORE = hardcore;
             scene.Add(scene.game);
             foreach (FieldInfo f in typeof(GameController).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(PlayerController)))
             {
