@@ -68,6 +68,9 @@ namespace Host
             pup.collisionLayers = 1 << Definitions.kAttackableObjectLayer;
             pup.drops = new ItemDrop[0];
             pup.animController = new RuntimeAnimatorController { name = "Pup.Controller" };
+            AnimationClip bite = new AnimationClip { name = "Pup.Attack", length = 0.4f };
+            bite.AddEvent(new AnimationEvent { functionName = "Attack", time = 0.2f });
+            pup.animController.BindClip("Attack", bite);
             UnitPrefab(pup);
             pup.prefab.layer = pup.prefab.transform.GetChild(0).gameObject.layer = Definitions.kPetLayer;
             SummonerAsset whistle = Item<SummonerAsset>(511, "Pup Whistle", 15);

@@ -219,12 +219,15 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheWhistleSummonsOnePet()
+    public void TheWhistleSummonsOnePetThatBitesMonsters()
     {
         Session s = new Session().NewGame();
         Use(s, "Pup Whistle");
         s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5");
         Assert.Equal(Definitions.kPetLayer, Object.FindObjectsOfType<Unit>().Single(u => u.asset.name == "Pup").gameObject.layer);
+        Unit foe = Spawn(s, 2f);
+        s.Do("wait 4");
+        Assert.True(Hp(foe) < 10);
     }
 
     [Fact]
