@@ -38,7 +38,8 @@ public class SoundController : MonoBehaviour
 
     public void Init(int floor, bool morning)
     {
-        day = morning;
+        // A clock loaded at dusk already counts as night for the music, as its Dusk change said.
+        day = morning && GameController.instance.time.CurrentTimeState != TimeController.TimeState.Dusk;
         groundLevel = floor == 0;
         CheckMusic();
     }

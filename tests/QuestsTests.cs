@@ -181,6 +181,9 @@ public class QuestsTests
         Assert.Equal(0f, FovController.Instance.Darkness);
         BackToMenu(s).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
         Assert.Equal(2, time.Day);
+        time.SetTime(15, 2);
+        BackToMenu(s).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
+        Assert.Equal("NightMusic", AudioController.CurrentMusic);
     }
 
     [Fact]
