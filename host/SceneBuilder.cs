@@ -319,6 +319,9 @@ namespace Host
                 slot.counter.transform.SetParent(slot.transform);
                 return slot;
             }).ToArray();
+            // A storage slot hides (beyond the open box's size) through the canvas group at its root.
+            GameObject storageSlot = (GameObject)Scene.Get(hud.ui_Storage, "storageSlotPrefab");
+            Scene.Set(storageSlot.GetComponent<UI_StorageSlot>(), "canvasGroup", storageSlot.AddComponent<CanvasGroup>());
             // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
             GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
             UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();

@@ -400,8 +400,8 @@ public class WorldStateController : MonoBehaviour
     /// <param name="doCall">Flag that tells us if we should complete the event info for network players</param>
     void RemoveSpawnedObject(Objects obj, bool doCall = true)
     {
-        // Only placeable objects occupy a map tile that needs clearing.
-        if (obj.asset.Placeable)
+        // Only placed objects occupy a map tile that needs clearing; loot on the ground (not saved) does not.
+        if (obj.asset.Placeable && obj.ShouldSave)
             map.ClearMapObjectTile(obj.MyPosition, obj.CurrentFloor, obj.asset.id);
 
         // doCall is false for pickups and for removals that come from the network, so those
