@@ -101,6 +101,21 @@ public class PlaceablesTests
     }
 
     [Fact]
+    public void SeedPickedUpOffAPlantLeavesThePlantOnTheMap()
+    {
+        Give(13, 1, 0);
+        Give(50, 2, 1);
+        Hit(0, 2);
+        Hit(1);
+        // a seed lying in the plant's cell, at its edge by the next cell, where the player walks
+        Vector2 plant = Front();
+        g.map.LootSpawn(plant + new Vector2(0.05f, 0.95f), A(50), false);
+        s.Do("move 0 1", "wait 0.35", "move 1 0", "wait 0.35", "move 0 0", "wait 0.5");
+        Assert.Equal(2, Has(50));
+        Assert.NotNull(g.map.floorObjectLayer[0].GetTile(plant));
+    }
+
+    [Fact]
     public void GrowthPausesOffItsSoil()
     {
         Give(13, 1, 0);
