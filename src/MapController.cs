@@ -1966,18 +1966,19 @@ public class MapController : MonoBehaviour
 		GameController.instance.hud.Fade();
 		GameController.instance.player.MovePause(false);
 
-		// If the arrival cell is a wall, it becomes the blank brush and its object is erased, so
-		// the player never lands inside solid ground.
+		// If the arrival cell is a wall, it becomes the blank brush and its object is erased (a
+		// pit-up stays: it is the way back up), so the player never lands inside solid ground.
 		int brushType = this.GetTileBrush(pos, this.CurrentFloor);
 
 		if(!TilesetHelpers.WalkableBrush(brushType))
 		{
+			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == 108;
 			TileData localTileData = new TileData();
 			localTileData.brushId = chunks;
 			uint chunkData = localTileData.BuildData();
 
 			this.map[this.CurrentFloor].SetTileData(pos, chunkData);
-			this.floorObjectLayer[this.CurrentFloor].Erase(pos);
+			if(!pitUp) this.floorObjectLayer[this.CurrentFloor].Erase(pos);
 
 			this.map[this.CurrentFloor].UpdateMeshImmediate();
 			this.floorObjectLayer[this.CurrentFloor].UpdateMeshImmediate();

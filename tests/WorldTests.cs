@@ -263,4 +263,26 @@ public class WorldTests
         uint[] now = Cells(m);
         Assert.All(Enumerable.Range(0, cells.Length).Where(i => i != arrival), i => Assert.Equal(cells[i], now[i]));
     }
+
+    // Dying before any save: floor 1 is rebuilt from the seed, walls over the cells the new game had opened under the holes;
+    // going down a hole there still leaves its pit-up (the way back up) on the arrival cell.
+    [Fact]
+    public void AfterARespawnWithNoSaveAHoleOverARebuiltWallKeepsItsPitUp()
+    {
+        Session s = Start();
+        MapController m = s.Game.map;
+        MapData rebuilt = m.mapGen.GenerateMap(1, (int)Host.Scene.Get(m, "seed"));
+        var hole = Enumerable.Range(0, m.Width * m.Height).Select(i => (x: i % m.Width, y: i / m.Width))
+            .First(c => Cell(s, c, true, 0).tileId == (int)MapFloorObjectTile.HoleDown && !TilesetHelpers.WalkableBrush((int)rebuilt.brushType[c.y * m.Width + c.x]));
+        Assert.Equal(108, Cell(s, hole, true, 1).tileId);
+        s.Game.player.TakeDamage(1000, null);
+        s.Do("wait 2", "click Gameover.Respawn", "wait 3");
+        s.Game.player.transform.position = new Vector3(hole.x, hole.y);
+        s.Do("down Hud.Attack", "up Hud.Attack", "wait 3");
+        Assert.Equal(1, m.CurrentFloor);
+        Assert.Equal(108, Cell(s, hole, true).tileId);
+        Assert.Equal((int)BrushType.Blank, Cell(s, hole).brushId);
+        s.Do("down Hud.Attack", "up Hud.Attack", "wait 3");
+        Assert.Equal(0, m.CurrentFloor);
+    }
 }
