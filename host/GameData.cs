@@ -611,6 +611,7 @@ namespace Host
             GameObject go = PrefabObject(asset.name, layer);
             BoxCollider2D col = go.AddComponent<BoxCollider2D>();
             col.size = new Vector2(size, size);
+            if (typeof(T) == typeof(LootItem)) col.size = new Vector2(1.4f, 1.4f);     // loot drifts up to half a cell: its trigger meets a player anywhere on its cell
             col.isTrigger = trigger;
             GameObject sprite = Child(go, "Sprite");
             sprite.layer = layer;
