@@ -70,7 +70,7 @@ public class WorldTests
         Assert.True(s.Game.hud.ui_Fade.gameObject.activeSelf);
         s.Do("wait 3");
         Assert.False(s.Game.hud.ui_Fade.gameObject.activeSelf);
-        Assert.Equal(new Vector2(c.x + 0.5f, c.y + 0.5f), (Vector2)s.Game.player.transform.position);
+        Assert.Equal(new Vector2(c.x, c.y), (Vector2)s.Game.player.transform.position);
 
         Swing(s);
         Assert.Equal(0, m.CurrentFloor);
