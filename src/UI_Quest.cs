@@ -127,7 +127,7 @@ public class UI_Quest : MonoBehaviour
     /// </summary>
     private void ActivateNextQuest()
     {
-        if (selectedQuest.nextQuest != null)
+        if (selectedQuest != null)  // the last quest of a chain refreshes its own icon too
         {
             for (int i = 0; i < questSlots.Count; i++)
             {

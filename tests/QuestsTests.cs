@@ -118,7 +118,11 @@ public class QuestsTests
         s.Do("wait 3");
         Assert.Equal(1, map.CurrentFloor);
         Assert.Contains("[message] You need to complete the following quest first: " + gate.Title, s.Output);
-        gate.MarkComplete();
+        First(s).MarkComplete();
+        First(s).nextQuest.MarkComplete();
+        Give(s, gate.requirement.item, 5, 0);
+        s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot_2", "click Quest.CompleteQuest", "screen", "click InventoryMenu.Close");
+        Assert.Contains("icon: <completedSprite> <completedSprite> <completedSprite>", s.Output); // the chain's last quest shows done at once
         map.GoDown(s.Game.player.MyPosition);
         s.Do("wait 3");
         Assert.Equal(2, map.CurrentFloor);
