@@ -82,6 +82,19 @@ public class CraftingController : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// The recipe's materials a line each, as have/need over the backpack and hotbar.
+    /// </summary>
+    public string MaterialsText(CraftingRecipeAsset recipe) {
+        GameController gc = GameController.instance;
+        string text = string.Empty;
+        foreach (ItemRequirement req in recipe.required) {
+            int have = gc.inventory.GetQuantityOf(req.item) + gc.hotkey.GetQuantityOf(req.item);
+            text += req.item.Title + " " + have + "/" + req.Quantity + "\n";
+        }
+        return text;
+    }
+
     public bool HaveMaterials(CraftingRecipeAsset recipe) {
         GameController gc = GameController.instance;
         for (int i = 0; i < recipe.required.Length; i++) {

@@ -34,13 +34,7 @@ public class UI_Craftable : UI_Panel {
 
     void Refresh() {
         recipes = GameController.instance.craft.Recipes;
-        List<ObjectAsset> items = new List<ObjectAsset>();
-        List<int> quantities = new List<int>();
-        foreach (CraftingRecipeAsset r in recipes) {
-            items.Add(r.productAsset);
-            quantities.Add(r.Quantity);
-        }
-        rows.Fill(items, quantities);
+        rows.Fill(recipes);
         title.text = LanguageController.instance.Translate(Translations.kDiscovered) + " " + recipes.Count;
         selected = null;
         itemTitle.text = string.Empty;
@@ -50,15 +44,9 @@ public class UI_Craftable : UI_Panel {
 
     void OnSelect(int index) {
         selected = recipes[index];
-        GameController gc = GameController.instance;
         itemTitle.text = Helpers.ItemTitleString(selected.productAsset);
-        string text = string.Empty;
-        foreach (ItemRequirement req in selected.required) {
-            int have = gc.inventory.GetQuantityOf(req.item) + gc.hotkey.GetQuantityOf(req.item);
-            text += req.item.Title + " " + have + "/" + req.Quantity + "\n";
-        }
-        materials.text = text;
-        craftButton.interactable = gc.craft.HaveMaterials(selected);
+        materials.text = GameController.instance.craft.MaterialsText(selected);
+        craftButton.interactable = GameController.instance.craft.HaveMaterials(selected);
     }
 
     public void Craft() {

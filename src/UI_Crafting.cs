@@ -60,13 +60,7 @@ public class UI_Crafting : UI_Panel {
     /// </summary>
     void ShowRecipes() {
         recipes = GameController.instance.craft.Recipes;
-        List<ObjectAsset> items = new List<ObjectAsset>();
-        List<int> quantities = new List<int>();
-        foreach (CraftingRecipeAsset r in recipes) {
-            items.Add(r.productAsset);
-            quantities.Add(r.Quantity);
-        }
-        rows.Fill(items, quantities);
+        rows.Fill(recipes);
         for (int i = 0; i < recipes.Count; i++) {
             list.GetChild(i).name = "Crafting.Recipe" + (i + 1);
         }
@@ -81,14 +75,8 @@ public class UI_Crafting : UI_Panel {
     /// </summary>
     void OnSelect(int index) {
         selected = recipes[index];
-        GameController gc = GameController.instance;
         itemTitle.text = Helpers.ItemTitleString(selected.productAsset);
-        string text = string.Empty;
-        foreach (ItemRequirement req in selected.required) {
-            int have = gc.inventory.GetQuantityOf(req.item) + gc.hotkey.GetQuantityOf(req.item);
-            text += req.item.Title + " " + have + "/" + req.Quantity + "\n";
-        }
-        materials.text = text.TrimEnd();
+        materials.text = GameController.instance.craft.MaterialsText(selected).TrimEnd();
         craftButton.interactable = true;
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A list of UI_ShopSlot rows under one transform, reused between fills, with single selection.
-/// Used by UI_IAP, UI_Craftable and UI_Discovery.
+/// Used by UI_IAP, UI_Crafting, UI_Craftable and UI_Discovery.
 /// </summary>
 public class UI_SlotList {
 
@@ -17,6 +17,19 @@ public class UI_SlotList {
     public UI_SlotList(Transform list, GameObject prefab) {
         this.list = list;
         this.prefab = prefab;
+    }
+
+    /// <summary>
+    /// A row per recipe: its product and the quantity it makes.
+    /// </summary>
+    public void Fill(IList<CraftingRecipeAsset> recipes) {
+        List<ObjectAsset> items = new List<ObjectAsset>();
+        List<int> quantities = new List<int>();
+        foreach (CraftingRecipeAsset r in recipes) {
+            items.Add(r.productAsset);
+            quantities.Add(r.Quantity);
+        }
+        Fill(items, quantities);
     }
 
     /// <summary>
