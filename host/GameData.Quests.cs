@@ -32,7 +32,18 @@ namespace Host
                 npc.questStart = harvest;
             }
 
-            ((TextMeshProUGUI)Scene.Get(scene.hud.ui_Options, "languageText")).text = "English";
+            ((TextMeshProUGUI)Scene.Get(scene.hud.ui_Options, "languageText")).gameObject.AddComponent<LocalizedText>().key = "English";
+        }
+    }
+
+    // A label that shows its key translated and follows the language (the key "English" reads as the language's own name).
+    public class LocalizedText : MonoBehaviour
+    {
+        public string key;
+
+        void Update()
+        {
+            GetComponent<TextMeshProUGUI>().text = LanguageController.instance.Translate(key);
         }
     }
 }

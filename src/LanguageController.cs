@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Translates keys into the current language's text. The only language is English, whose table
-/// is built from the string constants of Translations (by field name and by text); an unknown key
-/// is returned as it is.
+/// Translates keys into the current language's text. English is built from the string constants of
+/// Translations (by field name and by text); another language reads "English text = translation"
+/// lines from StreamingAssets/NAME.txt. A key without a translation is returned as it is.
 /// </summary>
 public class LanguageController : MonoBehaviour {
 
@@ -24,7 +25,7 @@ public class LanguageController : MonoBehaviour {
     }
 
     [SerializeField]
-    private string[] languages = { "English" };
+    private string[] languages = { "English", "German" };
     private int current;
     private Dictionary<string, string> table;
 
@@ -37,6 +38,14 @@ public class LanguageController : MonoBehaviour {
 
     void BuildTable() {
         table = new Dictionary<string, string>();
+        if (current > 0) {
+            foreach (string line in File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, languages[current] + ".txt"))) {
+                int at = line.IndexOf(" = ");
+                if (at > 0) {
+                    table[line.Substring(0, at)] = line.Substring(at + 3);
+                }
+            }
+        }
         foreach (FieldInfo field in typeof(Translations).GetFields(BindingFlags.Public | BindingFlags.Static)) {
             if (field.FieldType != typeof(string)) {
                 continue;
@@ -45,8 +54,8 @@ public class LanguageController : MonoBehaviour {
             if (text == null) {
                 continue;
             }
-            table[field.Name] = text;
-            table[text] = text;
+            table.TryAdd(text, text);
+            table[field.Name] = table[text];
         }
     }
 

@@ -191,7 +191,7 @@ public class QuestsTests
     }
 
     [Fact]
-    public void OptionsSwitchSoundAndMusicKeepThemAndOfferLanguageAndSupport()
+    public void OptionsSwitchSoundMusicAndLanguageKeepThemAndOfferSupport()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Session s = new Session(folder).NewGame();
@@ -206,8 +206,8 @@ public class QuestsTests
         Assert.Null(AudioController.CurrentMusic);
         s.Do("click Options.Music");
         Assert.Equal("NightMusic", AudioController.CurrentMusic);
-        s.Do("click Options.Music", "click Options.Language");
-        Assert.Equal("English", LanguageController.instance.CurrentLanguage);
+        s.Do("click Options.Music", "click Options.Language", "screen");
+        Assert.Contains("languageText: \"Deutsch\"", s.Output);
         TextWriter console = Console.Out;
         StringWriter mail = new StringWriter();
         Console.SetOut(mail);
@@ -216,8 +216,8 @@ public class QuestsTests
         s.Do("key Escape");
         Assert.False(s.Game.hud.ui_Options.Active);
 
-        // started again: both stay off
-        new Session(folder);
+        // started again: both stay off, the messages are in German
+        Assert.Contains("[message] Im Moment gibt es keine Werbung..", new Session(folder).Output);
         Assert.True(AudioController.SoundMuted);
         Assert.Null(AudioController.CurrentMusic);
     }

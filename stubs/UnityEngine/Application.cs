@@ -74,7 +74,7 @@ namespace UnityEngine
 			}
 		}
 		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
-		public static string streamingAssetsPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets"); } }
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
