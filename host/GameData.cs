@@ -372,12 +372,80 @@ namespace Host
             return so;
         }
 
+        // Each item's description, its English text (the key it is translated by).
+        static readonly Dictionary<string, string> descriptions = new Dictionary<string, string>
+        {
+            { "Wood", "A log for building and crafting." },
+            { "Stone", "A stone for building and crafting." },
+            { "Iron Ore", "Smelt it into iron bars in a furnace." },
+            { "Iron Bar", "Smelted iron for tools and armor." },
+            { "Gem", "A precious stone, paid for rare goods." },
+            { "Wheat", "Grain for bread and for animals." },
+            { "Wooden Axe", "Chops trees." },
+            { "Wooden Pickaxe", "Breaks rocks." },
+            { "Wooden Shovel", "Digs the ground." },
+            { "Wooden Hoe", "Tills the soil for seeds." },
+            { "Iron Pickaxe", "Breaks rocks and iron ore." },
+            { "Water Bucket", "Waters tilled soil." },
+            { "Swamp Bucket", "Holds swamp water." },
+            { "Bucket", "Fill it with water." },
+            { "Wooden Sword", "A simple sword." },
+            { "Wooden Bow", "Shoots arrows." },
+            { "Arrow", "Ammunition for bows." },
+            { "Apple", "Restores health and hunger." },
+            { "Med Kit", "Heals over time." },
+            { "Iron Helmet", "Protects the head." },
+            { "Iron Armor", "Protects the body." },
+            { "Wheat Seed", "Plant it on tilled soil and water it." },
+            { "Crafting Table", "Crafts tools and more." },
+            { "Furnace", "Smelts ore into bars." },
+            { "Wooden Box", "Stores items." },
+            { "Stairs Down", "Leads to the floor below." },
+            { "Stairs Up", "Leads to the floor above." },
+            { "Wood Wall", "A wall to build with." },
+            { "Wood Floor", "A floor to build with." },
+            { "Repair Kit", "Mends the weapon it is dropped on." },
+            { "Ring of Vigor", "Regenerates health." },
+            { "Wooden Shield", "Adds defense." },
+            { "Cursed Ring", "Once worn, it cannot come off." },
+            { "Arena Medal", "Won in the arena, paid to its merchant." },
+            { "Fertilizer", "Makes a plant grow a stage." },
+            { "Sprinkler", "Waters the tiles around it." },
+            { "Bread", "Restores health and hunger." },
+            { "Campfire", "Bakes bread, then burns out." },
+            { "Showcase", "Shows the item it holds." },
+            { "Treasure Chest", "Opens with a chest key." },
+            { "Chest Key", "Opens a treasure chest." },
+            { "Resurrection Stone", "You come back here after death." },
+            { "Egg", "Hatch it in an incubator." },
+            { "Feeder", "Feeds the chickens." },
+            { "Incubator", "Hatches eggs." },
+            { "Apprentice Staff", "Casts magic bolts." },
+            { "Ember Blade", "A burning blade." },
+            { "Haste Potion", "Faster for a while." },
+            { "Iron Skin Potion", "More defense for a while." },
+            { "Regen Potion", "Regenerates health for a while." },
+            { "Antidote", "Cures poison." },
+            { "Heart Fruit", "Raises maximum health." },
+            { "Antidote Ring", "Protects from poison." },
+            { "Horse Saddle", "Rides a horse on the surface." },
+            { "Pup Whistle", "Calls a pup to fight with you." },
+            { "Fishing Rod", "Fishes in water." },
+            { "Fish", "Restores hunger." },
+            { "Recipe Page", "Teaches recipes." },
+            { "Market Stall", "Merchants settle at it." },
+            { "Feather", "A chicken's feather." },
+            { "Pet Collar", "Makes a chicken your pet." },
+            { "Pet Chicken", "Your pet chicken." },
+            { "Chicken Lure", "Chickens follow you." },
+        };
+
         static T Obj<T>(int id, string name, int price) where T : ObjectAsset
         {
             T a = New<T>(name);
             a._id = id;
             a.titleKey = name;
-            a.descKey = "Desc." + name;
+            descriptions.TryGetValue(name, out a.descKey);
             a.sprite = Sprite.CreatePlaceholder(name);
             a.sellValue = price;
             a.baseHp = 1;

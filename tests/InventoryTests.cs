@@ -112,6 +112,7 @@ public class InventoryTests
         Give(s, "Gem", 3);
         s.Do("click Hud.Inventory", "click Inventory.Slot2", "screen");
         Assert.Contains("title: \"<color=#858585FF>Ring of Vigor</color>\"", s.Output);
+        Assert.Contains("desc: \"Regenerates health.", s.Output);
         s.Do("click Hud.Trash", "click Confirm.No", "click Inventory.Slot1", "click Hud.Trash");
         Assert.Null(Bag(s, 0).item);
         Assert.Equal("Ring of Vigor", Bag(s, 1).item.name);
