@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Host
 {
     // The player's data: a fire blade, a staff and its magic bolt, potions and a max-HP fruit, a mount, a summoner
-    // and its pet, a fishing rod and the fish in the water, an immunity ring and the resurrection stone; the items
-    // are made at the crafting table.
+    // and its pet with the charm whose wearer it follows, a fishing rod and the fish in the water, an immunity ring and
+    // the resurrection stone; the items are made at the crafting table.
     public static partial class GameData
     {
         public const int FishTile = 500, StoneTile = 501;
@@ -66,15 +66,21 @@ namespace Host
             pup.minDamage = pup.maxDamage = 1;
             pup.attackLayers = 1 << Definitions.kEnemyLayer;
             pup.collisionLayers = 1 << Definitions.kAttackableObjectLayer;
+            pup.sightRange = 8f;
+            Set(pup, "moveSpeed", 2f);
+            pup.followProperty = ItemProperty.PetFollow;
             pup.drops = new ItemDrop[0];
             pup.animController = new RuntimeAnimatorController { name = "Pup.Controller" };
             AnimationClip bite = new AnimationClip { name = "Pup.Attack", length = 0.4f };
             bite.AddEvent(new AnimationEvent { functionName = "Attack", time = 0.2f });
             pup.animController.BindClip("Attack", bite);
             UnitPrefab(pup);
-            pup.prefab.layer = pup.prefab.transform.GetChild(0).gameObject.layer = Definitions.kPetLayer;
+            Swap<PetUnit>(pup, Definitions.kPetLayer).transform.GetChild(0).gameObject.layer = Definitions.kPetLayer;
             SummonerAsset whistle = Item<SummonerAsset>(511, "Pup Whistle", 15);
             whistle.toSummon = pup;
+            AccessoryAsset charm = Item<AccessoryAsset>(517, "Pet Charm", 15);
+            charm.ring = true;
+            charm.itemProperty = ItemProperty.PetFollow;
 
             // ---- a fishing rod and the fish that the object layer puts on water ----
             FishingRodAsset rod = Item<FishingRodAsset>(512, "Fishing Rod", 5);
@@ -122,8 +128,9 @@ namespace Host
                 Recipe(508, rod, 1, Req(wood, 3)),
                 Recipe(510, heart, 1, Req(apple, 3), Req(stone, 2)),
                 Recipe(511, blade, 1, Req(wood, 3), Req(stone, 3)),
+                Recipe(512, charm, 1, Req(wood, 1), Req(stone, 1)),
             }).ToArray();
-            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, rod, fish, resStone })
+            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, charm, rod, fish, resStone })
             {
                 if (a.prefab == null) Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
             }

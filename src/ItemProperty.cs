@@ -17,5 +17,6 @@ public enum ItemProperty
 	IceEnchanted,
 	PVPEnchanted,
 	MoveSpeed,
-	EnchantSeal
+	EnchantSeal,
+	PetFollow
 }

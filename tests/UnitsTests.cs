@@ -192,6 +192,21 @@ public class UnitsTests
         Assert.Equal(1, s.Game.inventory.GetQuantityOf(Asset<ObjectAsset>(s, 117)));
     }
 
+    [Fact]
+    public void TheWhistledPupStaysFromAHeroWithoutItsCharmAndFollowsOneWearingIt()
+    {
+        Session s = Quiet();
+        Hold(s, 0, 511, 1);
+        s.Do("down Hud.Attack", "up Hud.Attack", "wait 0.5", "move 1 0", "wait 3", "move 0 0", "wait 4");
+        PetUnit pup = UnityEngine.Object.FindObjectOfType<PetUnit>();
+        Assert.True(Vector2.Distance(pup.MyPosition, s.Game.player.MyPosition) > 5);
+        s.Do("click Hud.Inventory");
+        Hold(s, 1, 517, 1);
+        s.Do("click ItemInfo.Equip", "click InventoryMenu.Close", "move -1 0", "wait 4", "move 0 0", "wait 4");
+        Assert.Same(s.Game.player, pup.target);
+        Assert.True(Vector2.Distance(pup.MyPosition, s.Game.player.MyPosition) < 1.5f);
+    }
+
     static int Feed(FeederObject f) { return (int)(CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)Host.Scene.Get(f, "feed"); }
     static bool Adult(HatchedUnit h) { return (bool)(CodeStage.AntiCheat.ObscuredTypes.ObscuredBool)Host.Scene.Get(h, "adult"); }
 
