@@ -11,32 +11,43 @@ public class CloudTests
         return Path.Combine(Application.persistentDataPath, file);
     }
 
-    [Fact]
-    public void SignInFromOptionsFindsNobodySoNothingGoesToTheCloud()
+    static int CloudSaves()
     {
-        Session s = ShopTests.Start();
-        s.Do("click MainMenu.Options", "click Options.GoogleSignin", "click Options.LevelScores", "wait 1");
-        Assert.False(Social.localUser.authenticated);
-        Assert.Equal("", SocialController.instance.SavedGoogleId);
-        Assert.False(s.scene.Named("Options.ClearCloud")[0].activeSelf, "clearing the cloud needs a sign-in");
-        Assert.Contains("Click Click=Scores", Analytics.Events);
-
-        s.Do("click Options.Close").NewGame().Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1");
-        Assert.True(File.Exists(Saved("d.es")));
-        Assert.True((bool)Host.Scene.Get(SaveController.instance, "canSave"), "no cloud save, so the minute's throttle is not started");
+        return Analytics.Events.Count(e => e == "Cloud Cloud=CloudSaved");
     }
 
     [Fact]
-    public void RestoreWithNobodySignedInFindsNoSlotAndEndsAtOnce()
+    public void SignedInFromOptionsASaveGoesToTheCloudAtMostOnceAMinute()
     {
-        Session s = ShopTests.Start();
-        int done = 0;
-        SaveController.instance.doneLoadingFromCloud += () => done++;
-        SaveController.instance.LoadSaveMetaDataAndRestore();
-        s.Do("wait 1");
-        Assert.Equal(1, done);
-        Assert.False(File.Exists(Saved("d.es")) || File.Exists(Saved("tmp.es")));
-        Assert.Equal(0, s.Game.diamond.Count);
+        Session s = ShopTests.Start().Do("click MainMenu.Options", "click Options.GoogleSignin");
+        Assert.True(s.scene.Named("Options.ClearCloud")[0].activeSelf);
+        Assert.Equal("local-player", SocialController.instance.SavedGoogleId);
+
+        string[] save = { "click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1" }, play = { "click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2" };
+        s.Do("click Options.Close").NewGame().Do(save);
+        Assert.Equal(2, CloudSaves());
+        Assert.Equal(File.ReadAllBytes(Saved("d.es")), File.ReadAllBytes(Saved("playgames/slot1")));
+        s.Do(play).Do(save);
+        Assert.Equal(2, CloudSaves());
+        s.Do("wait 60").Do(play).Do(save);
+        Assert.Equal(4, CloudSaves());
+    }
+
+    [Fact]
+    public void ANewInstallRestoresTheSlotFromTheCloudWhenSignedIn()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
+        ShopTests.Start(folder).NewGame().Do("click Hud.Menu", "click Menu.ReturnToMenu", "click Confirm.Yes", "wait 1");
+        byte[] slot = File.ReadAllBytes(Saved("d.es"));
+        foreach (string file in Directory.GetFiles(folder))
+        {
+            File.Delete(file);
+        }
+
+        Session s = ShopTests.Start(folder).Do("wait 1.5");
+        Assert.Equal(slot, File.ReadAllBytes(Saved("d.es")));
+        s.Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
+        Assert.Equal("Ayla", s.Game.charCreator.CharName);
     }
 
     [Fact]
@@ -59,19 +70,20 @@ public class CloudTests
     }
 
     [Fact]
-    public void DeathScreenshotIsWrittenAndSharedThroughTheFacebookStandIn()
+    public void ADeathPostsBothScoresAndItsScreenshotIsSharedOnFacebook()
     {
         Session s = ShopTests.Start().NewGame();
         s.Game.player.TakeDamage(1000, null);
         s.Do("wait 3");
         Assert.True(s.Game.hud.ui_Gameover.Active);
+        Assert.Equal("11", File.ReadAllText(Saved("playgames/YOUR_LEVEL_LEADERBOARD_ID")) + File.ReadAllText(Saved("playgames/YOUR_NIGHTS_LEADERBOARD_ID")));
         byte[] png = File.ReadAllBytes(Saved("screenshot.png"));
         Assert.Equal(png, TakeScreenShot.instance.ImageData);
 
         s.Do("click Gameover.PostFacebook", "wait 0.2", "click Gameover.Share");
         string upload = Directory.GetFiles(Saved(Path.Combine("webserver", "uploads"))).Single();
         Assert.Equal(png, File.ReadAllBytes(upload));
-        Assert.Contains("Fail Fail=FB Fail", Analytics.Events);
+        Assert.Contains("Success Success=FBPosted", Analytics.Events);
         Assert.True(SocialController.instance.fbShareButton.interactable);
         Assert.Contains("Click Click=ShareByMsg", Analytics.Events);
     }

@@ -126,8 +126,6 @@ public class ShopTests
     {
         string folder = Folder();
         Session s = Start(folder);
-        AdsStandIn.FinishAdsForTest = true;
-        Object.FindObjectOfType<AdmobNetwork>().Load();
         Idle(s, 121);
         Assert.True(ServerController.IsUpdated);
         GameObject gem = s.scene.Named("Promotion.FreeGemClick")[0];
@@ -158,9 +156,7 @@ public class ShopTests
         Assert.Equal(owned, Owned(s, gift));
 
         int all = s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i));
-        AdsStandIn.FinishAdsForTest = true;
-        Object.FindObjectOfType<AdmobNetwork>().Load();
-        s.Do("wait 0.1", "click GiftSpin.WatchAd", "wait 1.5", "click GiftSpin.Spin", "wait 4");
+        s.Do("click GiftSpin.WatchAd", "wait 1.5", "click GiftSpin.Spin", "wait 4");
         Assert.True(s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i)) > all, "an ad buys one more spin");
 
         Session again = Idle(Start(folder), 121);

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements, pre-4.0 API): no ad network; never ready, Show answers ShowResult.Failed on the next frame unless a test set AdsStandIn.FinishAdsForTest.
+// Stand-in for Unity Ads (UnityEngine.Advertisements, pre-4.0 API): ready once initialised; a shown ad plays to its end at once (printed) and answers ShowResult.Finished.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -8,34 +8,25 @@ namespace UnityEngine.Advertisements
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; }
-        public static bool isSupported { get { return true; } }
-        public static bool testMode { get; private set; }
+        static bool initialized;
 
-        public static void Initialize(string gameId) { Initialize(gameId, false); }
-
-        public static void Initialize(string gameId, bool testMode)
+        static Advertisement()
         {
-            isInitialized = true;
-            Advertisement.testMode = testMode;
+            EngineLoop.onReset += delegate { initialized = false; };
         }
 
-        public static bool IsReady() { return IsReady(null); }
-        public static bool IsReady(string placementId) { return isInitialized && AdsStandIn.FinishAdsForTest; }
+        public static void Initialize(string gameId, bool testMode) { initialized = true; }
 
-        public static void Show() { Show(null, null); }
-        public static void Show(string placementId) { Show(placementId, null); }
+        public static bool IsReady() { return initialized; }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
-            Action<ShowResult> callback = showOptions != null ? showOptions.resultCallback : null;
-            if (callback != null) NextFrame.Post(delegate { callback(result); });
+            Console.Out.WriteLine("Unity Ads: " + placementId + " ad played to its end");
+            showOptions.resultCallback(ShowResult.Finished);
         }
     }
 }

@@ -1,64 +1,42 @@
-// Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): nobody is signed in; the saved-game client answers AuthenticationError, leaderboards show nothing.
+// Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): the player is UnityEngine.Social's local player; saved games are files under the save folder's playgames/ (opened, written, read back and deleted at once); showing a leaderboard prints its rows.
 using System;
+using System.IO;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
+using UnityEngine;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+    public enum DataSource { ReadCacheOrNetwork }
 
     public struct PlayGamesClientConfiguration
     {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
-
-        public bool EnableSavedGames { get; private set; }
-
         public class Builder
         {
-            bool savedGames;
-
-            public Builder EnableSavedGames() { savedGames = true; return this; }
-            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { EnableSavedGames = savedGames }; }
+            public Builder EnableSavedGames() { return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
         }
     }
 }
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+    public enum SavedGameRequestStatus { Success = 1 }
 
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged, UseManual, UseLastKnownGood, UseMostRecentlySaved }
+    public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
         string Filename { get; }
-        string Description { get; }
-        string CoverImageURL { get; }
-        TimeSpan TotalTimePlayed { get; }
-        DateTime LastModifiedTimestamp { get; }
     }
 
     public struct SavedGameMetadataUpdate
     {
-        public string UpdatedDescription { get; private set; }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
-        public byte[] UpdatedPngCoverImage { get; private set; }
-
         public class Builder
         {
-            string description;
-            TimeSpan? playedTime;
-            byte[] cover;
-
-            public Builder WithUpdatedDescription(string description) { this.description = description; return this; }
-            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime) { playedTime = newPlayedTime; return this; }
-            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage) { cover = newPngCoverImage; return this; }
-
-            public SavedGameMetadataUpdate Build()
-            {
-                return new SavedGameMetadataUpdate { UpdatedDescription = description, UpdatedPlayedTime = playedTime, UpdatedPngCoverImage = cover };
-            }
+            public Builder WithUpdatedDescription(string description) { return this; }
+            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime) { return this; }
+            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
         }
     }
 
@@ -70,25 +48,32 @@ namespace GooglePlayGames.BasicApi.SavedGame
         void Delete(ISavedGameMetadata metadata);
     }
 
-    // Nobody is signed in, so every request fails with AuthenticationError.
-    internal class SignedOutSavedGameClient : ISavedGameClient
+    // A saved game is the file of its name; one not written yet reads back empty.
+    internal class SavedGameFiles : ISavedGameClient
     {
+        class SavedGame : ISavedGameMetadata
+        {
+            public string Filename { get; set; }
+        }
+
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
         {
-            if (completedCallback != null) completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+            completedCallback(SavedGameRequestStatus.Success, new SavedGame { Filename = filename });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
-            if (completedCallback != null) completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+            string file = PlayGamesPlatform.PathOf(metadata.Filename);
+            completedCallback(SavedGameRequestStatus.Success, File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
         }
 
         public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            if (callback != null) callback(SavedGameRequestStatus.AuthenticationError, null);
+            File.WriteAllBytes(PlayGamesPlatform.PathOf(metadata.Filename), updatedBinaryData);
+            callback(SavedGameRequestStatus.Success, metadata);
         }
 
-        public void Delete(ISavedGameMetadata metadata) { }
+        public void Delete(ISavedGameMetadata metadata) { File.Delete(PlayGamesPlatform.PathOf(metadata.Filename)); }
     }
 }
 
@@ -96,39 +81,30 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        static PlayGamesPlatform instance;
-        readonly ISavedGameClient savedGame = new SignedOutSavedGameClient();
+        public static readonly PlayGamesPlatform Instance = new PlayGamesPlatform();
 
-        public static bool DebugLogEnabled { get; set; }
-        public PlayGamesClientConfiguration Configuration { get; private set; }
-
-        public static PlayGamesPlatform Instance
-        {
-            get
-            {
-                if (instance == null) instance = new PlayGamesPlatform(PlayGamesClientConfiguration.DefaultConfiguration);
-                return instance;
-            }
-        }
-
-        PlayGamesPlatform(PlayGamesClientConfiguration configuration) { Configuration = configuration; }
-
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
-        {
-            instance = new PlayGamesPlatform(configuration);
-        }
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
         public static PlayGamesPlatform Activate() { return Instance; }
 
-        public ISavedGameClient SavedGame { get { return savedGame; } }
+        // The path of a saved game or leaderboard file, its folder made.
+        internal static string PathOf(string name)
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "playgames");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name);
+        }
 
-        public bool IsAuthenticated() { return false; }
+        public ISavedGameClient SavedGame { get; } = new SavedGameFiles();
 
-        /// <summary>"0" while nobody is signed in.</summary>
-        public string GetUserId() { return "0"; }
+        public string GetUserId() { return Social.localUser.id; }
 
-        public void SignOut() { }
-        public void ShowLeaderboardUI(string leaderboardId) { }
-        public void ShowLeaderboardUI() { }
+        public void SignOut() { Social.localUser.SignOut(); }
+
+        public void ShowLeaderboardUI(string leaderboardId)
+        {
+            string file = PathOf(leaderboardId);
+            System.Console.Out.WriteLine("Leaderboard " + leaderboardId + ":" + (File.Exists(file) ? " 1. " + Social.localUser.userName + " " + File.ReadAllText(file) : " no scores yet"));
+        }
     }
 }

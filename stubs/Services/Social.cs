@@ -1,33 +1,24 @@
-// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: nobody is signed in; Authenticate and ReportScore answer false, the UIs show nothing.
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms (backed by Google Play Games): authenticating signs in one local player (id "local-player", name "Player"); a leaderboard keeps each reported score that beats the player's best, as a file under the save folder's playgames/.
 using System;
+using System.IO;
+using GooglePlayGames;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public class LocalUser
     {
-        string userName { get; }
-        string id { get; }
-        bool isFriend { get; }
-    }
+        public string id { get { return "local-player"; } }
+        public string userName { get { return "Player"; } }
+        public bool authenticated { get; private set; }
 
-    public interface ILocalUser : IUserProfile
-    {
-        void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
-        bool authenticated { get; }
-        bool underage { get; }
-    }
+        public void Authenticate(Action<bool> callback)
+        {
+            if (!authenticated) System.Console.Out.WriteLine("Play Games: signed in as " + userName + " (" + id + ")");
+            authenticated = true;
+            callback(true);
+        }
 
-    internal class SignedOutUser : ILocalUser
-    {
-        public string userName { get { return string.Empty; } }
-        public string id { get { return "0"; } }
-        public bool isFriend { get { return false; } }
-        public bool authenticated { get { return false; } }
-        public bool underage { get { return false; } }
-
-        public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
-        public void Authenticate(Action<bool, string> callback) { if (callback != null) callback(false, "No social platform is available."); }
+        internal void SignOut() { authenticated = false; }
     }
 }
 
@@ -35,13 +26,20 @@ namespace UnityEngine
 {
     public static class Social
     {
-        static readonly SocialPlatforms.ILocalUser user = new SocialPlatforms.SignedOutUser();
+        static SocialPlatforms.LocalUser user = new SocialPlatforms.LocalUser();
 
-        public static SocialPlatforms.ILocalUser localUser { get { return user; } }
+        static Social()
+        {
+            EngineLoop.onReset += delegate { user = new SocialPlatforms.LocalUser(); };
+        }
 
-        public static void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
-        public static void ShowLeaderboardUI() { }
-        public static void ShowAchievementsUI() { }
+        public static SocialPlatforms.LocalUser localUser { get { return user; } }
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            string file = PlayGamesPlatform.PathOf(board);
+            if (!File.Exists(file) || long.Parse(File.ReadAllText(file)) < score) File.WriteAllText(file, score.ToString());
+            callback(true);
+        }
     }
 }
