@@ -217,7 +217,7 @@ public class QuestsTests
         Assert.False(s.Game.hud.ui_Options.Active);
 
         // started again: both stay off, the messages are in German
-        Assert.Contains("[message] Im Moment gibt es keine Werbung..", new Session(folder).Output);
+        Assert.Contains("[message] Spiel gespeichert..", new Session(folder).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2", "click Hud.Menu", "click Menu.Save", "wait 1").Output);
         Assert.True(AudioController.SoundMuted);
         Assert.Null(AudioController.CurrentMusic);
     }
