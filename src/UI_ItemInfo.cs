@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Details of the selected item (backpack, hotbar, storage, shop): icon, title and stats, with an
-/// Equip button for wearable items.
+/// Equip button for wearable items. A shop's item is only shown: it is not the player's to equip.
 /// </summary>
 public class UI_ItemInfo : MonoBehaviour {
 
@@ -22,7 +22,7 @@ public class UI_ItemInfo : MonoBehaviour {
         GameController gc = GameController.instance;
         gc.hotkey.onItemSelected += ShowItem;
         gc.storage.onItemSelected += ShowItem;
-        gc.shop.onItemSelected += ShowItem;
+        gc.shop.onItemSelected += slot => { ShowItem(slot); current = null; equipButton.SetActive(false); };
         gc.iap.onItemSelected += ShowItem;
         Clear();
     }

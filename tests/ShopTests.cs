@@ -168,13 +168,14 @@ public class ShopTests
     }
 
     [Fact]
-    public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfo()
+    public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfoAndGivesNothing()
     {
         Session s = Start().NewGame();
-        s.Do("click Hud.Shop", "click ShopSlot_0");
+        s.Do("click Hud.Shop", "click ShopSlot_1", "click ItemInfo.Equip");
         Assert.True(s.Game.hud.ui_Shop.Active);
         Assert.Equal(s.Game.iap.DefaultList.Length, s.Game.hud.ui_Shop.ShopSlotCount);
-        Assert.Contains("Wooden Sword", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_ItemInfo, "title")).text);
+        Assert.Contains("Iron Helmet", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_ItemInfo, "title")).text);
+        Assert.Null(s.Game.equipment.GetEquipmentSlot(EquipmentController.HELMET).item);
         s.Do("click Hud.Shop");
         Assert.False(s.Game.hud.ui_Shop.Active);
     }
