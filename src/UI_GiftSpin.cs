@@ -7,7 +7,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Daily gift wheel, opened by SpinController.onShowSpin. Spin raises onSpin, runs a marker round the
 /// gifts and lands on a random gift that is not marked "never", then raises onSpinEnd(slot), which
-/// pays it. After a spin, watching a rewarded ad (onAdWatch) allows one more.
+/// pays it. After a spin, watching a rewarded ad (onAdWatch) allows one more. Offered off play (on
+/// the menu, no backpack to pay into), the wheel is kept and shown once the hero is in play.
 /// </summary>
 public class UI_GiftSpin : UI_Panel {
 
@@ -25,7 +26,7 @@ public class UI_GiftSpin : UI_Panel {
     [SerializeField] Button spinButton;
     [SerializeField] Button adButton;
 
-    GiftsSpinnerAsset.GiftSlot[] gifts;
+    GiftsSpinnerAsset.GiftSlot[] gifts, offer;
     bool spinning;
 
     protected override void Setup() {
@@ -37,7 +38,13 @@ public class UI_GiftSpin : UI_Panel {
         GameController.instance.spin.onShowSpin += ShowSpin;
     }
 
+    void Update() {
+        if (offer != null && GameController.instance.IsPlaying()) ShowSpin(offer);
+    }
+
     public void ShowSpin(GiftsSpinnerAsset.GiftSlot[] gifts) {
+        offer = GameController.instance.IsPlaying() ? null : gifts;
+        if (offer != null) return;
         this.gifts = gifts;
         for (int i = 0; i < giftIcons.Length; i++) {
             bool used = i < gifts.Length;

@@ -144,8 +144,9 @@ public class ShopTests
     public void GiftWheelGivesOneFreeSpinADay()
     {
         string folder = Folder();
-        Session s = Idle(Start(folder), 118).NewGame();
-        Assert.True(s.Game.hud.ui_GiftSpin.Active);
+        Session s = Idle(Start(folder), 121);
+        Assert.False(s.Game.hud.ui_GiftSpin.Active, "offered on the menu, shown in play");
+        Assert.True(s.NewGame().Game.hud.ui_GiftSpin.Active);
         s.Do("click GiftSpin.Spin", "wait 4");
         string result = ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_GiftSpin, "resultText")).text;
         ObjectAsset gift = s.Game.spin.gifts.days[0].gifts.Select(g => g.gift).First(g => result.Contains(g.Title));
@@ -163,7 +164,7 @@ public class ShopTests
         s.Do("wait 0.1", "click GiftSpin.WatchAd", "wait 1.5", "click GiftSpin.Spin", "wait 4");
         Assert.True(s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i)) > all, "an ad buys one more spin");
 
-        Session again = Idle(Start(folder), 121);
+        Session again = Idle(Start(folder), 121).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
         Assert.False(again.Game.hud.ui_GiftSpin.Active, "no second free spin the same day");
     }
 
