@@ -242,6 +242,10 @@ namespace Host
                 }
                 return depth < 4 ? Child(owner, f.Name, typeof(RectTransform)) : null;
             }
+            if (type == typeof(CanvasGroup) && owner.transform.parent == EngineLoop.prefabRoot)
+            {
+                return owner.gameObject.AddComponent<CanvasGroup>();  // a row fades at its root, its image with it
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 Component single = scene.Find(type);
@@ -320,14 +324,10 @@ namespace Host
                 slot.counter.transform.SetParent(slot.transform);
                 return slot;
             }).ToArray();
-            // A storage slot hides (beyond the open box's size) through the canvas group at its root.
-            GameObject storageSlot = (GameObject)Scene.Get(hud.ui_Storage, "storageSlotPrefab");
-            Scene.Set(storageSlot.GetComponent<UI_StorageSlot>(), "canvasGroup", storageSlot.AddComponent<CanvasGroup>());
             // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
             GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
             UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();
             UnityEngine.Object.DestroyImmediate(((Button)Scene.Get(questItem, "button")).gameObject);
-            Scene.Set(questItem, "canvasGroup", questRow.AddComponent<CanvasGroup>());
             Button questButton = questRow.AddComponent<Button>();
             questButton.onClick.AddListener(questItem.Select);
             Scene.Set(questItem, "button", questButton);

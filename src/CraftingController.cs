@@ -28,10 +28,11 @@ public class CraftingController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Opens the inventory with a station's recipe list under the station's title.
+    /// Opens the inventory with a station's recipe list under the station's title. With the menu
+    /// open, it only closes the menu, and the list is the hand list.
     /// </summary>
     public void ShowCrafting(CustomCraftingRecipeAssetList list, string title) {
-        currentList = list;
+        currentList = GameController.instance.hud.MenuActive ? handCraftList : list;
         GameController.instance.hud.ToggleInventoryCustomCrafting(title);
     }
 

@@ -48,8 +48,9 @@ public class CraftingTests
         s.Do("click Crafting.Recipe1", "click Crafting.Craft");
         Assert.Equal("Wooden Axe", s.Game.inventory.GetInventorySlot(0).item.name);
         Assert.Equal(6, s.Game.hotkey.GetInventorySlot(1).Quantity);
-        s.Do("click Hud.Inventory", "click Hud.Inventory");
-        Assert.Empty(s.Game.craft.Recipes);
+        // The hand panel after the table's: closed, and after a tap on the table with the menu open on another tab.
+        s.Do("click Hud.Inventory", "click Hud.Inventory", "click InventoryMenu.Level", "wait 0.5", "down Hud.Attack", "up Hud.Attack", "click Hud.Inventory", "screen");
+        Assert.DoesNotContain("Crafting.Recipe", s.Output.Substring(s.Output.LastIndexOf("Hand Crafting")));
     }
 
     [Fact]
