@@ -142,8 +142,9 @@ public class ShopTests
     public void GiftWheelGivesOneFreeSpinADay()
     {
         string folder = Folder();
-        Session s = Idle(Start(folder), 118).NewGame();
-        Assert.True(s.Game.hud.ui_GiftSpin.Active);
+        Session s = Idle(Start(folder), 121);
+        Assert.False(s.Game.hud.ui_GiftSpin.Active, "offered on the menu, shown in play");
+        Assert.True(s.NewGame().Game.hud.ui_GiftSpin.Active);
         s.Do("click GiftSpin.Spin", "wait 4");
         string result = ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_GiftSpin, "resultText")).text;
         ObjectAsset gift = s.Game.spin.gifts.days[0].gifts.Select(g => g.gift).First(g => result.Contains(g.Title));
@@ -159,18 +160,19 @@ public class ShopTests
         s.Do("click GiftSpin.WatchAd", "wait 1.5", "click GiftSpin.Spin", "wait 4");
         Assert.True(s.Game.hotkey.itemsList.items.Sum(i => Owned(s, i)) > all, "an ad buys one more spin");
 
-        Session again = Idle(Start(folder), 121);
+        Session again = Idle(Start(folder), 121).Do("click MainMenu.Play", "click CharacterSelect.Slot1", "wait 2");
         Assert.False(again.Game.hud.ui_GiftSpin.Active, "no second free spin the same day");
     }
 
     [Fact]
-    public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfo()
+    public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfoAndGivesNothing()
     {
         Session s = Start().NewGame();
-        s.Do("click Hud.Shop", "click ShopSlot_0");
+        s.Do("click Hud.Shop", "click ShopSlot_1", "click ItemInfo.Equip");
         Assert.True(s.Game.hud.ui_Shop.Active);
         Assert.Equal(s.Game.iap.DefaultList.Length, s.Game.hud.ui_Shop.ShopSlotCount);
-        Assert.Contains("Wooden Sword", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_ItemInfo, "title")).text);
+        Assert.Contains("Iron Helmet", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_ItemInfo, "title")).text);
+        Assert.Null(s.Game.equipment.GetEquipmentSlot(EquipmentController.HELMET).item);
         s.Do("click Hud.Shop");
         Assert.False(s.Game.hud.ui_Shop.Active);
     }
