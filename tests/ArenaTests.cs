@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class ArenaTests
@@ -47,8 +46,7 @@ public class ArenaTests
 
         s.Do("move -1 0", "wait 1", "move 0 1", "wait 0.5", "move 0 0", "down Hud.Attack", "up Hud.Attack", "wait 0.2");
         Assert.True(s.Game.hud.ui_IAP.Active);
-        UIInput.Click(s.Game.hud.ui_IAP.GetComponentsInChildren<UI_ShopSlot>().First().gameObject);
-        s.Do("click IAP.Buy", "wait 0.1");
+        s.Do("click ShopSlot_0", "click IAP.Buy", "wait 0.1");
         Assert.Equal(new[] { 0, 1 }, new[] { Count(s, "Arena Medal"), Count(s, "Wooden Sword") });
     }
 
@@ -56,8 +54,7 @@ public class ArenaTests
     public void ArenaAboveLevelIsRefusedAndAWaveEndsWhenAllItsUnitsAreDead()
     {
         Session s = AtMaster("ShowArena", "CreatePrivateArenaGame");
-        UIInput.Click(s.scene.Named("ArenaMap.Select").Where(g => g.activeInHierarchy).ElementAt(1));
-        s.Do("wait 0.1");
+        s.Do("click ArenaMap.Select#2", "wait 0.1");
         ArenaController arena = s.scene.Get<ArenaController>();
         Assert.True(s.Output.Contains("Your level is not high enough") && !arena.Running);
 

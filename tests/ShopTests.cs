@@ -125,7 +125,7 @@ public class ShopTests
     public void RewardedAdGivesAFreeGemKeptInTheGlobalSave()
     {
         string folder = Folder();
-        Session s = Start(folder);
+        Session s = Start(folder).NewGame();
         AdsStandIn.FinishAdsForTest = true;
         Object.FindObjectOfType<AdmobNetwork>().Load();
         Idle(s, 121);
