@@ -35,6 +35,16 @@ public class StartTests
     }
 
     [Fact]
+    public void ATapOnAHiddenButtonDoesNothingAndSaysSo()
+    {
+        Session s = new Session().NewGame().Do("move 1 0", "wait 1", "move 0 0");
+        Vector3 position = s.Game.player.transform.position;
+        s.Do("click Gameover.Respawn", "wait 0.1");
+        Assert.Contains("not on screen: Gameover.Respawn", s.Output);
+        Assert.Equal(position, s.Game.player.transform.position);
+    }
+
+    [Fact]
     public void MapGeneratorIsDeterministicInFloorAndSeed()
     {
         MapGenerator generator = new GameObject("gen").AddComponent<MapGenerator>();
