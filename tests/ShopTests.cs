@@ -125,7 +125,7 @@ public class ShopTests
     public void RewardedAdGivesAFreeGemKeptInTheGlobalSave()
     {
         string folder = Folder();
-        Session s = Start(folder);
+        Session s = Start(folder).NewGame();
         Idle(s, 121);
         Assert.True(ServerController.IsUpdated);
         GameObject gem = s.scene.Named("Promotion.FreeGemClick")[0];
