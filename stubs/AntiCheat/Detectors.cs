@@ -1,11 +1,5 @@
-// Stand-in for CodeStage.AntiCheat.Detectors: src only imports the namespace; a detector whose StartDetection never reports.
-using System;
-
+// Stand-in for the CodeStage.AntiCheat.Detectors namespace: src only imports it (no member is used), so it only has to exist.
 namespace CodeStage.AntiCheat.Detectors
 {
-    public static class ObscuredCheatingDetector
-    {
-        public static void StartDetection(Action callback) { }
-        public static void StopDetection() { }
-    }
+    public static class ObscuredCheatingDetector { }
 }

@@ -15,8 +15,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator int(ObscuredInt v) { return v.value; }
         public static ObscuredInt operator ++(ObscuredInt v) { return new ObscuredInt(v.value + 1); }
         public static ObscuredInt operator --(ObscuredInt v) { return new ObscuredInt(v.value - 1); }
-
-        public int GetDecrypted() { return value; }
         public bool Equals(ObscuredInt other) { return value == other.value; }
         public override bool Equals(object obj)
         {
@@ -28,7 +26,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(ObscuredInt other) { return value.CompareTo(other.value); }
         public int CompareTo(int other) { return value.CompareTo(other); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
@@ -41,10 +38,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat(v); }
         public static implicit operator float(ObscuredFloat v) { return v.value; }
-        public static ObscuredFloat operator ++(ObscuredFloat v) { return new ObscuredFloat(v.value + 1f); }
-        public static ObscuredFloat operator --(ObscuredFloat v) { return new ObscuredFloat(v.value - 1f); }
-
-        public float GetDecrypted() { return value; }
         public bool Equals(ObscuredFloat other) { return value.Equals(other.value); }
         public override bool Equals(object obj)
         {
@@ -56,7 +49,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(ObscuredFloat other) { return value.CompareTo(other.value); }
         public int CompareTo(float other) { return value.CompareTo(other); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
@@ -69,10 +61,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredDouble(double v) { return new ObscuredDouble(v); }
         public static implicit operator double(ObscuredDouble v) { return v.value; }
-        public static ObscuredDouble operator ++(ObscuredDouble v) { return new ObscuredDouble(v.value + 1.0); }
-        public static ObscuredDouble operator --(ObscuredDouble v) { return new ObscuredDouble(v.value - 1.0); }
-
-        public double GetDecrypted() { return value; }
         public bool Equals(ObscuredDouble other) { return value.Equals(other.value); }
         public override bool Equals(object obj)
         {
@@ -84,7 +72,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public int CompareTo(ObscuredDouble other) { return value.CompareTo(other.value); }
         public int CompareTo(double other) { return value.CompareTo(other); }
         public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
         public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
@@ -97,8 +84,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool v) { return new ObscuredBool(v); }
         public static implicit operator bool(ObscuredBool v) { return v.value; }
-
-        public bool GetDecrypted() { return value; }
         public bool Equals(ObscuredBool other) { return value == other.value; }
         public override bool Equals(object obj)
         {
@@ -120,12 +105,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredString(string v) { return v == null ? null : new ObscuredString(v); }
         public static implicit operator string(ObscuredString v) { return ReferenceEquals(v, null) ? null : v.value; }
-
-        public static bool operator ==(ObscuredString a, ObscuredString b) { return (string)a == (string)b; }
-        public static bool operator !=(ObscuredString a, ObscuredString b) { return (string)a != (string)b; }
-
-        public int Length { get { return value.Length; } }
-        public string GetDecrypted() { return value; }
         public bool Equals(ObscuredString other) { return !ReferenceEquals(other, null) && value == other.value; }
         public override bool Equals(object obj)
         {
