@@ -8,7 +8,6 @@ public static class AudioController
     public static string CurrentMusic;
     public static bool MusicPaused;
     public static bool SoundMuted;
-    public static float MusicVolume = 1f;
 
     static AudioController()
     {
@@ -30,7 +29,6 @@ public static class AudioController
     public static void PlayMusic(string audioID, float volume, float delay, float startTime)
     {
         CurrentMusic = audioID;
-        MusicVolume = volume;
         MusicPaused = false;
     }
 

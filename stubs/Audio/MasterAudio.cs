@@ -1,8 +1,5 @@
-// Stand-in for DarkTonic.MasterAudio: src only imports the namespace; PlaySound records into the AudioController stand-in's played list.
+// Stand-in for the DarkTonic.MasterAudio namespace: src only imports it (no member is used), so it only has to exist.
 namespace DarkTonic.MasterAudio
 {
-    public static class MasterAudio
-    {
-        public static void PlaySound(string sType) { global::AudioController.Play(sType); }
-    }
+    public static class MasterAudio { }
 }
