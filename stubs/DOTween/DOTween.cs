@@ -7,27 +7,16 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
-
-    public enum LoopType { Restart, Yoyo, Incremental }
-
     public abstract class Tween
     {
         internal object target;
-        internal object id;
-        internal float duration, delay, elapsed, delayElapsed;
-        internal int loops = 1;
-        internal LoopType loopType;
-        internal Ease ease = Ease.OutQuad;
-        internal bool unscaled, started, completed, killed;
+        internal float duration, elapsed;
+        internal bool started, completed, killed;
         internal Action startup;
         internal Action<float> apply;
-        internal TweenCallback onComplete, onUpdate, onKill;
+        internal TweenCallback onComplete;
 
         public bool IsActive() { return !killed && !completed; }
-        public bool IsComplete() { return completed; }
-        public float Duration() { return duration; }
-        public float Elapsed() { return elapsed; }
     }
 
     public class Tweener : Tween { }
@@ -64,21 +53,8 @@ namespace DG.Tweening
         internal static IEnumerable<Tween> Matching(object targetOrId)
         {
             foreach (var t in tweens.ToArray())
-                if (t.IsActive() && (ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId))))
+                if (t.IsActive() && ReferenceEquals(t.target, targetOrId))
                     yield return t;
-        }
-
-        internal static IEnumerable<Tween> All()
-        {
-            foreach (var t in tweens.ToArray())
-                if (t.IsActive()) yield return t;
-        }
-
-        internal static int Count()
-        {
-            int n = 0;
-            foreach (var t in tweens) if (t.IsActive()) n++;
-            return n;
         }
 
         static void Tick()
@@ -95,7 +71,7 @@ namespace DG.Tweening
                     t.killed = true;
                     continue;
                 }
-                Step(t, t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                Step(t, Time.deltaTime);
             }
             tweens.RemoveAll(t => !t.IsActive());
         }
@@ -109,24 +85,15 @@ namespace DG.Tweening
 
         static void Step(Tween t, float dt)
         {
-            if (t.delayElapsed < t.delay)
-            {
-                t.delayElapsed += dt;
-                if (t.delayElapsed < t.delay) return;
-                dt = t.delayElapsed - t.delay;
-            }
             Start(t);
             t.elapsed += dt;
-            if (t.loops >= 0 && t.elapsed >= t.duration * Math.Max(1, t.loops) - 1e-5f)
+            if (t.elapsed >= t.duration - 1e-5f)
             {
                 Complete(t);
                 return;
             }
-            int loop = t.duration > 0 ? (int)(t.elapsed / t.duration) : 0;
-            float local = t.duration > 0 ? (t.elapsed - loop * t.duration) / t.duration : 1f;
-            if (t.loopType == LoopType.Yoyo && (loop & 1) == 1) local = 1f - local;
-            Apply(t, Eval(t.ease, local));
-            Guard(t.onUpdate);
+            float x = t.elapsed / t.duration;
+            Apply(t, 1f - (1f - x) * (1f - x)); // OutQuad, DOTween's default ease
         }
 
         static void Apply(Tween t, float p)
@@ -139,12 +106,9 @@ namespace DG.Tweening
         {
             if (!t.IsActive()) return;
             Start(t);
-            bool backAtStart = t.loopType == LoopType.Yoyo && t.loops > 0 && (t.loops & 1) == 0;
-            Apply(t, backAtStart ? 0f : 1f);
+            Apply(t, 1f);
             t.completed = true;
-            Guard(t.onUpdate);
             Guard(t.onComplete);
-            Guard(t.onKill);
         }
 
         internal static void Kill(Tween t, bool complete)
@@ -152,7 +116,6 @@ namespace DG.Tweening
             if (!t.IsActive()) return;
             if (complete) { Complete(t); return; }
             t.killed = true;
-            Guard(t.onKill);
         }
 
         static void Guard(Action a)
@@ -165,23 +128,6 @@ namespace DG.Tweening
         {
             if (a == null) return;
             try { a(); } catch (Exception e) { Debug.LogException(e); }
-        }
-
-        static float Eval(Ease ease, float x)
-        {
-            switch (ease)
-            {
-                case Ease.Linear: return x;
-                case Ease.InSine: return 1f - (float)Math.Cos(x * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(x * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * x) - 1f) / 2f;
-                case Ease.InQuad: return x * x;
-                case Ease.InOutQuad: return x < 0.5f ? 2f * x * x : 1f - (-2f * x + 2f) * (-2f * x + 2f) / 2f;
-                case Ease.InCubic: return x * x * x;
-                case Ease.OutCubic: return 1f - (1f - x) * (1f - x) * (1f - x);
-                case Ease.InOutCubic: return x < 0.5f ? 4f * x * x * x : 1f - (float)Math.Pow(-2f * x + 2f, 3) / 2f;
-                default: return 1f - (1f - x) * (1f - x); // OutQuad, DOTween's default
-            }
         }
     }
 
@@ -200,43 +146,10 @@ namespace DG.Tweening
             foreach (var t in TweenManager.Matching(targetOrId)) { TweenManager.Complete(t); n++; }
             return n;
         }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.All()) { TweenManager.Kill(t, complete); n++; }
-            return n;
-        }
-
-        public static int CompleteAll(bool withCallbacks = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.All()) { TweenManager.Complete(t); n++; }
-            return n;
-        }
-
-        public static int TotalPlayingTweens() { return TweenManager.Count(); }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null) t.delay = delay; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-        {
-            if (t != null) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
-            return t;
-        }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.unscaled = isIndependentUpdate; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
-    }
-
-    public static class TweenExtensions
-    {
-        public static void Complete(this Tween t) { if (t != null) TweenManager.Complete(t); }
-        public static void Kill(this Tween t, bool complete = false) { if (t != null) TweenManager.Kill(t, complete); }
     }
 }
