@@ -137,7 +137,7 @@ public static class ES2
             throw new EndOfStreamException("ES2: data of " + identifier + " cannot be read");
         JToken token;
         if (!fd.tags.TryGetValue(tag ?? "", out token))
-            throw new InvalidDataException("ES2: tag '" + tag + "' does not exist in " + identifier);
+            throw new InvalidDataException("ES2: no tag '" + tag + "' in " + identifier);
         return token;
     }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ES2Settings
 {
-    public enum EncryptionType { AES128, Obfuscate }
+    public enum EncryptionType { Obfuscate }
 
     public bool encrypt;
     public EncryptionType encryptionType;
@@ -19,7 +19,6 @@ public class ES2Web
 {
     public ES2Settings settings = new ES2Settings();
     public string url;
-    public bool isDone;
     public bool isError;
     public string error;
 
@@ -28,23 +27,16 @@ public class ES2Web
         this.url = url;
     }
 
-    public ES2Web(string url, ES2Settings settings)
-    {
-        this.url = url;
-        if (settings != null) this.settings = settings;
-    }
-
     // Posts the bytes to the web server stand-in at url, which keeps them under the web file name.
     public IEnumerator UploadRaw(byte[] data)
     {
-        isDone = false; isError = false; error = null;
+        isError = false; error = null;
         WWWForm form = new WWWForm();
         form.AddField("webfilename", settings.webFilename ?? string.Empty);
         form.AddField("tag", settings.tag ?? string.Empty);
         form.AddBinaryData("data", data ?? new byte[0], string.IsNullOrEmpty(settings.webFilename) ? "ES2Web.txt" : settings.webFilename);
         WebServerStandIn.Handle(url, form, out error);
         isError = error != null;
-        isDone = true;
         yield break;
     }
 }
