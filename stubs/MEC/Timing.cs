@@ -29,11 +29,6 @@ namespace MovementEffects
         // Small tolerance so that float sums of the fixed frame step do not wake a frame late.
         const double Epsilon = 0.0005;
 
-        public static int RunningCount
-        {
-            get { int n = 0; foreach (var r in routines) if (!r.dead) n++; return n; }
-        }
-
         public static IEnumerator<float> RunCoroutine(IEnumerator<float> coroutine)
         {
             return RunCoroutine(coroutine, null);
@@ -62,15 +57,6 @@ namespace MovementEffects
             int n = 0;
             foreach (var r in routines)
                 if (!r.dead && r.tag == tag) { r.dead = true; n++; }
-            Compact();
-            return n;
-        }
-
-        public static int KillCoroutines(IEnumerator<float> handle)
-        {
-            int n = 0;
-            foreach (var r in routines)
-                if (!r.dead && r.coroutine == handle) { r.dead = true; n++; }
             Compact();
             return n;
         }
