@@ -14,8 +14,6 @@ public class FastPool
         Prefab = prefab;
     }
 
-    public int CachedCount { get { return cache.Count; } }
-
     public GameObject FastInstantiate()
     {
         if (Prefab == null) return Missing();
