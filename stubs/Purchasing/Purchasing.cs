@@ -5,47 +5,28 @@ using Newtonsoft.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled,
-        PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
-        {
-            this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
-        }
-
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+        public ProductDefinition(string id) { this.id = id; }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; private set; }
-        public string localizedTitle { get; private set; }
-        public string localizedDescription { get; private set; }
         public string isoCurrencyCode { get; private set; }
-        public decimal localizedPrice { get; private set; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString, string currencyCode)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
         }
     }
 
@@ -56,7 +37,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; }
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 
         internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
@@ -71,18 +51,9 @@ namespace UnityEngine.Purchasing
 
         internal ProductCollection(List<Product> products) { this.products = products; }
 
-        public Product[] all { get { return products.ToArray(); } }
-        public HashSet<Product> set { get { return new HashSet<Product>(products); } }
-
         public Product WithID(string id)
         {
             foreach (Product p in products) if (p.definition.id == id) return p;
-            return null;
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            foreach (Product p in products) if (p.definition.storeSpecificId == id) return p;
             return null;
         }
     }
@@ -105,8 +76,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -131,7 +100,6 @@ namespace UnityEngine.Purchasing
     public interface IAppleConfiguration : IStoreConfiguration
     {
         string appReceipt { get; }
-        bool canMakePayments { get; }
     }
 
     public class StandardPurchasingModule : IPurchasingModule
@@ -142,7 +110,6 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        readonly HashSet<ProductDefinition> productSet = new HashSet<ProductDefinition>();
         readonly List<ProductDefinition> ordered = new List<ProductDefinition>();
 
         ConfigurationBuilder() { }
@@ -152,14 +119,10 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        public HashSet<ProductDefinition> products { get { return productSet; } }
-
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             foreach (ProductDefinition d in ordered) if (d.id == id) return this;
-            ProductDefinition definition = new ProductDefinition(id, type);
-            productSet.Add(definition);
-            ordered.Add(definition);
+            ordered.Add(new ProductDefinition(id));
             return this;
         }
 
@@ -212,7 +175,7 @@ namespace UnityEngine.Purchasing
                 List<Product> products = new List<Product>();
                 foreach (ProductDefinition d in builder.Ordered)
                 {
-                    Product p = new Product(d, new ProductMetadata(PlaceholderPrice, d.id, string.Empty, "XXX", 0m));
+                    Product p = new Product(d, new ProductMetadata(PlaceholderPrice, "XXX"));
                     p.availableToPurchase = true;
                     products.Add(p);
                 }
@@ -267,9 +230,6 @@ namespace UnityEngine.Purchasing
                 NextFrame.Post(delegate { l.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); });
             }
 
-            public void InitiatePurchase(string productId) { InitiatePurchase(collection.WithID(productId)); }
-            public void ConfirmPendingPurchase(Product product) { }
-
             public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
 
             public void RestoreTransactions(Action<bool> callback)
@@ -279,7 +239,6 @@ namespace UnityEngine.Purchasing
 
             public string amazonUserId { get { return string.Empty; } }
             public string appReceipt { get { return string.Empty; } }
-            public bool canMakePayments { get { return false; } }
         }
     }
 }

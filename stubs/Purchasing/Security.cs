@@ -12,7 +12,6 @@ namespace UnityEngine.Purchasing.Security
     public class InvalidReceiptDataException : IAPSecurityException
     {
         public InvalidReceiptDataException() { }
-        public InvalidReceiptDataException(string message) : base(message) { }
     }
 
     public class InvalidPublicKeyException : IAPSecurityException
@@ -22,46 +21,23 @@ namespace UnityEngine.Purchasing.Security
 
     public interface IPurchaseReceipt
     {
-        string transactionID { get; }
         string productID { get; }
-        DateTime purchaseDate { get; }
     }
-
-    public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
 
     public class GooglePlayReceipt : IPurchaseReceipt
     {
         public string productID { get; private set; }
-        public string transactionID { get; private set; }
         public string packageName { get; private set; }
-        public string purchaseToken { get; private set; }
-        public DateTime purchaseDate { get; private set; }
-        public GooglePurchaseState purchaseState { get; private set; }
-
-        public GooglePlayReceipt(string productID, string transactionID, string packageName, string purchaseToken, DateTime purchaseTime, GooglePurchaseState purchaseState)
-        {
-            this.productID = productID;
-            this.transactionID = transactionID;
-            this.packageName = packageName;
-            this.purchaseToken = purchaseToken;
-            purchaseDate = purchaseTime;
-            this.purchaseState = purchaseState;
-        }
     }
 
     public class AppleInAppPurchaseReceipt : IPurchaseReceipt
     {
         public string productID { get; set; }
-        public string transactionID { get; set; }
-        public string originalTransactionIdentifier { get; set; }
-        public DateTime purchaseDate { get; set; }
-        public int quantity { get; set; }
     }
 
     public class AppleReceipt
     {
         public string bundleID { get; set; }
-        public string appVersion { get; set; }
         public AppleInAppPurchaseReceipt[] inAppPurchaseReceipts { get; set; }
     }
 
@@ -78,7 +54,6 @@ namespace UnityEngine.Purchasing.Security
     public class CrossPlatformValidator
     {
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
-        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string googleBundleId, string appleBundleId) { }
 
         /// <summary>Validation stays in force: with no key to check a signature against, every receipt is refused.</summary>
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
