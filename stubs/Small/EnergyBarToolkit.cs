@@ -8,10 +8,6 @@ namespace EnergyBarToolkit
         public int valueMin = 0;
         public int valueMax = 100;
         public int valueCurrent = 100;
-
-        public float ValueF { get { return valueMax == valueMin ? 0f : (float)(valueCurrent - valueMin) / (valueMax - valueMin); } }
-
-        public void SetValueMin(int value) { valueMin = value; Clamp(); }
         public void SetValueMax(int value) { valueMax = value; Clamp(); }
         public void SetValueCurrent(int value) { valueCurrent = value; Clamp(); }
 

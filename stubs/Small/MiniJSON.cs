@@ -1,4 +1,4 @@
-// Stand-in for MiniJSON: Json.Deserialize/Serialize handed on to Newtonsoft.Json, giving Dictionary<string,object>, List<object>, long, double, string, bool or null.
+// Stand-in for MiniJSON: Json.Deserialize handed on to Newtonsoft.Json, giving Dictionary<string,object>, List<object>, long, double, string, bool or null.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -48,11 +48,6 @@ namespace MiniJSON
                 case JTokenType.Undefined: return null;
                 default: return token.ToString();
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return JsonConvert.SerializeObject(obj);
         }
     }
 }
