@@ -26,15 +26,6 @@ namespace CreativeSpore.SuperTilemapEditor
             get { return m_tileset; }
             set { m_tileset = value; }
         }
-
-        public Vector2 CellSize
-        {
-            get { return m_cellSize; }
-            set { m_cellSize = value; }
-        }
-
-        public int MinGridX { get { return m_minGridX; } set { m_minGridX = value; Resize(); } }
-        public int MinGridY { get { return m_minGridY; } set { m_minGridY = value; Resize(); } }
         public int MaxGridX { get { return m_maxGridX; } set { m_maxGridX = value; Resize(); } }
         public int MaxGridY { get { return m_maxGridY; } set { m_maxGridY = value; Resize(); } }
         public int GridWidth { get { return m_maxGridX - m_minGridX + 1; } }
@@ -193,13 +184,6 @@ namespace CreativeSpore.SuperTilemapEditor
             return new Vector2(Mathf.FloorToInt((worldPos.x - origin.x) / m_cellSize.x), Mathf.FloorToInt((worldPos.y - origin.y) / m_cellSize.y));
         }
 
-        /// <summary>The tile prefab instance standing on a cell, or null.</summary>
-        public GameObject GetTileObject(int gridX, int gridY)
-        {
-            GameObject go;
-            return m_tilePrefabs.TryGetValue(Key(gridX, gridY), out go) ? go : null;
-        }
-
         private void UpdateTilePrefabs()
         {
             if (m_dirty.Count == 0) return;
@@ -227,25 +211,6 @@ namespace CreativeSpore.SuperTilemapEditor
                 m_tilePrefabSources[key] = prefab;
                 m_tilePrefabs[key] = go;
             }
-        }
-    }
-
-    public static class TilemapUtils
-    {
-        public static int GetGridX(Tilemap tilemap, Vector2 locPosition)
-        {
-            return Mathf.FloorToInt(locPosition.x / tilemap.CellSize.x);
-        }
-
-        public static int GetGridY(Tilemap tilemap, Vector2 locPosition)
-        {
-            return Mathf.FloorToInt(locPosition.y / tilemap.CellSize.y);
-        }
-
-        /// <summary>World position of a cell's lower-left corner.</summary>
-        public static Vector3 GetGridWorldPos(Tilemap tilemap, int gridX, int gridY)
-        {
-            return tilemap.transform.position + new Vector3(gridX * tilemap.CellSize.x, gridY * tilemap.CellSize.y, 0f);
         }
     }
 }

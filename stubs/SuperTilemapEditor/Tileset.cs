@@ -1,24 +1,10 @@
-// Stand-in for CreativeSpore.SuperTilemapEditor tilesets: Tileset (tiles with parameters, collider and prefab data, brushes by id), TileData packing (tile id 16 bits, brush id 13 bits, 3 flip flags), no rendering.
+// Stand-in for CreativeSpore.SuperTilemapEditor tilesets: Tileset (tiles with parameters and prefab data, brushes by id), TileData packing (tile id 16 bits, brush id 13 bits, 3 flip flags), no rendering.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace CreativeSpore.SuperTilemapEditor
 {
-    public enum eTileCollider
-    {
-        None,
-        Full,
-        Polygon
-    }
-
-    [Serializable]
-    public class TileColliderData
-    {
-        public eTileCollider type = eTileCollider.None;
-        public Vector2[] vertices;
-    }
-
     /// <summary>A GameObject the tilemap puts on every cell that shows this tile (at the cell corner + offset).</summary>
     [Serializable]
     public class TilePrefabData
@@ -34,11 +20,6 @@ namespace CreativeSpore.SuperTilemapEditor
 
         public void SetParam(string name, int value) { m_params[name] = value; }
         public void SetParam(string name, bool value) { m_params[name] = value; }
-        public void SetParam(string name, float value) { m_params[name] = value; }
-        public void SetParam(string name, string value) { m_params[name] = value; }
-        public void SetParam(string name, UnityEngine.Object value) { m_params[name] = value; }
-        public bool RemoveParam(string name) { return m_params.Remove(name); }
-        public bool HasParam(string name) { return m_params.ContainsKey(name); }
 
         public int GetIntParam(string name, int defaultValue = 0)
         {
@@ -51,32 +32,12 @@ namespace CreativeSpore.SuperTilemapEditor
             object v;
             return m_params.TryGetValue(name, out v) && v is bool ? (bool)v : defaultValue;
         }
-
-        public float GetFloatParam(string name, float defaultValue = 0f)
-        {
-            object v;
-            return m_params.TryGetValue(name, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public string GetStringParam(string name, string defaultValue = "")
-        {
-            object v;
-            return m_params.TryGetValue(name, out v) && v is string ? (string)v : defaultValue;
-        }
-
-        public UnityEngine.Object GetObjectParam(string name, UnityEngine.Object defaultValue = null)
-        {
-            object v;
-            return m_params.TryGetValue(name, out v) && v is UnityEngine.Object ? (UnityEngine.Object)v : defaultValue;
-        }
     }
 
     [Serializable]
     public class Tile
     {
-        public Rect uv;
         public ParameterContainer paramContainer = new ParameterContainer();
-        public TileColliderData collData = new TileColliderData();
         public TilePrefabData prefabData = new TilePrefabData();
     }
 
@@ -86,8 +47,6 @@ namespace CreativeSpore.SuperTilemapEditor
     /// </summary>
     public class TilesetBrush : ScriptableObject
     {
-        public Tileset Tileset;
-        public int Id;
         public int tileId = Tileset.k_TileId_Empty;
 
         public virtual uint Refresh(Tilemap tilemap, int gridX, int gridY, uint tileData)
@@ -112,13 +71,6 @@ namespace CreativeSpore.SuperTilemapEditor
         public List<Tile> Tiles = new List<Tile>();
         private readonly Dictionary<int, TilesetBrush> m_brushes = new Dictionary<int, TilesetBrush>();
 
-        /// <summary>Host: appends a tile and returns its id.</summary>
-        public int AddTile(Tile tile)
-        {
-            Tiles.Add(tile ?? new Tile());
-            return Tiles.Count - 1;
-        }
-
         /// <summary>Host: puts a tile at a given id; the gap below it is filled with blank tiles.</summary>
         public Tile AddTile(int tileId, Tile tile)
         {
@@ -130,8 +82,6 @@ namespace CreativeSpore.SuperTilemapEditor
         /// <summary>Host: registers a brush under an id (> 0).</summary>
         public TilesetBrush AddBrush(int brushId, TilesetBrush brush)
         {
-            brush.Id = brushId;
-            brush.Tileset = this;
             m_brushes[brushId] = brush;
             return brush;
         }
@@ -145,21 +95,10 @@ namespace CreativeSpore.SuperTilemapEditor
             return AddBrush(brushId, brush);
         }
 
-        public IEnumerable<TilesetBrush> Brushes { get { return m_brushes.Values; } }
-
         public TilesetBrush FindBrush(int brushId)
         {
             TilesetBrush brush;
             return brushId > 0 && m_brushes.TryGetValue(brushId, out brush) ? brush : null;
-        }
-
-        public int FindBrushId(string name)
-        {
-            foreach (KeyValuePair<int, TilesetBrush> pair in m_brushes)
-            {
-                if (pair.Value != null && pair.Value.name == name) return pair.Key;
-            }
-            return -1;
         }
 
         public Tile GetTile(int tileId)
