@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.WWW / WWWForm: requests answered in-process by WebServerStandIn (no network); a WWW finishes one frame after it is made.
-using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -24,14 +23,10 @@ namespace UnityEngine
         {
             files[fieldName] = new KeyValuePair<string, byte[]>(fileName ?? fieldName, contents ?? new byte[0]);
         }
-
-        /// <summary>The text fields sent (read by the server stand-in and tests).</summary>
-        public IDictionary<string, string> Fields { get { return fields; } }
     }
 
     public class WWW : CustomYieldInstruction
     {
-        private readonly string m_url;
         private readonly byte[] m_bytes;
         private readonly string m_error;
         private readonly int m_frame;
@@ -42,13 +37,10 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            m_url = url;
             m_frame = Time.frameCount;
             m_error = null;
             m_bytes = WebServerStandIn.Handle(url, form, out m_error);
         }
-
-        public string url { get { return m_url; } }
 
         /// <summary>Done once the frame loop has moved on from the frame the request was made in.</summary>
         public bool isDone { get { return Time.frameCount != m_frame; } }
@@ -56,8 +48,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !isDone; } }
 
         public string error { get { return m_error; } }
-
-        public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
 
         public string text { get { return m_bytes == null ? string.Empty : Encoding.UTF8.GetString(m_bytes); } }
     }

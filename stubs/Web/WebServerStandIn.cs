@@ -13,36 +13,21 @@ public static class WebServerStandIn
     public static string LatestVersion = "0.67";
     /// <summary>The client's address as the in-process server sees it.</summary>
     public static string ClientAddress = "127.0.0.1";
-    /// <summary>Every request handled: "path field=value ..." (for tests).</summary>
-    public static readonly List<string> RequestLog = new List<string>();
 
     private class Account
     {
         public string uid;
         public string guid;
-        public string hack;
     }
 
     private class State
     {
         public int nextUid = 100001;
         public Dictionary<string, Account> accounts = new Dictionary<string, Account>();
-        public Dictionary<string, int> restores = new Dictionary<string, int>();
-        public List<Dictionary<string, string>> purchaseReports = new List<Dictionary<string, string>>();
     }
 
     private static string Folder { get { return Path.Combine(Application.persistentDataPath, "webserver"); } }
     private static string StatePath { get { return Path.Combine(Folder, "state.json"); } }
-
-    /// <summary>Forgets every account, restore and upload (for tests).</summary>
-    public static void Reset()
-    {
-        RequestLog.Clear();
-        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-    }
-
-    /// <summary>The account names taken so far.</summary>
-    public static ICollection<string> TakenAccountNames { get { return Load().accounts.Keys; } }
 
     /// <summary>Answers one request: the reply body, or null with an error text like a failed request.</summary>
     public static byte[] Handle(string url, WWWForm form, out string error)
@@ -53,16 +38,11 @@ public static class WebServerStandIn
         if (q >= 0) path = path.Substring(0, q);
         Dictionary<string, string> fields = form != null ? new Dictionary<string, string>(form.fields) : new Dictionary<string, string>();
 
-        StringBuilder log = new StringBuilder(path);
-        foreach (KeyValuePair<string, string> f in fields) log.Append(' ').Append(f.Key).Append('=').Append(f.Value);
-        if (form != null) foreach (string f in form.files.Keys) log.Append(' ').Append(f).Append("=<file>");
-        RequestLog.Add(log.ToString());
-
         string reply;
         if (EndsWith(path, "check.php")) reply = ServerCheck();
         else if (EndsWith(path, "createaid.php")) reply = CreateAccountId(fields);
-        else if (EndsWith(path, "PSG3Restored.php")) reply = Restored(fields);
-        else if (EndsWith(path, "psg3validation.php")) reply = PurchaseValidation(fields);
+        else if (EndsWith(path, "PSG3Restored.php")) reply = "1"; // a restore notice: the game ignores the reply
+        else if (EndsWith(path, "psg3validation.php")) reply = "0"; // a purchase report: never approved
         else if (EndsWith(path, "imageUpload.php")) reply = ImageUpload(form, out error);
         else if (EndsWith(path, "PSG3V.php")) reply = SaveBackup(form, out error);
         else
@@ -111,31 +91,10 @@ public static class WebServerStandIn
 
         bool known = false;
         foreach (Account a in state.accounts.Values) if (uid.Length > 0 && a.uid == uid) known = true;
-        account = new Account { uid = known ? uid : (state.nextUid++).ToString(CultureInfo.InvariantCulture), guid = guid, hack = Field(fields, "hack") };
+        account = new Account { uid = known ? uid : (state.nextUid++).ToString(CultureInfo.InvariantCulture), guid = guid };
         state.accounts[aid] = account;
         Save(state);
         return account.uid;
-    }
-
-    // A restore notice is only counted; the game ignores the reply.
-    private static string Restored(Dictionary<string, string> fields)
-    {
-        State state = Load();
-        string key = Field(fields, "uid") + "|" + Field(fields, "aid");
-        int n;
-        state.restores.TryGetValue(key, out n);
-        state.restores[key] = n + 1;
-        Save(state);
-        return "1";
-    }
-
-    // Purchase reports are logged and never approved: the answer is always the refusal "0".
-    private static string PurchaseValidation(Dictionary<string, string> fields)
-    {
-        State state = Load();
-        state.purchaseReports.Add(fields);
-        Save(state);
-        return "0";
     }
 
     // Stores the uploaded "image" file under webserver/uploads/ by its file name.
