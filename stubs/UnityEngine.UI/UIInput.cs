@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
 
         static void Enter(PointerEventData d, GameObject go)
         {
-            d.pointerEnter = go;
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 if (d.hovered.Contains(t.gameObject)) continue;
@@ -49,10 +48,9 @@ namespace UnityEngine.EventSystems
         {
             foreach (GameObject g in d.hovered.ToArray()) ExecuteEvents.Execute(g, d, ExecuteEvents.pointerExitHandler);
             d.hovered.Clear();
-            d.pointerEnter = null;
         }
 
-        // Press on go and hold: enter, down (to the nearest down handler, else click handler, up the hierarchy), potential drag.
+        // Press on go and hold: enter, down (to the nearest down handler, else click handler, up the hierarchy).
         public static void PointerDown(GameObject go) { Press(go); }
 
         static bool Press(GameObject go)
@@ -60,22 +58,15 @@ namespace UnityEngine.EventSystems
             if (!CanReach(go)) return false;
             if (held.ContainsKey(go)) PointerUp(go);
             PointerEventData d = new PointerEventData(EventSystem.current);
-            d.pointerId = held.Count;
             d.button = PointerEventData.InputButton.Left;
-            d.position = d.pressPosition = ScreenPos(go);
-            d.pointerCurrentRaycast = d.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = d.position, worldPosition = go.transform.position };
+            d.position = ScreenPos(go);
             d.eligibleForClick = true;
-            d.clickCount = 1;
-            d.clickTime = Time.unscaledTime;
             held[go] = d;
-            EventSystem.pointerOverUI = true;
             Enter(d, go);
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
             if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             d.pointerPress = pressed;
-            d.rawPointerPress = go;
             d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-            if (d.pointerDrag != null) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.initializePotentialDrag);
             return true;
         }
 
@@ -94,17 +85,7 @@ namespace UnityEngine.EventSystems
             GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             if (d.pointerPress != null && d.pointerPress == clickHandler && d.eligibleForClick)
                 ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
-            else if (d.dragging && CanReach(over))
-                ExecuteEvents.ExecuteHierarchy(over, d, ExecuteEvents.dropHandler);
-            if (d.pointerDrag != null && d.dragging)
-                ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
-            d.eligibleForClick = false;
-            d.pointerPress = null;
-            d.rawPointerPress = null;
-            d.dragging = false;
-            d.pointerDrag = null;
             ExitAll(d);
-            EventSystem.pointerOverUI = held.Count > 0;
         }
 
         // A tap: press and release on the same object.
@@ -113,7 +94,7 @@ namespace UnityEngine.EventSystems
             if (Press(go)) PointerUp(go);
         }
 
-        // Press on from, drag to to, release there: down, begin drag, drag, up, drop on to, end drag.
+        // Press on from, drag to to, release there: down, drag (entering to), up.
         public static void Drag(GameObject from, GameObject to)
         {
             if (!Press(from)) return;
@@ -121,15 +102,11 @@ namespace UnityEngine.EventSystems
             held.Remove(from);
             if (d.pointerDrag != null)
             {
-                d.dragging = true;
                 d.eligibleForClick = false;
-                ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
                 if (to != null)
                 {
                     Vector2 p = ScreenPos(to);
-                    d.delta = p - d.position;
                     d.position = p;
-                    d.pointerCurrentRaycast = CanReach(to) ? new RaycastResult { gameObject = to, screenPosition = p, worldPosition = to.transform.position } : new RaycastResult();
                     ExitAll(d);
                     if (CanReach(to)) Enter(d, to);
                 }
@@ -138,19 +115,14 @@ namespace UnityEngine.EventSystems
             Release(d, to);
         }
 
-        // Typing into an input field (InputField or TMP_InputField on go): the text is set, then onEndEdit is raised.
+        // Typing into an input field (InputField or TMP_InputField on go): the text is set.
         public static bool Type(GameObject go, string text)
         {
             if (!CanReach(go)) return false;
-            InputField field = go.GetComponent<InputField>();
-            TMPro.TMP_InputField tmp = go.GetComponent<TMPro.TMP_InputField>();
-            try
-            {
-                if (field != null && field.IsActive() && field.IsInteractable()) { field.text = text; field.onEndEdit.Invoke(field.text); return true; }
-                if (tmp != null && tmp.IsActive() && tmp.IsInteractable()) { tmp.text = text; tmp.onEndEdit.Invoke(tmp.text); return true; }
-            }
-            catch (Exception e) { Debug.LogException(e); return true; }
-            return false;
+            InputFieldBase field = go.GetComponent<InputFieldBase>();
+            if (field == null || !field.IsActive() || !field.IsInteractable()) return false;
+            field.text = text;
+            return true;
         }
     }
 }
