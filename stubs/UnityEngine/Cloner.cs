@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
 		{
 			if ((object)original == null || original.m_Destroyed)
-				throw new ArgumentException("The Object you want to instantiate is null.");
+				throw new ArgumentException("Instantiate of a missing or destroyed object");
 
 			GameObject srcGo = original as GameObject;
 			Component srcComp = original as Component;
@@ -78,7 +78,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.tag = src.tag;
 			go.layer = src.layer;
-			go.hideFlags = src.hideFlags;
 			go.m_Transform.CopyLocalFrom(src.m_Transform);
 			RectTransform srt = src.m_Transform as RectTransform;
 			if ((object)srt != null) ((RectTransform)go.m_Transform).CopyRectFrom(srt);

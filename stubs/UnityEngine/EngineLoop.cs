@@ -28,11 +28,8 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public double time;
-			public float repeat;
 			public bool done;
 		}
-
-		public static bool isInFrame { get { return s_InStep; } }
 
 		static GameObject s_PrefabRoot;
 
@@ -46,7 +43,6 @@ namespace UnityEngine
 				{
 					s_PrefabRoot = new GameObject("[Prefabs]");
 					s_PrefabRoot.SetActive(false);
-					s_PrefabRoot.m_DontDestroyOnLoad = true;
 				}
 				return s_PrefabRoot.transform;
 			}
@@ -68,7 +64,7 @@ namespace UnityEngine
 					b.m_Started = true;
 					object r = CallMessage(b, "Start", null, false);
 					IEnumerator e = r as IEnumerator;
-					if (e != null && !b.m_Destroyed && b.gameObject.activeInHierarchy) StartCoroutine(b, e, null);
+					if (e != null && !b.m_Destroyed && b.gameObject.activeInHierarchy) StartCoroutine(b, e);
 				}
 
 				CallAll("FixedUpdate");
@@ -90,30 +86,10 @@ namespace UnityEngine
 				RunCoroutines(true);
 				ProcessDestroyQueue();
 				Compact();
-				Input.EndFrame();
 			}
 			finally
 			{
 				s_InStep = false;
-			}
-		}
-
-		public static void Step(int frames)
-		{
-			for (int i = 0; i < frames; i++) Step();
-		}
-
-		// runs frames until at least `seconds` of game time (Time.time) have passed; with timeScale 0, of unscaled time
-		public static void RunSeconds(float seconds)
-		{
-			double start = Time.timeScale > 0f ? Time.s_Time : Time.s_UnscaledTime;
-			int guard = 0;
-			while (true)
-			{
-				double now = Time.timeScale > 0f ? Time.s_Time : Time.s_UnscaledTime;
-				if (now - start >= seconds - 1e-6) break;
-				Step();
-				if (++guard > 10000000) break;
 			}
 		}
 
@@ -187,18 +163,6 @@ namespace UnityEngine
 			List<GameObject> l = new List<GameObject>();
 			foreach (GameObject go in s_GameObjects) if (!go.m_Destroyed) l.Add(go);
 			return l.ToArray();
-		}
-
-		internal static int RootIndex(Transform t)
-		{
-			int i = 0;
-			foreach (GameObject go in s_GameObjects)
-			{
-				if (go.m_Destroyed || (object)go.m_Transform.m_Parent != null) continue;
-				if ((object)go.m_Transform == (object)t) return i;
-				i++;
-			}
-			return 0;
 		}
 
 		internal static IEnumerable<Object> EnumerateObjects(Type type, bool includeInactive)
@@ -324,7 +288,7 @@ namespace UnityEngine
 					if (b.m_Running) { b.m_Running = false; CallMessage(b, "OnDisable", null, false); }
 					if (b.m_Awoken) CallMessage(b, "OnDestroy", null, false);
 					StopAllCoroutines(b);
-					CancelInvoke(b, null);
+					CancelInvoke(b);
 				}
 				if ((object)c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
 				c.m_Destroyed = true;
@@ -362,7 +326,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components.ToArray())
 				{
 					MonoBehaviour b = c as MonoBehaviour;
-					if ((object)b != null) { StopAllCoroutines(b); CancelInvoke(b, null); }
+					if ((object)b != null) { StopAllCoroutines(b); CancelInvoke(b); }
 					c.m_Destroyed = true;
 					Physics2D.ComponentRemoved(c);
 				}
@@ -383,13 +347,6 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_Coroutines.RemoveAll(c => c.m_Done);
 			s_Invokes.RemoveAll(i => i.done);
-		}
-
-		// called by SceneManager.LoadScene: destroys every root object not marked DontDestroyOnLoad
-		internal static void DestroySceneObjects()
-		{
-			foreach (GameObject go in s_GameObjects.ToArray())
-				if (!go.m_Destroyed && (object)go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
 		}
 
 		// ---------------- messages ----------------
@@ -425,14 +382,6 @@ namespace UnityEngine
 			}
 			object r = Invoke(target, m, args);
 			return r ?? (object)Messages.Found;
-		}
-
-		internal static IEnumerator CallForEnumerator(MonoBehaviour b, string name, object arg)
-		{
-			MethodInfo m = Messages.Find(b.GetType(), name);
-			if (m == null) return null;
-			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
-			return m.Invoke(b, args) as IEnumerator;
 		}
 
 		// exceptions thrown by game code inside a message: logged (standard error) and the frame goes on, like Unity
@@ -478,17 +427,15 @@ namespace UnityEngine
 		}
 
 		// ---------------- coroutines ----------------
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (owner.m_Destroyed || (object)owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError(owner.name + " is inactive: its coroutine does not run");
 				return null;
 			}
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
-			co.m_Routine = routine;
-			co.m_MethodName = methodName;
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
 			Advance(co);
@@ -567,16 +514,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine, string methodName)
-		{
-			foreach (Coroutine co in s_Coroutines)
-			{
-				if (co.m_Done || (object)co.m_Owner != (object)owner) continue;
-				if ((coroutine != null && co == coroutine) || (routine != null && co.m_Routine == routine) || (methodName != null && co.m_MethodName == methodName))
-					co.m_Done = true;
-			}
-		}
-
 		internal static void StopAllCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_Coroutines)
@@ -584,32 +521,24 @@ namespace UnityEngine
 		}
 
 		// ---------------- Invoke ----------------
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
 			if (Messages.Find(owner.GetType(), method) == null)
 			{
-				Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
+				Debug.LogError(owner.GetType().Name + " has no method " + method + " to invoke");
 				return;
 			}
 			InvokeEntry e = new InvokeEntry();
 			e.owner = owner;
 			e.method = method;
 			e.time = Time.s_Time + Math.Max(0f, time);
-			e.repeat = repeat;
 			s_Invokes.Add(e);
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
+		internal static void CancelInvoke(MonoBehaviour owner)
 		{
 			foreach (InvokeEntry e in s_Invokes)
-				if ((object)e.owner == (object)owner && (method == null || e.method == method)) e.done = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-				if (!e.done && (object)e.owner == (object)owner && (method == null || e.method == method)) return true;
-			return false;
+				if ((object)e.owner == (object)owner) e.done = true;
 		}
 
 		static void RunInvokes()
@@ -619,8 +548,7 @@ namespace UnityEngine
 				if (e.done) continue;
 				if (e.owner.m_Destroyed) { e.done = true; continue; }
 				if (Time.s_Time < e.time - 1e-6) continue;
-				if (e.repeat > 0f) e.time += e.repeat;
-				else e.done = true;
+				e.done = true;
 				CallMessage(e.owner, e.method, null, false);
 			}
 		}

@@ -1,18 +1,14 @@
-// Stand-in for UnityEngine.GameObject: components, active state (Awake/OnEnable/OnDisable via EngineLoop), tags, layers, lookups, Find.
+// Stand-in for UnityEngine.GameObject: components, active state (Awake/OnEnable/OnDisable via EngineLoop), tags, layers, lookups.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal Transform m_Transform;
 		internal bool m_ActiveSelf = true;
-		internal bool m_DontDestroyOnLoad;
 		string m_Tag = "Untagged";
 		int m_Layer;
 
@@ -29,8 +25,6 @@ namespace UnityEngine
 			foreach (Type t in components)
 				if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
 		}
-
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { CheckAlive(); return m_Transform; } }
 
 		public string tag
@@ -43,7 +37,6 @@ namespace UnityEngine
 			get { return m_Layer; }
 			set { m_Layer = value; }
 		}
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
@@ -55,7 +48,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -73,12 +65,6 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			CheckAlive();
-			foreach (object a in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				RequireComponent rc = (RequireComponent)a;
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && req != componentType && GetComponent(req) == null) AddComponent(req);
-			}
 			if (componentType == typeof(RectTransform))
 			{
 				if (m_Transform is RectTransform) return m_Transform;
@@ -118,19 +104,6 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			CheckAlive();
-			foreach (Component c in m_Components)
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-					if (t.Name == type) return c;
-			return null;
-		}
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -144,14 +117,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components)
 				if (c is T) results.Add((T)(object)c);
 		}
-		public Component[] GetComponents(Type type)
-		{
-			CheckAlive();
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_Components)
-				if (type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
-		}
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -159,7 +124,6 @@ namespace UnityEngine
 			Component c = GetComponentInChildren(typeof(T), includeInactive);
 			return c == null ? default(T) : (T)(object)c;
 		}
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			CheckAlive();
@@ -180,7 +144,6 @@ namespace UnityEngine
 			GetComponentsInChildren(includeInactive, list);
 			return list.ToArray();
 		}
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			CheckAlive();
@@ -195,12 +158,6 @@ namespace UnityEngine
 			foreach (Transform child in m_Transform.m_Children.ToArray())
 				child.m_GameObject.CollectInChildren(includeInactive, results);
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(includeInactive, list);
-			return list.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-		}
 
 		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive)
@@ -208,7 +165,6 @@ namespace UnityEngine
 			Component c = GetComponentInParent(typeof(T), includeInactive);
 			return c == null ? default(T) : (T)(object)c;
 		}
-		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{
 			CheckAlive();
@@ -220,7 +176,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
 		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			CheckAlive();
@@ -235,67 +190,11 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		// the method of that name on each behaviour that has one (the engine's own messages: quit, animation events)
+		internal void SendMessage(string methodName, object value = null)
 		{
-			bool received = false;
 			foreach (Component c in m_Components.ToArray())
-				if (c is MonoBehaviour && EngineLoop.CallMessage(c, methodName, value, true) != null) received = true;
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				t.m_GameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in m_Transform.m_Children.ToArray())
-				child.m_GameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-		}
-
-		// ---- static finds ----
-		public static GameObject Find(string name)
-		{
-			if (name == null) return null;
-			string[] parts = name.Trim('/').Split('/');
-			foreach (GameObject go in EngineLoop.AllGameObjects())
-			{
-				if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy) continue;
-				// check the path upwards
-				Transform t = go.m_Transform;
-				bool ok = true;
-				for (int i = parts.Length - 2; i >= 0; i--)
-				{
-					t = t.m_Parent;
-					if ((object)t == null || t.name != parts[i]) { ok = false; break; }
-				}
-				if (ok && name.StartsWith("/") && (object)t.m_Parent != null) ok = false;
-				if (ok) return go;
-			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineLoop.AllGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.AllGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-			return list.ToArray();
+				if (c is MonoBehaviour) EngineLoop.CallMessage(c, methodName, value, true);
 		}
 	}
 }

@@ -4,21 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-		DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		static int s_NextInstanceID;
 		internal int m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextInstanceID);
 		internal bool m_Destroyed;
 		string m_Name = "";
-
-		public HideFlags hideFlags { get; set; }
 
 		public string name
 		{
@@ -35,7 +26,7 @@ namespace UnityEngine
 		internal void CheckAlive()
 		{
 			if (m_Destroyed)
-				throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+				throw new MissingReferenceException(GetType().Name + " used after it was destroyed");
 		}
 
 		public override string ToString()
@@ -66,16 +57,8 @@ namespace UnityEngine
 		public static implicit operator bool(Object exists) { return !CompareBaseObjects(exists, null); }
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, false, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, false, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, false, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, position, rotation); }
 
 		// ---- Destroy ----
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -90,15 +73,9 @@ namespace UnityEngine
 			if ((object)obj == null || obj.m_Destroyed) return;
 			EngineLoop.DestroyNow(obj);
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject;
-			if ((object)go == null && target is Component) go = ((Component)target).gameObject;
-			if ((object)go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-		}
+		// one scene that is never unloaded: nothing to keep
+		public static void DontDestroyOnLoad(Object target) { }
 
 		// ---- Find ----
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -111,23 +88,6 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			foreach (Object o in EngineLoop.EnumerateObjects(typeof(T), false)) list.Add((T)o);
-			return list.ToArray();
-		}
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (Object o in EngineLoop.EnumerateObjects(type, false)) list.Add(o);
-			return list.ToArray();
-		}
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-		{
-			foreach (Object o in EngineLoop.EnumerateObjects(typeof(T), includeInactive)) return (T)o;
-			return null;
-		}
-		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in EngineLoop.EnumerateObjects(typeof(T), includeInactive)) list.Add((T)o);
 			return list.ToArray();
 		}
 	}

@@ -1,34 +1,20 @@
-// Stand-in for Unity 2D physics: colliders (box/circle) with geometric queries (raycasts, circle casts, overlaps) over enabled colliders of active objects with layer masks, Rigidbody2D moved by velocity each frame, push-out of solid colliders, and OnTrigger*2D messages.
+// Stand-in for Unity 2D physics: colliders (box/circle) with geometric queries (raycasts, circle casts) over enabled colliders of active objects with layer masks, Rigidbody2D moved by velocity each frame, push-out of solid colliders, and OnTrigger*2D messages.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
-	public enum RigidbodySleepMode2D { NeverSleep = 0, StartAwake = 1, StartAsleep = 2 }
-	public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
-	[Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 
 	public struct RaycastHit2D
 	{
 		Collider2D m_Collider;
-		Vector2 m_Point, m_Normal, m_Centroid;
-		float m_Distance, m_Fraction;
+		float m_Distance;
 
-		internal RaycastHit2D(Collider2D c, Vector2 point, Vector2 normal, float distance, float fraction, Vector2 centroid)
-		{
-			m_Collider = c; m_Point = point; m_Normal = normal; m_Distance = distance; m_Fraction = fraction; m_Centroid = centroid;
-		}
+		internal RaycastHit2D(Collider2D c, float distance) { m_Collider = c; m_Distance = distance; }
 
 		public Collider2D collider { get { return m_Collider; } }
-		public Vector2 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public Vector2 centroid { get { return m_Centroid; } set { m_Centroid = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
-		public Rigidbody2D rigidbody { get { return (object)m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Transform transform
 		{
 			get
@@ -38,16 +24,12 @@ namespace UnityEngine
 				return (object)rb != null ? rb.transform : m_Collider.transform;
 			}
 		}
-		public static implicit operator bool(RaycastHit2D hit) { return (object)hit.m_Collider != null; }
 	}
 
 	public class Collider2D : Behaviour
 	{
 		Vector2 m_Offset;
 		public bool isTrigger { get; set; }
-		public float density { get; set; } = 1f;
-		public bool usedByEffector { get; set; }
-		public bool usedByComposite { get; set; }
 		public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
 		public Rigidbody2D attachedRigidbody
 		{
@@ -59,15 +41,6 @@ namespace UnityEngine
 					if ((object)rb != null) return rb;
 				}
 				return null;
-			}
-		}
-		public int shapeCount { get { return 1; } }
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 e = Extents();
-				return new Bounds(WorldCenter(), new Vector3(e.x * 2f, e.y * 2f, 0f));
 			}
 		}
 
@@ -121,41 +94,19 @@ namespace UnityEngine
 		}
 
 		// sweeps a circle of radius r from o along unit dir d; distance to first contact
-		internal virtual bool Cast(Vector2 o, Vector2 d, float r, float maxDist, out float t, out Vector2 normal)
+		internal virtual bool Cast(Vector2 o, Vector2 d, float r, float maxDist, out float t)
 		{
-			normal = Vector2.zero;
-			Vector2 lo = ToLocal(o), ld = DirToLocal(d);
-			Vector2 h = HalfSize();
-			if (!Geometry.RayRoundedBox(lo, ld, h, r, out t, out normal)) return false;
-			normal = DirToWorld(normal);
-			return t <= maxDist;
-		}
-
-		public bool OverlapPoint(Vector2 point) { return SignedDistance(point) <= 0f; }
-		public bool IsTouching(Collider2D collider) { return Physics2D.Overlaps(this, collider); }
-		public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
-		public bool IsTouchingLayers(int layerMask)
-		{
-			foreach (Collider2D c in Physics2D.ActiveColliders())
-				if ((object)c != (object)this && (layerMask & (1 << c.gameObject.layer)) != 0 && Physics2D.Overlaps(this, c)) return true;
-			return false;
-		}
-		public Vector2 ClosestPoint(Vector2 position) { return ClosestPointOn(position); }
-		public int Raycast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity)
-		{
-			return Physics2D.RaycastNonAlloc(WorldCenter(), direction, results, distance, Physics2D.DefaultRaycastLayers, this);
+			return Geometry.RayRoundedBox(ToLocal(o), DirToLocal(d), HalfSize(), r, out t) && t <= maxDist;
 		}
 	}
 
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		public float edgeRadius { get; set; }
-		public bool autoTiling { get; set; }
 		internal override Vector2 HalfSize()
 		{
 			Vector3 s = transform.lossyScale;
-			return new Vector2(Math.Abs(size.x * s.x) / 2f + edgeRadius, Math.Abs(size.y * s.y) / 2f + edgeRadius);
+			return new Vector2(Math.Abs(size.x * s.x) / 2f, Math.Abs(size.y * s.y) / 2f);
 		}
 	}
 
@@ -178,42 +129,22 @@ namespace UnityEngine
 			float r = WorldRadius();
 			return d.magnitude <= r ? p : c + d.normalized * r;
 		}
-		internal override bool Cast(Vector2 o, Vector2 d, float r, float maxDist, out float t, out Vector2 normal)
+		internal override bool Cast(Vector2 o, Vector2 d, float r, float maxDist, out float t)
 		{
-			Vector2 c = WorldCenter();
-			if (!Geometry.RayCircle(o, d, c, WorldRadius() + r, out t)) { normal = Vector2.zero; return false; }
-			normal = t == 0f ? -d : (o + d * t - c).normalized;
-			return t <= maxDist;
+			return Geometry.RayCircle(o, d, WorldCenter(), WorldRadius() + r, out t) && t <= maxDist;
 		}
 	}
 
 	public sealed class Rigidbody2D : Component
 	{
-		RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
-		Vector2? m_MovePosition;
-		float? m_MoveRotation;
-
 		public Vector2 velocity { get; set; }
-		public float angularVelocity { get; set; }
-		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public float gravityScale { get; set; } = 1f;
-		public bool simulated { get; set; } = true;
 		public bool freezeRotation { get; set; }
-		public bool useFullKinematicContacts { get; set; }
-		public RigidbodyConstraints2D constraints { get; set; }
-		public RigidbodySleepMode2D sleepMode { get; set; } = RigidbodySleepMode2D.StartAwake;
-		public RigidbodyInterpolation2D interpolation { get; set; }
-		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-		public Vector2 centerOfMass { get; set; }
-		public float inertia { get; set; } = 1f;
-
-		public RigidbodyType2D bodyType { get { return m_BodyType; } set { m_BodyType = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; } }
+		public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
 		public bool isKinematic
 		{
-			get { return m_BodyType == RigidbodyType2D.Kinematic; }
-			set { m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+			get { return bodyType == RigidbodyType2D.Kinematic; }
+			set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		}
 
 		public Vector2 position
@@ -221,67 +152,16 @@ namespace UnityEngine
 			get { return transform.position; }
 			set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); }
 		}
-		public float rotation
-		{
-			get { return transform.eulerAngles.z; }
-			set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
-		}
-		public Vector2 worldCenterOfMass { get { return position + centerOfMass; } }
 
-		public void MovePosition(Vector2 position) { m_MovePosition = position; }
-		public void MoveRotation(float angle) { m_MoveRotation = angle; }
-
-		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-		public void AddForce(Vector2 force, ForceMode2D mode)
+		// a force acts on a body of mass 1 for one physics step (0.02 s); there is no gravity
+		public void AddForce(Vector2 force)
 		{
-			if (m_BodyType != RigidbodyType2D.Dynamic) return;
-			float m = mass > 0f ? mass : 1f;
-			velocity += mode == ForceMode2D.Impulse ? force / m : force / m * Time.fixedDeltaTime;
-		}
-		public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
-		{
-			AddForce(transform.TransformDirection(relativeForce), mode);
-		}
-		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { AddForce(force, mode); }
-		public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-		{
-			if (m_BodyType != RigidbodyType2D.Dynamic) return;
-			angularVelocity += mode == ForceMode2D.Impulse ? torque / inertia : torque / inertia * Time.fixedDeltaTime;
-		}
-		public bool IsSleeping() { return false; }
-		public bool IsAwake() { return true; }
-		public void Sleep() { }
-		public void WakeUp() { }
-		public bool IsTouching(Collider2D collider)
-		{
-			foreach (Collider2D c in GetComponentsInChildren<Collider2D>())
-				if (c.attachedRigidbody == this && Physics2D.Overlaps(c, collider)) return true;
-			return false;
+			if (bodyType == RigidbodyType2D.Dynamic) velocity += force * 0.02f;
 		}
 
 		internal void Integrate(float dt)
 		{
-			if (!simulated || m_BodyType == RigidbodyType2D.Static) { m_MovePosition = null; m_MoveRotation = null; return; }
-			if (m_MovePosition.HasValue)
-			{
-				position = m_MovePosition.Value;
-				m_MovePosition = null;
-			}
-			else
-			{
-				if (m_BodyType == RigidbodyType2D.Dynamic)
-				{
-					velocity += Physics2D.gravity * gravityScale * dt;
-					if (drag > 0f) velocity *= 1f / (1f + drag * dt);
-				}
-				Vector2 v = velocity;
-				if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0f;
-				if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0f;
-				if (v.x != 0f || v.y != 0f) position += v * dt;
-			}
-			if (m_MoveRotation.HasValue) { rotation = m_MoveRotation.Value; m_MoveRotation = null; }
-			else if (angularVelocity != 0f && !freezeRotation && (constraints & RigidbodyConstraints2D.FreezeRotation) == 0)
-				rotation += angularVelocity * dt;
+			if (bodyType != RigidbodyType2D.Static && (velocity.x != 0f || velocity.y != 0f)) position += velocity * dt;
 		}
 	}
 
@@ -302,17 +182,15 @@ namespace UnityEngine
 		}
 
 		// ray (unit dir) against an axis-aligned box of half size h centred at the origin, inflated by radius r (rounded corners)
-		internal static bool RayRoundedBox(Vector2 o, Vector2 d, Vector2 h, float r, out float t, out Vector2 normal)
+		internal static bool RayRoundedBox(Vector2 o, Vector2 d, Vector2 h, float r, out float t)
 		{
 			t = 0f;
-			normal = Vector2.zero;
 			// inside?
 			Vector2 q = new Vector2(Math.Abs(o.x) - h.x, Math.Abs(o.y) - h.y);
 			float sd = new Vector2(Math.Max(q.x, 0f), Math.Max(q.y, 0f)).magnitude + Math.Min(Math.Max(q.x, q.y), 0f) - r;
-			if (sd <= 0f) { normal = -d; return true; }
+			if (sd <= 0f) return true;
 			Vector2 e = new Vector2(h.x + r, h.y + r);
 			float tmin = 0f, tmax = float.PositiveInfinity;
-			int axis = -1;
 			for (int i = 0; i < 2; i++)
 			{
 				float oi = o[i], di = d[i], ei = e[i];
@@ -323,7 +201,7 @@ namespace UnityEngine
 				}
 				float t1 = (-ei - oi) / di, t2 = (ei - oi) / di;
 				if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-				if (t1 > tmin) { tmin = t1; axis = i; }
+				if (t1 > tmin) tmin = t1;
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax) return false;
 			}
@@ -331,37 +209,18 @@ namespace UnityEngine
 			if (r > 0f && Math.Abs(p.x) > h.x && Math.Abs(p.y) > h.y)
 			{
 				Vector2 corner = new Vector2(Math.Sign(p.x) * h.x, Math.Sign(p.y) * h.y);
-				float tc;
-				if (!RayCircle(o, d, corner, r, out tc)) return false;
-				t = tc;
-				normal = (o + d * tc - corner).normalized;
-				return true;
+				return RayCircle(o, d, corner, r, out t);
 			}
 			t = tmin;
-			if (axis == 0) normal = new Vector2(-Math.Sign(d.x), 0f);
-			else if (axis == 1) normal = new Vector2(0f, -Math.Sign(d.y));
 			return true;
 		}
 	}
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
-
-		// top-down project: no gravity unless the host sets it
-		public static Vector2 gravity { get; set; } = Vector2.zero;
-		public static bool queriesHitTriggers { get; set; } = true;
-		public static bool queriesStartInColliders { get; set; } = true;
-		public static bool autoSimulation { get; set; } = true;
-		public static bool callbacksOnDisable { get; set; } = true;
-		public static float defaultContactOffset { get; set; } = 0.01f;
-
 		static readonly List<Collider2D> s_Colliders = new List<Collider2D>();
 		static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
 		static readonly int[] s_LayerMatrix = CreateMatrix();
-		static readonly HashSet<long> s_IgnoredPairs = new HashSet<long>();
 		static Dictionary<long, Pair> s_Contacts = new Dictionary<long, Pair>();
 
 		sealed class Pair
@@ -395,7 +254,6 @@ namespace UnityEngine
 			s_Version++;
 			s_Colliders.Clear();
 			s_Bodies.Clear();
-			s_IgnoredPairs.Clear();
 			s_Contacts.Clear();
 		}
 
@@ -424,16 +282,6 @@ namespace UnityEngine
 			if (ignore) { s_LayerMatrix[layer1] &= ~(1 << layer2); s_LayerMatrix[layer2] &= ~(1 << layer1); }
 			else { s_LayerMatrix[layer1] |= 1 << layer2; s_LayerMatrix[layer2] |= 1 << layer1; }
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (s_LayerMatrix[layer1] & (1 << layer2)) == 0; }
-		public static int GetLayerCollisionMask(int layer) { return s_LayerMatrix[layer]; }
-		public static void SetLayerCollisionMask(int layer, int layerMask) { s_LayerMatrix[layer] = layerMask; }
-		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) { IgnoreCollision(collider1, collider2, true); }
-		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
-		{
-			long k = Key(collider1, collider2);
-			if (ignore) s_IgnoredPairs.Add(k); else s_IgnoredPairs.Remove(k);
-		}
-		public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) { return s_IgnoredPairs.Contains(Key(collider1, collider2)); }
 
 		static long Key(Collider2D a, Collider2D b)
 		{
@@ -444,8 +292,7 @@ namespace UnityEngine
 
 		static bool Interacts(Collider2D a, Collider2D b)
 		{
-			if ((s_LayerMatrix[a.m_GameObject.layer] & (1 << b.m_GameObject.layer)) == 0) return false;
-			return !s_IgnoredPairs.Contains(Key(a, b));
+			return (s_LayerMatrix[a.m_GameObject.layer] & (1 << b.m_GameObject.layer)) != 0;
 		}
 
 		// ---- shape tests ----
@@ -476,15 +323,10 @@ namespace UnityEngine
 		static Vector2 Dir(float a) { return new Vector2((float)Math.Cos(a), (float)Math.Sin(a)); }
 		static Vector2 Perp(Vector2 v) { return new Vector2(-v.y, v.x); }
 
-		static bool Queryable(Collider2D c, int layerMask)
-		{
-			if ((layerMask & (1 << c.m_GameObject.layer)) == 0) return false;
-			if (c.isTrigger && !queriesHitTriggers) return false;
-			return true;
-		}
+		static bool Queryable(Collider2D c, int layerMask) { return (layerMask & (1 << c.m_GameObject.layer)) != 0; }
 
 		// ---- casts ----
-		static List<RaycastHit2D> CastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask, Collider2D except)
+		static List<RaycastHit2D> CastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
 		{
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
 			Vector2 d = direction.sqrMagnitude > 0f ? direction.normalized : Vector2.zero;
@@ -492,20 +334,15 @@ namespace UnityEngine
 			if (distance < 0f) distance = 0f;
 			foreach (Collider2D c in ActiveColliders())
 			{
-				if ((object)c == (object)except || !Queryable(c, layerMask)) continue;
+				if (!Queryable(c, layerMask)) continue;
 				float t;
-				Vector2 n;
 				if (d == Vector2.zero)
 				{
 					if (c.SignedDistance(origin) > radius) continue;
 					t = 0f;
-					n = Vector2.zero;
 				}
-				else if (!c.Cast(origin, d, radius, distance, out t, out n)) continue;
-				if (t == 0f && !queriesStartInColliders && c.SignedDistance(origin) <= radius) continue;
-				Vector2 centroid = origin + d * t;
-				Vector2 point = t == 0f ? c.ClosestPointOn(origin) : centroid - n * radius;
-				hits.Add(new RaycastHit2D(c, point, n, t, distance > 0f ? t / distance : 0f, centroid));
+				else if (!c.Cast(origin, d, radius, distance, out t)) continue;
+				hits.Add(new RaycastHit2D(c, t));
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits;
@@ -517,97 +354,8 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) results[i] = hits[i];
 			return n;
 		}
-
-		static RaycastHit2D First(List<RaycastHit2D> hits) { return hits.Count > 0 ? hits[0] : new RaycastHit2D(); }
-
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) { return First(CastAll(origin, 0f, direction, distance, layerMask, null)); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth) { return Raycast(origin, direction, distance, layerMask); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth) { return Raycast(origin, direction, distance, layerMask); }
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return CastAll(origin, 0f, direction, distance, layerMask, null).ToArray(); }
-		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results) { return RaycastNonAlloc(origin, direction, results, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance) { return RaycastNonAlloc(origin, direction, results, distance, DefaultRaycastLayers); }
-		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask) { return Fill(CastAll(origin, 0f, direction, distance, layerMask, null), results); }
-		internal static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask, Collider2D except) { return Fill(CastAll(origin, 0f, direction, distance, layerMask, except), results); }
-
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) { return Linecast(start, end, DefaultRaycastLayers); }
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
-		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return RaycastAll(start, end - start, (end - start).magnitude, layerMask); }
-		public static int LinecastNonAlloc(Vector2 start, Vector2 end, RaycastHit2D[] results, int layerMask = DefaultRaycastLayers) { return RaycastNonAlloc(start, end - start, results, (end - start).magnitude, layerMask); }
-
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction) { return CircleCast(origin, radius, direction, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance) { return CircleCast(origin, radius, direction, distance, DefaultRaycastLayers); }
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask) { return First(CastAll(origin, radius, direction, distance, layerMask, null)); }
-		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return CastAll(origin, radius, direction, distance, layerMask, null).ToArray(); }
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results) { return CircleCastNonAlloc(origin, radius, direction, results, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance) { return CircleCastNonAlloc(origin, radius, direction, results, distance, DefaultRaycastLayers); }
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask) { return Fill(CastAll(origin, radius, direction, distance, layerMask, null), results); }
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask, float minDepth) { return CircleCastNonAlloc(origin, radius, direction, results, distance, layerMask); }
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask, float minDepth, float maxDepth) { return CircleCastNonAlloc(origin, radius, direction, results, distance, layerMask); }
-
-		// ---- overlaps ----
-		static List<Collider2D> OverlapAll(Func<Collider2D, bool> test, int layerMask)
-		{
-			List<Collider2D> r = new List<Collider2D>();
-			foreach (Collider2D c in ActiveColliders())
-				if (Queryable(c, layerMask) && test(c)) r.Add(c);
-			return r;
-		}
-		static int Fill(List<Collider2D> cols, Collider2D[] results)
-		{
-			int n = Math.Min(cols.Count, results.Length);
-			for (int i = 0; i < n; i++) results[i] = cols[i];
-			return n;
-		}
-		static Func<Collider2D, bool> CircleTest(Vector2 point, float radius) { return c => c.SignedDistance(point) <= radius; }
-		static Func<Collider2D, bool> BoxTest(Vector2 point, Vector2 size, float angle)
-		{
-			Vector2 h = new Vector2(Math.Abs(size.x) / 2f, Math.Abs(size.y) / 2f);
-			float a = angle * Mathf.Deg2Rad;
-			return c =>
-			{
-				if (c.IsCircle)
-				{
-					Vector2 d = c.WorldCenter() - point;
-					float ca = (float)Math.Cos(-a), sa = (float)Math.Sin(-a);
-					Vector2 l = new Vector2(d.x * ca - d.y * sa, d.x * sa + d.y * ca);
-					Vector2 q = new Vector2(Math.Abs(l.x) - h.x, Math.Abs(l.y) - h.y);
-					float sd = new Vector2(Math.Max(q.x, 0f), Math.Max(q.y, 0f)).magnitude + Math.Min(Math.Max(q.x, q.y), 0f);
-					return sd <= c.WorldRadius();
-				}
-				return BoxBox(point, h, a, c.WorldCenter(), c.HalfSize(), c.WorldAngle());
-			};
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask) { List<Collider2D> l = OverlapAll(c => c.SignedDistance(point) <= 0f, layerMask); return l.Count > 0 ? l[0] : null; }
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask, float minDepth) { return OverlapPoint(point, layerMask); }
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) { return OverlapAll(c => c.SignedDistance(point) <= 0f, layerMask).ToArray(); }
-		public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(c => c.SignedDistance(point) <= 0f, layerMask), results); }
-
-		public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) { List<Collider2D> l = OverlapAll(CircleTest(point, radius), layerMask); return l.Count > 0 ? l[0] : null; }
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask, float minDepth) { return OverlapCircle(point, radius, layerMask); }
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) { return OverlapAll(CircleTest(point, radius), layerMask).ToArray(); }
-		public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(CircleTest(point, radius), layerMask), results); }
-
-		public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle) { return OverlapBox(point, size, angle, DefaultRaycastLayers); }
-		public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask) { List<Collider2D> l = OverlapAll(BoxTest(point, size, angle), layerMask); return l.Count > 0 ? l[0] : null; }
-		public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) { return OverlapAll(BoxTest(point, size, angle), layerMask).ToArray(); }
-		public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(BoxTest(point, size, angle), layerMask), results); }
-
-		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapBox((pointA + pointB) / 2f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask);
-		}
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapBoxAll((pointA + pointB) / 2f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask);
-		}
-
-		public static bool IsTouching(Collider2D collider1, Collider2D collider2) { return Overlaps(collider1, collider2); }
-		public static bool IsTouchingLayers(Collider2D collider, int layerMask = AllLayers) { return collider.IsTouchingLayers(layerMask); }
+		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask) { return Fill(CastAll(origin, 0f, direction, distance, layerMask), results); }
+		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask) { return Fill(CastAll(origin, radius, direction, distance, layerMask), results); }
 
 		// ---- simulation (called once per frame by EngineLoop) ----
 		public static void Simulate(float step)
@@ -649,8 +397,8 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger)
 					{
-						bool da = ra.bodyType == RigidbodyType2D.Dynamic && ra.simulated;
-						bool db = (object)rb != null && rb.bodyType == RigidbodyType2D.Dynamic && rb.simulated;
+						bool da = ra.bodyType == RigidbodyType2D.Dynamic;
+						bool db = (object)rb != null && rb.bodyType == RigidbodyType2D.Dynamic;
 						if (!da && !db) continue; // kinematic/static pairs do not collide
 						Separate(a, b, da ? ra : null, db ? rb : null);
 					}
@@ -674,7 +422,6 @@ namespace UnityEngine
 				if (now.ContainsKey(kv.Key)) continue;
 				Pair p = kv.Value;
 				if (!p.trigger || p.a.m_Destroyed || p.b.m_Destroyed) continue;
-				if (!callbacksOnDisable && (!p.a.isActiveAndEnabled || !p.b.isActiveAndEnabled)) continue;
 				Send(p.a, "OnTriggerExit2D", p.b);
 				Send(p.b, "OnTriggerExit2D", p.a);
 			}
