@@ -82,6 +82,8 @@ namespace UnityEngine
 			for (Transform t = this; (object)t != null; t = t.m_Parent) if ((object)t == (object)p) return true;
 			return false;
 		}
+		// among its parent's children (the host numbers a list's rows by it; a root object counts as 0)
+		public int GetSiblingIndex() { return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)m_Parent == null) return;
