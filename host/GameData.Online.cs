@@ -42,7 +42,7 @@ namespace Host
             content.SetActive(false);
 
             // ---- dungeon: its asset's rolls, the instance layout, the portal in the waiting area ----
-            UnitAsset king = Unit(103, "Slime King", 12, 1f, 2, 3, 12);
+            UnitAsset king = Unit(107, "Slime Queen", 12, 1f, 2, 3, 12);
             Loot(king, 1, 1, Drop(gem, 1f, 1, 2));
             state.unitAssetList.items = state.unitAssetList.items.Append(king).ToArray();
             DungeonAsset dungeon = New<DungeonAsset>("Slime Cave");

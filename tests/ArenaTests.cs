@@ -85,7 +85,7 @@ public class ArenaTests
         Objects[] near = Object.FindObjectsOfType<Objects>().Where(o => instance.GetComponentsInChildren<Transform>().Skip(2).Any(t => Vector2.Distance(t.position, o.transform.position) < 1f)).ToArray();
         Assert.Equal(new[] { 5, 2 }, new[] { near.Count(o => o is Unit), near.Count(o => o is LootItem) });
         Unit boss = (Unit)near.First(o => Vector2.Distance(o.transform.position, instance.bossSpawns[0].position) < 1f);
-        Assert.Equal("Slime King", boss.asset.name);
+        Assert.Equal("Slime Queen", boss.asset.name);
         Kill(s, boss);
         s.Do("wait 6");
         Assert.True(s.Output.Contains("Exiting arena in 5 seconds") && s.Game.multiplayer.CurrentDungeon == null && !instance.gameObject.activeSelf);
