@@ -167,7 +167,7 @@ namespace Host
 
         static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" }, { "adButton", "WatchAd" } };
 
-        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList" };
+        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList", "TogglePVP" };
 
         public static Button Button(Transform parent, string name, UnityAction onClick)
         {
@@ -437,7 +437,8 @@ namespace Host
             row.friendButton.name = "RoomPlayer.AddFriend";
             row.friendButton.onClick.AddListener(row.AddFriend);
             UI_ArenaMap arena = ((GameObject)Scene.Get(hud.ui_Arena, "prefab")).GetComponent<UI_ArenaMap>();
-            Button(arena.transform, "ArenaMap.Select", arena.Select);
+            arena.gameObject.AddComponent<Button>().onClick.AddListener(arena.Select);
+            arena.gameObject.AddComponent<ArenaRow>();
             ((Component)Scene.Get(hud.ui_AccountCreate, "input")).gameObject.name = "AccountCreate.Name";
             ((Component)Scene.Get(hud.ui_Chat, "input")).gameObject.name = "Chat.Text";
             ((Component)Scene.Get(hud.ui_Clans, "input")).gameObject.name = "Clans.Title";
@@ -447,6 +448,15 @@ namespace Host
                 PhotonView view = c.gameObject.AddComponent<PhotonView>();
                 view.viewID = viewId++;
                 Scene.Set(c, "photonView", view);
+            }
+        }
+
+        // A row of the arena list (the game makes them from one prefab) is its map's button, named by its place: ArenaMap.Select1, ArenaMap.Select2.
+        class ArenaRow : MonoBehaviour
+        {
+            void Start()
+            {
+                name = "ArenaMap.Select" + (transform.GetSiblingIndex() + 1);
             }
         }
 

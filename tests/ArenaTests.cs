@@ -32,7 +32,7 @@ public class ArenaTests
     {
         Session s = AtMaster("ShowArena", "CreatePublicArenaGame");
         Assert.True(s.Game.hud.ui_Arena.Active);
-        s.Do("click ArenaMap.Select", "wait 5.5");
+        s.Do("click ArenaMap.Select1", "wait 5.5");
         ArenaController arena = s.scene.Get<ArenaController>();
         Assert.True(arena.Running && s.Game.player.transform.position == new Vector3(310, 10, 0));
         for (int wave = 0; wave < 2; wave++)
@@ -56,12 +56,11 @@ public class ArenaTests
     public void ArenaAboveLevelIsRefusedAndAWaveEndsWhenAllItsUnitsAreDead()
     {
         Session s = AtMaster("ShowArena", "CreatePrivateArenaGame");
-        UIInput.Click(s.scene.Named("ArenaMap.Select").Where(g => g.activeInHierarchy).ElementAt(1));
-        s.Do("wait 0.1");
+        s.Do("click ArenaMap.Select2", "wait 0.1");
         ArenaController arena = s.scene.Get<ArenaController>();
         Assert.True(s.Output.Contains("Your level is not high enough") && !arena.Running);
 
-        s.Do("click ArenaMap.Select", "wait 5.5");
+        s.Do("click ArenaMap.Select1", "wait 5.5");
         Spawned(s).Take(1).ToList().ForEach(u => Kill(s, u));
         s.Do("wait 3");
         Assert.True(!s.Output.Contains("Wave 2") && Count(s, "Wood") == 0);
