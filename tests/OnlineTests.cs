@@ -84,23 +84,22 @@ public class OnlineTests
     }
 
     [Fact]
-    public void PlayerListFriendRequestAndKick()
+    public void JoinedPlayersAcceptAFriendRequestAndAskForOne()
     {
-        Session s = Hosting("ShowAdventure", "CreatePublicGame").Do("click Hud.Players");
-        Assert.True(s.Game.hud.ui_MultiplayerOptions.Active);
-        // This client is the room's only player: it joins its own list, so the rows' RPCs come back to it.
-        s.Game.networkController.OnPhotonPlayerConnected(PhotonNetwork.player);
-        s.Do("wait 0.1", "click RoomPlayer.AddFriend", "wait 0.1");
-        Assert.True(s.Game.hud.ui_FriendRequest.Active);
-        s.Do("click FriendRequest.Accept", "wait 0.1");
-        Assert.True(s.Output.Contains("Friend request accepted") && FriendsController.instance.Find(PhotonNetwork.player, "wanderer"));
-        Assert.DoesNotContain(s.scene.Named("RoomPlayer.AddFriend"), g => g.activeInHierarchy);
+        Session s = Hosting("ShowAdventure", "CreatePublicGame").Do("join Bjorn", "join Cora", "wait 0.1", "click Hud.Players", "click RoomPlayer.AddFriend", "wait 0.1");
+        Assert.Contains("Friend request accepted", s.Output);
+        s.Do("befriend Cora", "wait 0.1", "click FriendRequest.Accept", "wait 0.1");
+        Assert.Equal(new[] { "bjorn", "cora" }, FriendsController.instance.AccountIds);
+    }
 
-        s.Do("click RoomPlayer.Kick", "click Confirm.Yes", "wait 0.2");
-        Assert.Contains("You have been removed by the host", s.Output);
-        Assert.True(s.Game.hud.ui_MainMenu.Active && !PhotonNetwork.inRoom && !s.Game.IsPlaying());
-        s.Do("click MainMenu.Multiplayer", "click Multiplayer.US", "wait 0.1", "click Multiplayer.FriendsList");
-        Assert.Contains("wanderer", ((TMPro.TextMeshProUGUI)Get(s.Game.hud.ui_Friends, "list")).text);
+    [Fact]
+    public void KickedPlayerLeavesTheRoom()
+    {
+        Session s = Hosting("ShowAdventure", "CreatePublicGame").Do("join Bjorn", "wait 0.1");
+        Assert.Single(Object.FindObjectsOfType<PlayerController>(), p => !p.Mine);
+        s.Do("click Hud.Players", "click RoomPlayer.Kick", "click Confirm.Yes", "wait 0.1");
+        Assert.True(PhotonNetwork.otherPlayers.Length == 0 && Object.FindObjectsOfType<PlayerController>().Length == 1 && s.Game.IsPlaying());
+        Assert.DoesNotContain(s.scene.Named("RoomPlayer.Kick"), g => g.activeInHierarchy);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
-// Stand-in for Photon PUN classic (PhotonNetwork, rooms, players, options, enums): no game server; offline mode and one local room in which this client is master; callbacks go to the MonoBehaviours that define them (next frame online, at once offline, as PUN does).
+// Stand-in for Photon PUN classic (PhotonNetwork, rooms, players, options, enums): no game server; offline mode and one local room in which this client is master; callbacks go to the MonoBehaviours that define them (next frame online, at once offline, as PUN does). The host's join brings another client of the game into that room (see JoinOther).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -193,7 +194,7 @@ public class PhotonPlayer
     public static PhotonPlayer Find(int ID)
     {
         PhotonPlayer local = PhotonNetwork.player;
-        return PhotonNetwork.inRoom && local.ID == ID ? local : null;
+        return PhotonNetwork.inRoom && local.ID == ID ? local : Array.Find(PhotonNetwork.otherPlayers, p => p.ID == ID);
     }
 
     public PhotonPlayer Get(int id) { return Find(id); }
@@ -230,7 +231,8 @@ public static class PhotonNetwork
     static bool inLobby;
     static PhotonPlayer localPlayer = new PhotonPlayer(true, -1, string.Empty);
     static readonly List<GameObject> instantiated = new List<GameObject>();
-    static int lastViewSubId;
+    static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
+    static int lastViewSubId, lastActor;
     static int epoch;
     static readonly Stopwatch clock = Stopwatch.StartNew();
 
@@ -308,10 +310,10 @@ public static class PhotonNetwork
     public static PhotonPlayer masterClient { get { return currentRoom != null ? localPlayer : null; } }
     public static bool isMasterClient { get { return offline || currentRoom != null; } }
     public static bool isNonMasterClientInRoom { get { return !isMasterClient && currentRoom != null; } }
-    public static PhotonPlayer[] playerList { get { return currentRoom != null ? new PhotonPlayer[] { localPlayer } : new PhotonPlayer[0]; } }
-    public static PhotonPlayer[] otherPlayers { get { return new PhotonPlayer[0]; } }
+    public static PhotonPlayer[] playerList { get { return currentRoom != null ? others.Prepend(localPlayer).ToArray() : new PhotonPlayer[0]; } }
+    public static PhotonPlayer[] otherPlayers { get { return others.ToArray(); } }
     public static string playerName { get { return localPlayer.name; } set { localPlayer.name = value; } }
-    public static int countOfPlayers { get { return currentRoom != null ? 1 : 0; } }
+    public static int countOfPlayers { get { return currentRoom != null ? 1 + others.Count : 0; } }
     public static int countOfRooms { get { return currentRoom != null ? 1 : 0; } }
     public static double time { get { return clock.Elapsed.TotalSeconds; } }
     public static int ServerTimestamp { get { return (int)clock.ElapsedMilliseconds; } }
@@ -468,7 +470,7 @@ public static class PhotonNetwork
         currentRoom = new Room(roomName, options);
         inLobby = false;
         if (!offline) state = ClientState.Joined;
-        localPlayer.ID = 1;
+        localPlayer.ID = lastActor = 1;
         if (created) SendMonoMessage("OnCreatedRoom");
         SendMonoMessage("OnJoinedRoom");
     }
@@ -502,6 +504,7 @@ public static class PhotonNetwork
         bool wasInRoom = currentRoom != null;
         currentRoom = null;
         localPlayer.ID = -1;
+        others.Clear();
         if (autoCleanUpPlayerObjects)
         {
             // Like PUN, leaving a room removes what was instantiated over the network.
@@ -512,7 +515,7 @@ public static class PhotonNetwork
         if (wasInRoom) SendMonoMessage("OnLeftRoom");
     }
 
-    /// <summary>Kicks a player. The only player is this client: kicking it disconnects it.</summary>
+    /// <summary>Kicks a player: this client is disconnected, another leaves the room.</summary>
     public static bool CloseConnection(PhotonPlayer kickPlayer)
     {
         if (!connected) return false;
@@ -526,7 +529,8 @@ public static class PhotonNetwork
             Debug.LogError("CloseConnection: No such player connected!");
             return false;
         }
-        Disconnect();
+        if (kickPlayer.isLocal) Disconnect();
+        else OtherLeaves(kickPlayer);
         return true;
     }
 
@@ -652,6 +656,57 @@ public static class PhotonNetwork
         return true;
     }
 
+    // --- another client of the game in the room (the host's join and befriend) ---
+
+    /// <summary>Another device's client joins this room as PUN shows a joining player: in the player lists with its account id as
+    /// name and user id and the properties its game sets (nickname, look, level, clan title), then its player object, made from the
+    /// game's player prefab and owned by it.</summary>
+    public static void JoinOther(string nickname)
+    {
+        if (currentRoom == null || offline)
+        {
+            Console.Out.WriteLine("Photon: nobody can join, this client is in no online room");
+            return;
+        }
+        PhotonPlayer other = new PhotonPlayer(false, ++lastActor, nickname.ToLowerInvariant());
+        other.userId = other.name;
+        Hashtable p = other.customProperties;
+        p["nickname"] = nickname;
+        p["hair"] = p["face"] = 0;
+        p["level"] = 1;
+        p["title"] = "";
+        others.Add(other);
+        currentRoom.playerCount++;
+        SendMonoMessage("OnPhotonPlayerConnected", other);
+        Spawn("PlayerController", Vector3.zero, Quaternion.identity, 0, null, other.ID);
+    }
+
+    /// <summary>What this client sends the other one is printed; its game does its plain part: kicked, it leaves the room; asked
+    /// to be a friend, it accepts (its answer comes back on the same view).</summary>
+    internal static void SendToOther(PhotonView view, string method, PhotonPlayer other, object[] args)
+    {
+        Console.Out.WriteLine("Photon: to " + other.name + ": " + method + "(" + string.Join(", ", args) + ")");
+        if (method == "RpcKickPlayer") OtherLeaves(other);
+        else if (method == "RpcRequestFriend") view.ExecuteLocally("AcceptRequestFriend", new object[] { other, other.name }, other);
+    }
+
+    /// <summary>The host's befriend: the other client asks this one to be friends, on the view of the game's friend RPCs.</summary>
+    public static void OtherRequestsFriend(string nickname, PhotonView view)
+    {
+        PhotonPlayer other = others.Find(o => (string)o.customProperties["nickname"] == nickname);
+        if (other == null) Console.Out.WriteLine("Photon: no player " + nickname + " in the room");
+        else view.ExecuteLocally("RpcRequestFriend", new object[] { other, other.name }, other);
+    }
+
+    // Like PUN, a client leaving takes its network objects with it.
+    static void OtherLeaves(PhotonPlayer other)
+    {
+        others.Remove(other);
+        currentRoom.playerCount--;
+        foreach (GameObject go in instantiated.FindAll(g => g != null && g.GetComponent<PhotonView>().ownerId == other.ID)) UnityEngine.Object.Destroy(go);
+        SendMonoMessage("OnPhotonPlayerDisconnected", other);
+    }
+
     // --- test hook ---
 
     /// <summary>For tests: forget every connection, room and pending callback (EngineLoop.Reset() calls it too).</summary>
@@ -664,6 +719,7 @@ public static class PhotonNetwork
         state = ClientState.PeerCreated;
         localPlayer = new PhotonPlayer(true, -1, string.Empty);
         instantiated.Clear();
+        others.Clear();
         lastViewSubId = 0;
         AuthValues = null;
         OnEventCall = null;

@@ -1,4 +1,4 @@
-// Stand-in for PUN classic's PhotonView, [PunRPC], PhotonMessageInfo, PhotonStream and Photon.PunBehaviour: RPCs reach the local targets' [PunRPC] methods by reflection; nobody else is in the room.
+// Stand-in for PUN classic's PhotonView, [PunRPC], PhotonMessageInfo, PhotonStream and Photon.PunBehaviour: RPCs reach the local targets' [PunRPC] methods by reflection, and the other client of the host's join (PhotonNetwork.SendToOther).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -116,11 +116,9 @@ public class PhotonView : MonoBehaviour
                 break;
             case PhotonTargets.MasterClient:
                 if (PhotonNetwork.isMasterClient) ExecuteLocally(methodName, parameters);
-                break;
-            default:
-                // Others: nobody else is in the room.
-                break;
+                return;
         }
+        foreach (PhotonPlayer other in PhotonNetwork.otherPlayers) PhotonNetwork.SendToOther(this, methodName, other, parameters);
     }
 
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
@@ -137,6 +135,7 @@ public class PhotonView : MonoBehaviour
             return;
         }
         if (targetPlayer == PhotonNetwork.player) ExecuteLocally(methodName, parameters);
+        else if (PhotonPlayer.Find(targetPlayer.ID) == targetPlayer) PhotonNetwork.SendToOther(this, methodName, targetPlayer, parameters);
     }
 
     bool CanSend(string methodName)
@@ -151,10 +150,10 @@ public class PhotonView : MonoBehaviour
         return true;
     }
 
-    void ExecuteLocally(string methodName, object[] args)
+    internal void ExecuteLocally(string methodName, object[] args, PhotonPlayer sender = null)
     {
         if (args == null) args = new object[0];
-        PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        PhotonMessageInfo info = new PhotonMessageInfo(sender ?? PhotonNetwork.player, PhotonNetwork.time, this);
         int called = 0;
         foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
         {
