@@ -326,6 +326,7 @@ namespace Host
             }).ToArray();
             // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
             GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
+            questRow.name = "QuestSlot";
             UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();
             UnityEngine.Object.DestroyImmediate(((Button)Scene.Get(questItem, "button")).gameObject);
             Button questButton = questRow.AddComponent<Button>();

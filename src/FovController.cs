@@ -30,7 +30,6 @@ public class FovController : MonoBehaviour {
     private int floor;
     private TimeController.TimeState state = TimeController.TimeState.Morning;
     private float darkness;
-    private bool instantChange = true;
     private Dictionary<int, List<Objects>> revealers = new Dictionary<int, List<Objects>>();
     private bool subscribed;
 
@@ -119,7 +118,6 @@ public class FovController : MonoBehaviour {
     }
 
     void Apply(bool instant) {
-        instantChange = instant;
         darkness = floor > 0 ? caveDarkness : StateDarkness(state);
         if (overlay != null) {
             Color c = overlay.color;
@@ -129,14 +127,5 @@ public class FovController : MonoBehaviour {
         }
     }
 
-    public int Floor { get { return floor; } }
-    public TimeController.TimeState State { get { return state; } }
     public float Darkness { get { return darkness; } }
-    public bool FogOn { get { return darkness > 0f; } }
-    public bool LastChangeInstant { get { return instantChange; } }
-
-    public int RevealerCount(int floor) {
-        List<Objects> list;
-        return revealers.TryGetValue(floor, out list) ? list.Count : 0;
-    }
 }

@@ -86,7 +86,6 @@ public class UI_Quest : MonoBehaviour
     {
         GameObject go = Instantiate(questPrefab);
         go.transform.SetParent(questList, false);
-        go.name = "QuestSlot_" + questSlots.Count;
 
         UI_QuestItem slot = go.GetComponent<UI_QuestItem>();
         slot.Init(asset, canComplete, completedSprite);
@@ -122,12 +121,12 @@ public class UI_Quest : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops at the first slot holding the successor and makes it clickable. The selected quest's
-    /// own slot refreshes its icon along the way.
+    /// Refreshes the slots up to the first that activates: the successor's becomes clickable, and the
+    /// selected quest's own slot refreshes its icon, also when it ends a chain.
     /// </summary>
     private void ActivateNextQuest()
     {
-        if (selectedQuest != null)  // the last quest of a chain refreshes its own icon too
+        if (selectedQuest != null)
         {
             for (int i = 0; i < questSlots.Count; i++)
             {

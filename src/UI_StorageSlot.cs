@@ -18,7 +18,7 @@ public class UI_StorageSlot :UI_InventorySlot  {
     {
         hotKey = false;
         slotIndex = index;
-        name = "Storage.Slot" + (slotIndex + 1);
+        name = "StorageSlot_" + slotIndex;
         // The subscription is added on every call and never removed.
         slot.onChange += Slot_onChange;
     }

@@ -18,7 +18,7 @@ public class UI_TreasureSlot : UI_InventorySlot {
     public override void Init(InventorySlot slot, bool hotkey, int index) {
         hotKey = false;
         slotIndex = index;
-        name = "TreasureChest.Slot" + (slotIndex + 1);
+        name = "Treasure_" + slotIndex;
         // Both handlers stay subscribed to the slot for the life of this UI element; calling Init
         // twice subscribes them twice.
         slot.onChange += this.Slot_onChange;

@@ -12,7 +12,7 @@ public class QuestsTests
 
     static int Backpack(Session s, ObjectAsset item) { return s.Game.inventory.GetQuantityOf(item); }
 
-    static bool Interactable(Session s, string name) { return s.scene.Named(name).First(g => g.activeInHierarchy).GetComponent<Button>().interactable; }
+    static bool Interactable(Session s, string name, int n = 0) { return s.scene.Named(name).Where(g => g.activeInHierarchy).ElementAt(n).GetComponent<Button>().interactable; }
 
     // count of an item in the backpack and on the hotbar, through the game's own inventory code
     static void Give(Session s, ObjectAsset item, int backpack, int hotbar)
@@ -27,7 +27,7 @@ public class QuestsTests
 
     static Session TurnInFirstQuest(Session s)
     {
-        return s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot_0", "click Quest.CompleteQuest", "wait 0.1");
+        return s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot(Clone)", "click Quest.CompleteQuest", "wait 0.1");
     }
 
     static Session BackToMenu(Session s)
@@ -44,15 +44,15 @@ public class QuestsTests
         Give(s, wood, 7, 5);
         s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList");
         Assert.True(s.Game.hud.ui_IAP.Active);
-        Assert.False(Interactable(s, "QuestSlot_1"));
-        s.Do("click QuestSlot_0", "click Quest.CompleteQuest", "wait 0.1");
+        Assert.False(Interactable(s, "QuestSlot(Clone)", 1));
+        s.Do("click QuestSlot(Clone)", "click Quest.CompleteQuest", "wait 0.1");
         Assert.Equal(0, Backpack(s, wood));
         Assert.Equal(2, s.Game.hotkey.GetQuantityOf(wood));
         Assert.Equal(5, Backpack(s, seed));
         Assert.Contains("[message] +10 EXP", s.Output);
         Assert.Contains("questComplete", AudioController.PlayedSounds);
         Assert.True(q.Completed);
-        Assert.True(Interactable(s, "QuestSlot_1"));
+        Assert.True(Interactable(s, "QuestSlot(Clone)", 1));
         Assert.False(Interactable(s, "Quest.CompleteQuest"));
     }
 
@@ -121,7 +121,7 @@ public class QuestsTests
         First(s).MarkComplete();
         First(s).nextQuest.MarkComplete();
         Give(s, gate.requirement.item, 5, 0);
-        s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot_2", "click Quest.CompleteQuest", "screen", "click InventoryMenu.Close");
+        s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot(Clone)#3", "click Quest.CompleteQuest", "screen", "click InventoryMenu.Close");
         Assert.Contains("icon: <completedSprite> <completedSprite> <completedSprite>", s.Output); // the chain's last quest shows done at once
         map.GoDown(s.Game.player.MyPosition);
         s.Do("wait 3");

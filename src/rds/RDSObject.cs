@@ -4,14 +4,10 @@ namespace rds
 {
     /// <summary>
     /// Base entry: weight (a relative weight, not a 0-1 chance), flags and the draw hooks, which
-    /// raise the matching events.
+    /// do nothing unless overridden.
     /// </summary>
     public class RDSObject : IRDSObject
     {
-        public event EventHandler rdsPreResultEvaluation;
-        public event EventHandler rdsHit;
-        public event EventHandler<ResultEventArgs> rdsPostResultEvaluation;
-
         public RDSObject() : this(1, false, false, true)
         {
         }
@@ -32,17 +28,14 @@ namespace rds
 
         public virtual void OnRDSPreResultEvaluation(EventArgs e)
         {
-            if (rdsPreResultEvaluation != null) rdsPreResultEvaluation(this, e);
         }
 
         public virtual void OnRDSHit(EventArgs e)
         {
-            if (rdsHit != null) rdsHit(this, e);
         }
 
         public virtual void OnRDSPostResultEvaluation(ResultEventArgs e)
         {
-            if (rdsPostResultEvaluation != null) rdsPostResultEvaluation(this, e);
         }
 
         public override string ToString()

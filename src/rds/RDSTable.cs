@@ -34,11 +34,6 @@ namespace rds
 
         public IEnumerable<IRDSObject> rdsContents { get { return contents; } }
 
-        public void ClearContents()
-        {
-            contents.Clear();
-        }
-
         public void AddEntry(IRDSObject entry)
         {
             contents.Add(entry);
@@ -52,12 +47,6 @@ namespace rds
             entry.rdsAlways = always;
             entry.rdsEnabled = enabled;
             AddEntry(entry);
-        }
-
-        public void RemoveEntry(IRDSObject entry)
-        {
-            contents.Remove(entry);
-            if (entry.rdsTable == this) entry.rdsTable = null;
         }
 
         public IEnumerable<IRDSObject> rdsResult { get { return rdsResultList; } }
