@@ -1,13 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
 using CreativeSpore.SuperTilemapEditor;
 using UnityEngine;
 
 namespace Host
 {
-    // Placed objects, farming, machines, storage and treasure: fertiliser, sprinkler, a campfire that burns out, an
-    // incubator hatching eggs into chicks, a feeder, a showcase, a locked chest with its key, the resurrection stone and
-    // the placeable ad chest; their marker tiles on the object layer and their recipes at the crafting table.
+    // Placed objects, farming, machines, storage and treasure: fertiliser, sprinkler, a campfire that burns out, a
+    // showcase, a locked chest with its key, the resurrection stone and the placeable ad chest (the incubator and the
+    // feeder are the animals' data); their marker tiles on the object layer and their recipes at the crafting table.
     public static partial class GameData
     {
         public const int SprinklerTile = 130, IncubatorTile = 131, FeederTile = 132, ShowcaseTile = 133, ChestTile = 134,
@@ -15,9 +14,9 @@ namespace Host
 
         static void FillPlaceables(Scene scene)
         {
-            ItemAsset wood = Find<ItemAsset>(1), stone = Find<ItemAsset>(2), wheat = Find<ItemAsset>(51);
-            MachineAsset table = Find<MachineAsset>(60);
-            ResourceAsset adChest = Find<ResourceAsset>(75);
+            ItemAsset wood = ById<ItemAsset>(1), stone = ById<ItemAsset>(2), wheat = ById<ItemAsset>(51);
+            MachineAsset table = ById<MachineAsset>(60);
+            ResourceAsset adChest = ById<ResourceAsset>(75);
             Tileset objects = scene.Get<MapController>().floorObjectLayer[0].Tileset;
 
             FertilizerAsset fertilizer = Stack(Item<FertilizerAsset>(580, "Fertilizer", 3));
@@ -41,12 +40,7 @@ namespace Host
             campfire.recipes[0].quantity = 2;
             Status(Prefab<MachineObject>(campfire, Definitions.kAttackableObjectLayer, false));
 
-            // the farm (unless the animals' data made it already): an incubator hatching eggs into chicks, and the feeder
-            if (Find<MachineAsset>(583) == null)
-            {
-                Farm(scene, wood, stone, wheat, table, objects);
-            }
-            ItemAsset egg = Find<ItemAsset>(584);
+            ItemAsset egg = ById<ItemAsset>(584);
 
             // a showcase: a one-slot storage box that draws what it holds
             StorageAsset showcase = Placed(Item<StorageAsset>(587, "Showcase", 6), ShowcaseTile, 2);
@@ -90,48 +84,6 @@ namespace Host
             }).ToArray();
         }
 
-        static T Find<T>(int id) where T : ObjectAsset
-        {
-            return items.FirstOrDefault(i => i.id == id) as T;
-        }
-
-        // An incubator hatches an egg into a chick that eats at the feeder and lays eggs when grown.
-        static void Farm(Scene scene, ItemAsset wood, ItemAsset stone, ItemAsset wheat, MachineAsset table, Tileset objects)
-        {
-            ItemAsset egg = Stack(Item<ItemAsset>(584, "Egg", 2));
-            FeederAsset feeder = Placed(Item<FeederAsset>(586, "Feeder", 4), FeederTile, 2);
-            feeder.accepts = wheat;
-            feeder.maxFeed = 3;
-            feeder.onSprite = Sprite.CreatePlaceholder("Feeder.On");
-            feeder.exp = 1;
-            Prefab<FeederObject>(feeder, Definitions.kAttackableObjectLayer, false);
-            HatchedUnitAsset chick = Obj<HatchedUnitAsset>(585, "Chick", 0);
-            chick.baseHp = 5;
-            chick.sightRange = 3f;
-            chick.collisionLayers = 1 << Definitions.kAttackableObjectLayer;
-            chick.drops = new ItemDrop[0];
-            chick.adultHood = chick;
-            chick.hourToAdult = 24;
-            chick.hourToFeed = 12;
-            chick.hourToLayEgg = 12;
-            chick.feeder = feeder;
-            chick.feederLayerMask = 1 << Definitions.kAttackableObjectLayer;
-            chick.eggObject = egg;
-            Set(chick, "moveSpeed", 0.5f);
-            Set(chick, "attackRange", 0.6f);
-            chick.animController = new RuntimeAnimatorController { name = "Chick.Controller" };
-            HatchedPrefab(chick);
-            UnitAssetList units = scene.Get<WorldStateController>().unitAssetList;
-            units.items = units.items.Append(chick).ToArray();
-            MachineAsset incubator = Machine(Placed(Item<MachineAsset>(583, "Incubator", 15), IncubatorTile, 3), "Hatch Egg", 4, egg, chick, 2, Req(egg, 1));
-            incubator.exp = 2;
-            Status(Prefab<Incubator>(incubator, Definitions.kAttackableObjectLayer, false));
-            Prefab<LootItem>(egg, Definitions.kItemLayer, true, 0.5f);
-            objects.AddTile(IncubatorTile, TileFor(incubator));
-            objects.AddTile(FeederTile, TileFor(feeder));
-            table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(43, incubator, 1, Req(stone, 6), Req(wood, 2)), Recipe(44, feeder, 1, Req(wood, 4)) }).ToArray();
-        }
-
         static MachineAsset Machine(MachineAsset m, string recipe, int id, ObjectAsset holding, ObjectAsset product, int hours, params ItemRequirement[] required)
         {
             m.onSprite = Sprite.CreatePlaceholder(m.name + ".On");
@@ -150,13 +102,6 @@ namespace Host
         static void Status(MachineObject machine)
         {
             Scene.Set(machine, "statusImage", Child(machine.gameObject, "Status").AddComponent<SpriteRenderer>());
-        }
-
-        // A farm animal: the monster prefab with HatchedUnit in place of Unit.
-        static void HatchedPrefab(HatchedUnitAsset u)
-        {
-            UnitPrefab(u);
-            Swap<HatchedUnit>(u, Definitions.kNPCLayer);
         }
     }
 }

@@ -4,11 +4,11 @@ using UnityEngine;
 namespace Host
 {
     // The player's data: a fire blade, a staff and its magic bolt, potions and a max-HP fruit, a mount, a summoner
-    // and its pet with the charm whose wearer it follows, a fishing rod and the fish in the water, an immunity ring and
-    // the resurrection stone; the items are made at the crafting table.
+    // and its pet with the charm whose wearer it follows, a fishing rod and the fish in the water and an immunity ring;
+    // the items are made at the crafting table.
     public static partial class GameData
     {
-        public const int FishTile = 500, StoneTile = 501;
+        public const int FishTile = 500;
 
         static void FillPlayer(Scene scene)
         {
@@ -96,16 +96,6 @@ namespace Host
             school.exp = 2;
             Loot(school, 1, 1, Drop(fish, 1f));
 
-            // ---- the resurrection stone, where the player comes back after death (unless the placed objects' data has it) ----
-            ItemAsset resStone = items.FirstOrDefault(i => i.prefab != null && i.prefab.GetComponent<ResurrectionStone>() != null);
-            if (resStone == null)
-            {
-                resStone = Placed(Item<ItemAsset>(581, "Resurrection Stone", 20), StoneTile, 3);
-                Prefab<ResurrectionStone>(resStone, Definitions.kAttackableObjectLayer, false);
-                scene.Get<MapController>().floorObjectLayer[0].Tileset.AddTile(StoneTile, TileFor(resStone));
-                table.customCraftList.items = table.customCraftList.items.Append(Recipe(509, resStone, 1, Req(stone, 10))).ToArray();
-            }
-
             ResourceAssetList resources = scene.Get<WorldStateController>().resourceAssetList;
             resources.items = resources.items.Append(school).ToArray();
             MapController map = scene.Get<MapController>();
@@ -130,7 +120,7 @@ namespace Host
                 Recipe(511, blade, 1, Req(wood, 3), Req(stone, 3)),
                 Recipe(512, charm, 1, Req(wood, 1), Req(stone, 1)),
             }).ToArray();
-            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, charm, rod, fish, resStone })
+            foreach (ItemAsset a in new ItemAsset[] { staff, blade, haste, ironSkin, regen, antidote, heart, ring, horse, whistle, charm, rod, fish })
             {
                 if (a.prefab == null) Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
             }

@@ -12,7 +12,7 @@ namespace Host
     // chicken for a pet collar; the spawn tables by day and night.
     public static partial class GameData
     {
-        public const int StallTile = 140, IncubatorTileId = 131, FeederTileId = 132;
+        public const int StallTile = 140;
 
         static void FillUnits(Scene scene)
         {
@@ -66,39 +66,20 @@ namespace Host
                 Set(u, "despawnTimer", 30f);
             }
 
-            // ---- farm: egg, chick, feeder and incubator (the placed objects' ones when they exist), the hen it grows into ----
-            ItemAsset egg = ById<ItemAsset>(584) ?? Stack(Item<ItemAsset>(584, "Egg", 2));
-            FeederAsset feeder = ById<FeederAsset>(586);
-            if (feeder == null)
-            {
-                feeder = Placed(Item<FeederAsset>(586, "Feeder", 4), FeederTileId, 2);
-                feeder.accepts = wheat;
-                feeder.maxFeed = 3;
-                feeder.onSprite = Sprite.CreatePlaceholder("Feeder.On");
-                Prefab<FeederObject>(feeder, Definitions.kAttackableObjectLayer, false);
-                objects.AddTile(FeederTileId, TileFor(feeder));
-            }
+            // ---- farm: egg, chick, feeder and incubator, the hen it grows into ----
+            ItemAsset egg = Stack(Item<ItemAsset>(584, "Egg", 2));
+            FeederAsset feeder = Placed(Item<FeederAsset>(586, "Feeder", 4), FeederTile, 2);
+            feeder.accepts = wheat;
+            feeder.maxFeed = 3;
+            feeder.onSprite = Sprite.CreatePlaceholder("Feeder.On");
+            Prefab<FeederObject>(feeder, Definitions.kAttackableObjectLayer, false);
+            objects.AddTile(FeederTile, TileFor(feeder));
             HatchedUnitAsset chick = made.OfType<HatchedUnitAsset>().FirstOrDefault() ?? Creature<HatchedUnitAsset, HatchedUnit>(585, "Chick", 5, 0.6f);
-            MachineAsset incubator = ById<MachineAsset>(583);
-            if (incubator == null)
-            {
-                incubator = Placed(Item<MachineAsset>(583, "Incubator", 15), IncubatorTileId, 3);
-                incubator.onSprite = Sprite.CreatePlaceholder("Incubator.On");
-                incubator.workingSprite = Sprite.CreatePlaceholder("Incubator.Working");
-                incubator.readySprite = Sprite.CreatePlaceholder("Incubator.Ready");
-                MachineRecipeAsset hatch = New<MachineRecipeAsset>("Hatch Egg");
-                hatch.id = 4;
-                hatch.holdingItem = egg;
-                hatch.required = new[] { Req(egg, 1) };
-                hatch.productAsset = chick;
-                hatch.duration = 2;
-                incubator.recipes = new[] { hatch };
-                incubator.exp = 2;
-                Incubator machine = Prefab<Incubator>(incubator, Definitions.kAttackableObjectLayer, false);
-                Scene.Set(machine, "statusImage", Child(machine.gameObject, "Status").AddComponent<SpriteRenderer>());
-                objects.AddTile(IncubatorTileId, TileFor(incubator));
-                table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(43, incubator, 1, Req(stone, 6), Req(wood, 2)), Recipe(44, feeder, 1, Req(wood, 4)) }).ToArray();
-            }
+            MachineAsset incubator = Machine(Placed(Item<MachineAsset>(583, "Incubator", 15), IncubatorTile, 3), "Hatch Egg", 4, egg, chick, 2, Req(egg, 1));
+            incubator.exp = 2;
+            Status(Prefab<Incubator>(incubator, Definitions.kAttackableObjectLayer, false));
+            objects.AddTile(IncubatorTile, TileFor(incubator));
+            table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(43, incubator, 1, Req(stone, 6), Req(wood, 2)), Recipe(44, feeder, 1, Req(wood, 4)) }).ToArray();
             UnitAsset hen = Obj<UnitAsset>(118, "Hen", 0);
             hen.animController = new RuntimeAnimatorController { name = "Hen.Controller" };
             chick.baseHp = 5;
@@ -132,7 +113,7 @@ namespace Host
             Set(scribe, "despawnTimer", 240f);
 
             table.customCraftList.items = table.customCraftList.items.Concat(new[] { Recipe(60, stall, 1, Req(wood, 4)), Recipe(61, collar, 1, Req(feather, 2)) }).ToArray();
-            foreach (ItemAsset a in new ItemAsset[] { page, feather, collar, pet, lure }.Concat(egg.prefab == null ? new[] { egg } : new ItemAsset[0]))
+            foreach (ItemAsset a in new ItemAsset[] { page, feather, collar, pet, lure, egg })
             {
                 Prefab<LootItem>(a, Definitions.kItemLayer, true, 0.5f);
             }
