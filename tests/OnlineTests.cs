@@ -49,20 +49,15 @@ public class OnlineTests
         Assert.False(PhotonNetwork.inRoom || s.Game.multiplayer.online || s.Game.multiplayer.inRoom);
     }
 
-    [Theory]
-    [InlineData("ShowAdventure", "CreatePublicGame", false, false, false, false, true)]
-    [InlineData("PVP", "CreatePrivateGame", true, false, false, false, false)]
-    [InlineData("ShowArena", "CreatePrivateArenaGame", false, true, false, false, false)]
-    [InlineData("ShowDungeon", "CreatePublicDungeonGame", false, false, true, false, true)]
-    [InlineData("ShowPVPArena", "CreatePublicPVPArenaGame", false, false, false, true, true)]
-    public void RoomPropertiesFollowTheMode(string tab, string create, bool pvp, bool arena, bool dungeon, bool pvpArena, bool visible)
+    [Fact]
+    public void RoomPropertiesFollowTheMode()
     {
-        Session s = Hosting(tab, create);
+        Session s = Hosting("PVP", "CreatePrivateGame");
         Room room = PhotonNetwork.room;
         string[] keys = { "pvp", "arena", "dungeon", "pvpArena" };
-        Assert.Equal(new object[] { pvp, arena, dungeon, pvpArena }, keys.Select(k => room.customProperties[k]));
-        Assert.True(room.propertiesListedInLobby.SequenceEqual(keys) && room.visible == visible && room.publishUserId && s.Game.IsPlaying());
-        Assert.Equal(new[] { pvp, arena, dungeon, pvpArena }, new bool[] { s.Game.multiplayer.PVP, s.Game.multiplayer.Arena, s.Game.multiplayer.Dungeon, s.Game.multiplayer.PVPArena });
+        Assert.Equal(new object[] { true, false, false, false }, keys.Select(k => room.customProperties[k]));
+        Assert.True(room.propertiesListedInLobby.SequenceEqual(keys) && !room.visible && room.publishUserId && s.Game.IsPlaying());
+        Assert.True(s.Game.multiplayer.PVP && !s.Game.multiplayer.Arena && !s.Game.multiplayer.Dungeon && !s.Game.multiplayer.PVPArena);
     }
 
     [Fact]

@@ -39,6 +39,9 @@ public class PlaceablesTests
         if (hotkey >= 0) s.Do("click Hud.Inventory", "drag " + Bag(slot) + " " + Key(hotkey), "click Hud.Inventory");
     }
 
+    // Each (id, quantity) into the hotbar's slots in order.
+    void Hotbar(params (int id, int qty)[] items) { for (int i = 0; i < items.Length; i++) Give(items[i].id, items[i].qty, i); }
+
     void Face(int x, int y) { s.Do("move " + x + " " + y, "move 0 0", "wait 0.5"); }
     void Hit(int hotkey, int times = 1) { for (int i = 0; i < times; i++) s.Do("click " + Key(hotkey), "down Hud.Attack", "wait 0.1", "up Hud.Attack", "wait 0.4"); }
     void Wait(int seconds) { Time.fixedStep = 0.25f; try { s.Do("wait " + seconds); } finally { Time.fixedStep = 1f / 30f; } }
@@ -57,8 +60,7 @@ public class PlaceablesTests
     [Fact]
     public void ObjectIsPlacedWhereItMayStandUsedAndBrokenBackIntoLoot()
     {
-        Give(62, 1, 0);
-        Give(10, 1, 1);
+        Hotbar((62, 1), (10, 1));
         g.map.ChangeTileTo(31, 30, 0, (int)BrushType.Water, false, true);
         Hit(0);
         Assert.Null(At<StorageBox>());
@@ -78,10 +80,7 @@ public class PlaceablesTests
     [Fact]
     public void SeedGrowsOnSprinkledSoilIsFertilisedAndHarvested()
     {
-        Give(13, 1, 0);
-        Give(50, 1, 1);
-        Give(580, 1, 2);
-        Give(582, 1, 3);
+        Hotbar((13, 1), (50, 1), (580, 1), (582, 1));
         Hit(0, 2);
         Hit(1);
         PlantObject plant = At<PlantObject>();
@@ -103,8 +102,7 @@ public class PlaceablesTests
     [Fact]
     public void SeedPickedUpOffAPlantLeavesThePlantOnTheMap()
     {
-        Give(13, 1, 0);
-        Give(50, 2, 1);
+        Hotbar((13, 1), (50, 2));
         Hit(0, 2);
         Hit(1);
         // a seed lying in the plant's cell, at its edge by the next cell, where the player walks
@@ -118,9 +116,7 @@ public class PlaceablesTests
     [Fact]
     public void GrowthPausesOffItsSoil()
     {
-        Give(13, 1, 0);
-        Give(50, 1, 1);
-        Give(15, 1, 2);
+        Hotbar((13, 1), (50, 1), (15, 1));
         Hit(0, 2);
         Hit(1);
         PlantObject plant = At<PlantObject>();
@@ -138,13 +134,7 @@ public class PlaceablesTests
     [Fact]
     public void MachinesWorkTheirHoursIncubatorHatchesAndCampfireBurnsOut()
     {
-        Give(61, 1, 0);
-        Give(583, 1, 1);
-        Give(590, 1, 2);
-        Give(590, 1, 3);
-        Give(10, 1, 4);
-        Give(3, 2, 5);
-        Give(584, 1, 6);
+        Hotbar((61, 1), (583, 1), (590, 1), (590, 1), (10, 1), (3, 2), (584, 1));
         Give(1, 1);
         Hit(0);
         Face(0, -1);
@@ -176,8 +166,7 @@ public class PlaceablesTests
     [Fact]
     public void MachineShortOfOneMaterialTakesNothing()
     {
-        Give(61, 1, 0);
-        Give(3, 3, 1);
+        Hotbar((61, 1), (3, 3));
         Hit(0);
         Hit(1);
         Assert.Contains("[message] " + Translations.kMissingRequired, s.Output);
@@ -193,8 +182,7 @@ public class PlaceablesTests
     [Fact]
     public void FeederIsFilledUpToFull()
     {
-        Give(586, 1, 0);
-        Give(51, 5, 1);
+        Hotbar((586, 1), (51, 5));
         Hit(0);
         Hit(1, 4);
         Assert.Equal(3, (int)(CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)F(At<FeederObject>(), "feed"));
@@ -205,9 +193,7 @@ public class PlaceablesTests
     [Fact]
     public void StorageBoxAndShowcaseKeepTheirSlots()
     {
-        Give(62, 1, 0);
-        Give(587, 1, 1);
-        Give(1, 5, 2);
+        Hotbar((62, 1), (587, 1), (1, 5));
         Give(5, 2);
         Hit(0);
         Face(0, 1);
@@ -230,8 +216,7 @@ public class PlaceablesTests
     [Fact]
     public void LockedChestShowsItsLootAndOpensWithItsKey()
     {
-        Give(588, 1, 0);
-        Give(589, 1, 1);
+        Hotbar((588, 1), (589, 1));
         Hit(0);
         Hit(8);
         Assert.True(g.hud.ui_Treasure.Active);
@@ -245,9 +230,7 @@ public class PlaceablesTests
     [Fact]
     public void ResurrectionStoneIsOneAndTheHeroRespawnsThereAdChestBreaksIntoLoot()
     {
-        Give(581, 1, 0);
-        Give(581, 1, 1);
-        Give(75, 1, 2);
+        Hotbar((581, 1), (581, 1), (75, 1));
         Hit(0);
         Vector2 stone = At<ResurrectionStone>().MyPosition;
         Face(0, 1);
@@ -268,11 +251,7 @@ public class PlaceablesTests
     [Fact]
     public void PlantAndMachineAreRestoredMidWork()
     {
-        Give(13, 1, 0);
-        Give(50, 1, 1);
-        Give(15, 1, 2);
-        Give(61, 1, 3);
-        Give(3, 2, 4);
+        Hotbar((13, 1), (50, 1), (15, 1), (61, 1), (3, 2));
         Give(1, 1);
         Hit(0, 2);
         Hit(1);

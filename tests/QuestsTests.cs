@@ -10,6 +10,16 @@ public class QuestsTests
 {
     static QuestAsset First(Session s) { return s.Game.quest.mainGameQuest; }
 
+    // A new game, its first quest, the item that quest asks for and the one it gives.
+    static Session NewGame(out QuestAsset q, out ObjectAsset wood, out ObjectAsset seed)
+    {
+        Session s = new Session().NewGame();
+        q = First(s);
+        wood = q.requirement.item;
+        seed = q.rewards[0].item;
+        return s;
+    }
+
     static int Backpack(Session s, ObjectAsset item) { return s.Game.inventory.GetQuantityOf(item); }
 
     static bool Interactable(Session s, string name, int n = 0) { return s.scene.Named(name).Where(g => g.activeInHierarchy).ElementAt(n).GetComponent<Button>().interactable; }
@@ -38,9 +48,9 @@ public class QuestsTests
     [Fact]
     public void MainQuestIsTurnedInFromBackpackThenHotbar()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
         Give(s, wood, 7, 5);
         s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList");
         Assert.True(s.Game.hud.ui_IAP.Active);
@@ -73,9 +83,10 @@ public class QuestsTests
     [Fact]
     public void RewardsDropAtThePlayerWhenTheBackpackIsFull()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item, stone = q.nextQuest.requirement.item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
+        ObjectAsset stone = q.nextQuest.requirement.item;
         Give(s, wood, 0, 10);
         for (int i = 0; i < Definitions.MAXSLOTS; i++) s.Game.inventory.AddToInventory(stone, 99);
         TurnInFirstQuest(s);
@@ -87,9 +98,9 @@ public class QuestsTests
     [Fact]
     public void OnceOnlyQuestDoneBeforeGivesItsReplacement()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
         Give(s, wood, 10, 0);
         TurnInFirstQuest(s);
         Assert.Equal(5, Backpack(s, seed));

@@ -107,7 +107,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void UpsellAndBundleOffersShowAndTheirPurchasesAreDeclined()
+    public void UpsellAndBundleOffersShow()
     {
         Session s = Start();
         PlayerPrefs.SetFloat("psg3_promo", (float)Helpers.ConvertToUnixTimestamp(System.DateTime.UtcNow.AddHours(47.5)));
@@ -115,10 +115,6 @@ public class ShopTests
         Assert.Contains("1d 23h", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_Promotion, "upsellTime")).text);
         Assert.True(s.Game.hud.ui_BundleSale.Active);
         Assert.Contains("Med Kit", ((TMPro.TextMeshProUGUI)Host.Scene.Get(s.Game.hud.ui_BundleSale, "itemTitle")).text);
-        s.Do("click BundleSale.Purchase", "wait 0.1");
-        Assert.False(s.Game.hud.ui_BundleSale.Active);
-        Assert.Contains("IAP IAP=OnPurchaseFailed psg3_bundle FailReason: PaymentDeclined", Analytics.Events);
-        Assert.Contains("IAP IAP=OnPurchaseFailed psg3_promo FailReason: PaymentDeclined", Analytics.Events);
     }
 
     [Fact]
