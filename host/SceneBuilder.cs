@@ -136,7 +136,8 @@ namespace Host
                 Scene.Set(c, "useCanvas", true);
             }
             string prefix = type.Name.Replace("UI_", "") + ".";
-            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            // (the attack and trash controls are themselves the buttons: no child button per method)
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Where(m => !(c is UI_Button || c is UI_TrashButton)))
             {
                 if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName && !notButtons.Contains(m.Name))
                 {
