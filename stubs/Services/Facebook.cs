@@ -3,10 +3,6 @@ using System;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
-    public delegate void FacebookDelegate<T>(T result);
-
     public interface IShareResult
     {
         string Error { get; }
@@ -25,7 +21,7 @@ namespace Facebook.Unity
     {
         public static bool IsInitialized { get; private set; }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
+        public static void Init(Action onInitComplete, Action<bool> onHideUnity)
         {
             IsInitialized = true;
             onInitComplete();
@@ -33,7 +29,7 @@ namespace Facebook.Unity
 
         public static void ActivateApp() { }
 
-        public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
+        public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, Action<IShareResult> callback)
         {
             Console.Out.WriteLine("Facebook: shared " + contentURL + " \"" + contentTitle + "\" \"" + contentDescription + "\" " + photoURL);
             callback(new ShareResult());

@@ -15,61 +15,54 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class RewardBasedVideoAd
+    // What both kinds of ad do alike.
+    public class FullScreenAd
+    {
+        readonly string kind;
+        bool loaded;
+
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } } // no load fails
+        public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
+
+        protected FullScreenAd(string kind) { this.kind = kind; }
+
+        public void LoadAd(AdRequest request, string adUnitId = null)
+        {
+            NextFrame.Post(delegate { loaded = true; OnAdLoaded(this, EventArgs.Empty); });
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            loaded = false;
+            Console.Out.WriteLine("AdMob: " + kind + " played to its end");
+            Played();
+            OnAdClosed(this, EventArgs.Empty);
+        }
+
+        protected virtual void Played() { }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         // A launch (EngineLoop.Reset) gets a new one, with nothing loaded or subscribed.
         public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 
-        bool loaded;
-
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } } // no load fails
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         static RewardBasedVideoAd()
         {
             UnityEngine.EngineLoop.onReset += delegate { Instance = new RewardBasedVideoAd(); };
         }
 
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            NextFrame.Post(delegate { loaded = true; OnAdLoaded(this, EventArgs.Empty); });
-        }
+        RewardBasedVideoAd() : base("rewarded video") { }
 
-        public bool IsLoaded() { return loaded; }
-
-        public void Show()
-        {
-            loaded = false;
-            Console.Out.WriteLine("AdMob: rewarded video played to its end");
-            OnAdRewarded(this, new Reward());
-            OnAdClosed(this, EventArgs.Empty);
-        }
+        protected override void Played() { OnAdRewarded(this, new Reward()); }
     }
 
-    public class InterstitialAd
+    public class InterstitialAd : FullScreenAd
     {
-        bool loaded;
-
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } } // no load fails
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<EventArgs> OnAdClosed;
-
-        public InterstitialAd(string adUnitId) { }
-
-        public void LoadAd(AdRequest request)
-        {
-            NextFrame.Post(delegate { loaded = true; OnAdLoaded(this, EventArgs.Empty); });
-        }
-
-        public bool IsLoaded() { return loaded; }
-
-        public void Show()
-        {
-            loaded = false;
-            Console.Out.WriteLine("AdMob: interstitial played to its end");
-            OnAdClosed(this, EventArgs.Empty);
-        }
+        public InterstitialAd(string adUnitId) : base("interstitial") { }
     }
 }

@@ -85,7 +85,7 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
-        public static PlayGamesPlatform Activate() { return Instance; }
+        public static void Activate() { }
 
         // The path of a saved game or leaderboard file, its folder made.
         internal static string PathOf(string name)

@@ -10,7 +10,7 @@ internal static class NextFrame
 
     static NextFrame()
     {
-        EngineLoop.onReset += Clear;
+        EngineLoop.onReset += queue.Clear;
     }
 
     public static void Post(Action action)
@@ -21,11 +21,6 @@ internal static class NextFrame
             hooked = true;
             EngineLoop.onUpdate += Pump;
         }
-    }
-
-    public static void Clear()
-    {
-        queue.Clear();
     }
 
     static void Pump()
