@@ -206,7 +206,6 @@ namespace Host
             Scene.Set(unit, "anim", Scene.Get(plain, "anim"));
             Scene.Set(unit, "attackCollider", Scene.Get(plain, "attackCollider"));
             Scene.Set(go.GetComponentInChildren<AnimationTrigger>(true), "parent", unit);
-            go.GetComponent<PhotonView>().ObservedComponents = new List<Component> { unit };
             Object.DestroyImmediate(plain);
             return unit;
         }

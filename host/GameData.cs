@@ -720,7 +720,7 @@ namespace Host
             attack.radius = 0.6f;
             attack.isTrigger = true;
             go.AddComponent<EnergyBarSpawnerUGUI>();
-            PhotonView view = go.AddComponent<PhotonView>();
+            go.AddComponent<PhotonView>();
             GameObject sprite = Child(go, "Sprite");
             sprite.layer = Definitions.kEnemyLayer;
             Animator anim = sprite.AddComponent<Animator>();
@@ -737,7 +737,6 @@ namespace Host
             Scene.Set(unit, "anim", anim);
             Scene.Set(unit, "attackCollider", attack);
             Scene.Set(trigger, "parent", unit);
-            view.ObservedComponents = new List<Component> { unit };
             u.prefab = go;
             Resources.Register(go.name, go);
         }

@@ -444,12 +444,9 @@ namespace Host
             ((Component)Scene.Get(hud.ui_AccountCreate, "input")).gameObject.name = "AccountCreate.Name";
             ((Component)Scene.Get(hud.ui_Chat, "input")).gameObject.name = "Chat.Text";
             ((Component)Scene.Get(hud.ui_Clans, "input")).gameObject.name = "Clans.Title";
-            int viewId = 1;
             foreach (Component c in new Component[] { scene.game.multiplayer, scene.game.arenaController, scene.game.dungeonController })
             {
-                PhotonView view = c.gameObject.AddComponent<PhotonView>();
-                view.viewID = viewId++;
-                Scene.Set(c, "photonView", view);
+                Scene.Set(c, "photonView", c.gameObject.AddComponent<PhotonView>());
             }
         }
 

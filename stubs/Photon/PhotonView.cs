@@ -1,6 +1,5 @@
 // Stand-in for PUN classic's PhotonView, [PunRPC], PhotonMessageInfo, PhotonStream and Photon.PunBehaviour: RPCs reach the local targets' [PunRPC] methods by reflection, and the other client of the host's join (PhotonNetwork.SendToOther).
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -23,9 +22,8 @@ public class PhotonStream
 
 public class PhotonView : MonoBehaviour
 {
-    public int ownerId, viewID;
+    public int ownerId;
     public object[] instantiationData;
-    public List<Component> ObservedComponents;
 
     public PhotonPlayer owner { get { return Array.Find(PhotonNetwork.playerList, p => p.ID == ownerId); } }
 
