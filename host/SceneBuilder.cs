@@ -136,7 +136,8 @@ namespace Host
                 Scene.Set(c, "useCanvas", true);
             }
             string prefix = type.Name.Replace("UI_", "") + ".";
-            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            // (the attack and trash controls are themselves the buttons: no child button per method)
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Where(m => !(c is UI_Button || c is UI_TrashButton)))
             {
                 if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName && !notButtons.Contains(m.Name))
                 {
@@ -167,7 +168,7 @@ namespace Host
 
         static readonly Dictionary<string, string> buttonFields = new Dictionary<string, string> { { "returnToMenu", "ReturnToMenu" }, { "googleClear", "ClearCloud" }, { "adButton", "WatchAd" } };
 
-        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList" };
+        static readonly HashSet<string> notButtons = new HashSet<string> { "Show", "Hide", "Reset", "Clear", "Init", "Refresh", "Setup", "ClearChat", "EndFishing", "ReselectCurrentHotkey", "InitArenaList", "TogglePVP" };
 
         public static Button Button(Transform parent, string name, UnityAction onClick)
         {
@@ -326,6 +327,7 @@ namespace Host
             }).ToArray();
             // A quest row is one button (its root, with the row's canvas group) calling Select; the turn-in button calls CompleteQuest.
             GameObject questRow = (GameObject)Scene.Get(hud.ui_IAP.UI_Quest, "questPrefab");
+            questRow.name = "QuestSlot";
             UI_QuestItem questItem = questRow.GetComponent<UI_QuestItem>();
             UnityEngine.Object.DestroyImmediate(((Button)Scene.Get(questItem, "button")).gameObject);
             Button questButton = questRow.AddComponent<Button>();
@@ -437,16 +439,23 @@ namespace Host
             row.friendButton.name = "RoomPlayer.AddFriend";
             row.friendButton.onClick.AddListener(row.AddFriend);
             UI_ArenaMap arena = ((GameObject)Scene.Get(hud.ui_Arena, "prefab")).GetComponent<UI_ArenaMap>();
-            Button(arena.transform, "ArenaMap.Select", arena.Select);
+            arena.gameObject.AddComponent<Button>().onClick.AddListener(arena.Select);
+            arena.gameObject.AddComponent<ArenaRow>();
             ((Component)Scene.Get(hud.ui_AccountCreate, "input")).gameObject.name = "AccountCreate.Name";
             ((Component)Scene.Get(hud.ui_Chat, "input")).gameObject.name = "Chat.Text";
             ((Component)Scene.Get(hud.ui_Clans, "input")).gameObject.name = "Clans.Title";
-            int viewId = 1;
             foreach (Component c in new Component[] { scene.game.multiplayer, scene.game.arenaController, scene.game.dungeonController })
             {
-                PhotonView view = c.gameObject.AddComponent<PhotonView>();
-                view.viewID = viewId++;
-                Scene.Set(c, "photonView", view);
+                Scene.Set(c, "photonView", c.gameObject.AddComponent<PhotonView>());
+            }
+        }
+
+        // A row of the arena list (the game makes them from one prefab) is its map's button, named by its place: ArenaMap.Select1, ArenaMap.Select2.
+        class ArenaRow : MonoBehaviour
+        {
+            void Start()
+            {
+                name = "ArenaMap.Select" + (transform.GetSiblingIndex() + 1);
             }
         }
 

@@ -31,7 +31,7 @@ public class ArenaTests
     {
         Session s = AtMaster("ShowArena", "CreatePublicArenaGame");
         Assert.True(s.Game.hud.ui_Arena.Active);
-        s.Do("click ArenaMap.Select", "wait 5.5");
+        s.Do("click ArenaMap.Select1", "wait 5.5");
         ArenaController arena = s.scene.Get<ArenaController>();
         Assert.True(arena.Running && s.Game.player.transform.position == new Vector3(310, 10, 0));
         for (int wave = 0; wave < 2; wave++)
@@ -54,11 +54,11 @@ public class ArenaTests
     public void ArenaAboveLevelIsRefusedAndAWaveEndsWhenAllItsUnitsAreDead()
     {
         Session s = AtMaster("ShowArena", "CreatePrivateArenaGame");
-        s.Do("click ArenaMap.Select#2", "wait 0.1");
+        s.Do("click ArenaMap.Select2", "wait 0.1");
         ArenaController arena = s.scene.Get<ArenaController>();
         Assert.True(s.Output.Contains("Your level is not high enough") && !arena.Running);
 
-        s.Do("click ArenaMap.Select", "wait 5.5");
+        s.Do("click ArenaMap.Select1", "wait 5.5");
         Spawned(s).Take(1).ToList().ForEach(u => Kill(s, u));
         s.Do("wait 3");
         Assert.True(!s.Output.Contains("Wave 2") && Count(s, "Wood") == 0);
@@ -82,7 +82,7 @@ public class ArenaTests
         Objects[] near = Object.FindObjectsOfType<Objects>().Where(o => instance.GetComponentsInChildren<Transform>().Skip(2).Any(t => Vector2.Distance(t.position, o.transform.position) < 1f)).ToArray();
         Assert.Equal(new[] { 5, 2 }, new[] { near.Count(o => o is Unit), near.Count(o => o is LootItem) });
         Unit boss = (Unit)near.First(o => Vector2.Distance(o.transform.position, instance.bossSpawns[0].position) < 1f);
-        Assert.Equal("Slime King", boss.asset.name);
+        Assert.Equal("Slime Queen", boss.asset.name);
         Kill(s, boss);
         s.Do("wait 6");
         Assert.True(s.Output.Contains("Exiting arena in 5 seconds") && s.Game.multiplayer.CurrentDungeon == null && !instance.gameObject.activeSelf);

@@ -10,9 +10,19 @@ public class QuestsTests
 {
     static QuestAsset First(Session s) { return s.Game.quest.mainGameQuest; }
 
+    // A new game, its first quest, the item that quest asks for and the one it gives.
+    static Session NewGame(out QuestAsset q, out ObjectAsset wood, out ObjectAsset seed)
+    {
+        Session s = new Session().NewGame();
+        q = First(s);
+        wood = q.requirement.item;
+        seed = q.rewards[0].item;
+        return s;
+    }
+
     static int Backpack(Session s, ObjectAsset item) { return s.Game.inventory.GetQuantityOf(item); }
 
-    static bool Interactable(Session s, string name) { return s.scene.Named(name).First(g => g.activeInHierarchy).GetComponent<Button>().interactable; }
+    static bool Interactable(Session s, string name, int n = 0) { return s.scene.Named(name).Where(g => g.activeInHierarchy).ElementAt(n).GetComponent<Button>().interactable; }
 
     // count of an item in the backpack and on the hotbar, through the game's own inventory code
     static void Give(Session s, ObjectAsset item, int backpack, int hotbar)
@@ -27,7 +37,7 @@ public class QuestsTests
 
     static Session TurnInFirstQuest(Session s)
     {
-        return s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot_0", "click Quest.CompleteQuest", "wait 0.1");
+        return s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot(Clone)", "click Quest.CompleteQuest", "wait 0.1");
     }
 
     static Session BackToMenu(Session s)
@@ -38,21 +48,21 @@ public class QuestsTests
     [Fact]
     public void MainQuestIsTurnedInFromBackpackThenHotbar()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
         Give(s, wood, 7, 5);
         s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList");
         Assert.True(s.Game.hud.ui_IAP.Active);
-        Assert.False(Interactable(s, "QuestSlot_1"));
-        s.Do("click QuestSlot_0", "click Quest.CompleteQuest", "wait 0.1");
+        Assert.False(Interactable(s, "QuestSlot(Clone)", 1));
+        s.Do("click QuestSlot(Clone)", "click Quest.CompleteQuest", "wait 0.1");
         Assert.Equal(0, Backpack(s, wood));
         Assert.Equal(2, s.Game.hotkey.GetQuantityOf(wood));
         Assert.Equal(5, Backpack(s, seed));
         Assert.Contains("[message] +10 EXP", s.Output);
         Assert.Contains("questComplete", AudioController.PlayedSounds);
         Assert.True(q.Completed);
-        Assert.True(Interactable(s, "QuestSlot_1"));
+        Assert.True(Interactable(s, "QuestSlot(Clone)", 1));
         Assert.False(Interactable(s, "Quest.CompleteQuest"));
     }
 
@@ -73,9 +83,10 @@ public class QuestsTests
     [Fact]
     public void RewardsDropAtThePlayerWhenTheBackpackIsFull()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item, stone = q.nextQuest.requirement.item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
+        ObjectAsset stone = q.nextQuest.requirement.item;
         Give(s, wood, 0, 10);
         for (int i = 0; i < Definitions.MAXSLOTS; i++) s.Game.inventory.AddToInventory(stone, 99);
         TurnInFirstQuest(s);
@@ -87,9 +98,9 @@ public class QuestsTests
     [Fact]
     public void OnceOnlyQuestDoneBeforeGivesItsReplacement()
     {
-        Session s = new Session().NewGame();
-        QuestAsset q = First(s);
-        ObjectAsset wood = q.requirement.item, seed = q.rewards[0].item;
+        QuestAsset q;
+        ObjectAsset wood, seed;
+        Session s = NewGame(out q, out wood, out seed);
         Give(s, wood, 10, 0);
         TurnInFirstQuest(s);
         Assert.Equal(5, Backpack(s, seed));
@@ -121,7 +132,7 @@ public class QuestsTests
         First(s).MarkComplete();
         First(s).nextQuest.MarkComplete();
         Give(s, gate.requirement.item, 5, 0);
-        s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot_2", "click Quest.CompleteQuest", "screen", "click InventoryMenu.Close");
+        s.Do("click Hud.Inventory", "click InventoryMenu.MainQuestList", "click QuestSlot(Clone)#3", "click Quest.CompleteQuest", "screen", "click InventoryMenu.Close");
         Assert.Contains("icon: <completedSprite> <completedSprite> <completedSprite>", s.Output); // the chain's last quest shows done at once
         map.GoDown(s.Game.player.MyPosition);
         s.Do("wait 3");
