@@ -775,16 +775,6 @@ namespace Host
 
         static void Layers()
         {
-            LayerMask.SetLayerName(Definitions.kPlayerLayer, "Player");
-            LayerMask.SetLayerName(Definitions.kEnemyLayer, "Enemy");
-            LayerMask.SetLayerName(Definitions.kNPCLayer, "NPC");
-            LayerMask.SetLayerName(Definitions.kPetLayer, "Pet");
-            LayerMask.SetLayerName(Definitions.kMap, "Map");
-            LayerMask.SetLayerName(Definitions.kFOV, "FOV");
-            LayerMask.SetLayerName(Definitions.kItemLayer, "Item");
-            LayerMask.SetLayerName(Definitions.kWeaponLayer, "Weapon");
-            LayerMask.SetLayerName(Definitions.kAttackableObjectLayer, "AttackableObject");
-            LayerMask.SetLayerName(Definitions.kAmmoLayer, "Ammo");
             // the collision matrix: shots pass the shooter's weapon, loot and other shots
             Physics2D.IgnoreLayerCollision(Definitions.kAmmoLayer, Definitions.kWeaponLayer);
             Physics2D.IgnoreLayerCollision(Definitions.kAmmoLayer, Definitions.kItemLayer);

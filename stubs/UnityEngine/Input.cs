@@ -66,9 +66,6 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		// host-facing: names a layer; nothing looks layers up by name (src uses their numbers), so the name is not kept
-		public static void SetLayerName(int layer, string name) { }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 	}
