@@ -136,6 +136,11 @@ public class AdMediation : MonoBehaviour
     void OnFailedToLoad(AdNetworks network)
     {
         MyAnalytics.LogEvent("Ads Failed " + networkNames[(int)network],"Ads");
+        // A preload that fails while no ad was asked for goes no further.
+        if(!showing)
+        {
+            return;
+        }
         // This only works if the networks array is ordered the same as the AdNetworks enum.
         int next = (int)network+1;
         if(next < networks.Length)

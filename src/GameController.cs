@@ -93,12 +93,13 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// The first instance runs Setup and becomes the singleton; any later copy in a loaded scene
-    /// destroys its whole GameObject, so only one controller's Start handlers get wired up.
+    /// The first instance runs Setup and becomes the singleton, also when a read of instance before
+    /// this Awake has already found it; any later copy in a loaded scene destroys its whole
+    /// GameObject, so only one controller's Start handlers get wired up.
     /// </summary>
     void Awake()
     {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
 
             Setup();
@@ -697,8 +698,8 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// In PVP no side owns the world, so MyWorld is false even for the host; onGameStarted always
-    /// passes true here.
+    /// In PVP no side owns the world, so MyWorld is false even for the host; onGameStarted passes
+    /// the host flag on.
     /// </summary>
     IEnumerator<float> _BeginLoadingPVPArena(bool host)
     {
@@ -732,7 +733,7 @@ public class GameController : MonoBehaviour
 
         if (onGameStarted != null)
         {
-            onGameStarted(true);
+            onGameStarted(host);
         }
     }
 

@@ -109,6 +109,9 @@ public class MultiplayerController : MonoBehaviour
 		
 		yield return hs_get;
 		if (hs_get.error != null) {
+			if(onAccountValidated != null)	{
+				onAccountValidated.Invoke(false);
+			}
 			yield return null;
 		} else	{
 			if(hs_get.text.Length > 0 && hs_get.text != string.Empty)	{
@@ -125,9 +128,13 @@ public class MultiplayerController : MonoBehaviour
 					onAccountValidated.Invoke(success);
 				}
 			} else	{
+				if(onAccountValidated != null)	{
+					onAccountValidated.Invoke(false);
+				}
 				yield return null;
 			}
 		}
+		hs_get.Dispose();
 		yield return null;
 	}
 
@@ -473,7 +480,11 @@ public class MultiplayerController : MonoBehaviour
 	}
 
 	[PunRPC]
-	void RpcKickPlayer()	{
+	void RpcKickPlayer(PhotonMessageInfo info)	{
+		// Only the room's master may kick.
+		if(!info.sender.isMasterClient)	{
+			return;
+		}
 		GameController.instance.Save (true, false);
 
 		GameController.instance.hud.ui_Message.Show(Translations.kKicked);

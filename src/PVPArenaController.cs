@@ -81,7 +81,8 @@ public class PVPArenaController : MonoBehaviour
             }
 
             GameController.instance.sound.PlaySfx(Sfx.summon);
-            Vector3 spawn = spawnpoints[Random.Range(0, spawnpoints.Length)].position;
+            // The first entry is the holder itself, not a spawn point.
+            Vector3 spawn = spawnpoints[Random.Range(1, spawnpoints.Length)].position;
 
             inPVPBattle = true;
             GameController.instance.player.MyTransform.position = spawn;

@@ -21,8 +21,8 @@ public class ServerController : MonoBehaviour {
     private WaitForSeconds retry = new WaitForSeconds(5);
 
     // GETTERS
-    public static float Timestamp {
-        get { return (float)TS; }
+    public static double Timestamp {
+        get { return TS; }
     }
     public static bool IsUpdated {
         get {

@@ -41,13 +41,14 @@ public class UI_MultiplayerOptions : UI_Panel {
     }
 
     /// <summary>
-    /// The rows are returned to the pool but the list keeps its references.
+    /// The rows are returned to the pool and leave the list.
     /// </summary>
     public void Reset()
     {
 		for (int a = 0; a < roomPlayers.Count; a++) {
 			FastPoolManager.GetPool (roomPlayerPrefab).FastDestroy (roomPlayers[a].gameObject);
 		}
+		roomPlayers.Clear ();
 	}
 
 	protected override void HidePanel ()
@@ -94,10 +95,11 @@ public class UI_MultiplayerOptions : UI_Panel {
 
 	void PlayerLeft (PhotonPlayer player)
 	{
-		// Only the first row matching the player is returned to the pool.
+		// Only the first row matching the player is returned to the pool and leaves the list.
 		for (int a = 0; a < roomPlayers.Count; a++) {
 			if(roomPlayers[a].player == player){
 				FastPoolManager.GetPool (roomPlayerPrefab).FastDestroy (roomPlayers [a].gameObject);
+				roomPlayers.RemoveAt (a);
 				break;
 			}
 		}

@@ -36,6 +36,7 @@ public class UnityAdsNetwork : AdNetwork
         {
             Advertisement.Initialize (currentId, false);
             options.resultCallback = HandleShowResult;
+            inited = true;
         }
         Advertisement.Show (placementId, options);
     }

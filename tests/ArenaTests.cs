@@ -97,7 +97,8 @@ public class ArenaTests
         s.Do("click Confirm.Yes", "wait 0.1");
         PVPArenaController pvp = s.Game.pvpArenaController;
         Assert.True(pvp.BattleMode && (bool)OnlineTests.Get(pvp, "foginited"));
-        Assert.Contains(((GameObject)OnlineTests.Get(pvp, "spawnPointHolder")).GetComponentsInChildren<Transform>(), t => t.position == s.Game.player.transform.position);
+        // On one of the holder's spawn points, not on the holder itself.
+        Assert.Contains(((GameObject)OnlineTests.Get(pvp, "spawnPointHolder")).GetComponentsInChildren<Transform>().Skip(1), t => t.position == s.Game.player.transform.position);
 
         s.Game.player.TakeDamage(1000, null);
         s.Do("wait 2");

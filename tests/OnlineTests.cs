@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -95,6 +96,8 @@ public class OnlineTests
         s.Do("click Hud.Players", "click RoomPlayer.Kick", "click Confirm.Yes", "wait 0.1");
         Assert.True(PhotonNetwork.otherPlayers.Length == 0 && Object.FindObjectsOfType<PlayerController>().Length == 1 && s.Game.IsPlaying());
         Assert.DoesNotContain(s.scene.Named("RoomPlayer.Kick"), g => g.activeInHierarchy);
+        // The departed player's row has left the panel's list.
+        Assert.Empty((List<UI_RoomPlayer>)Get(s.Game.hud.ui_MultiplayerOptions, "roomPlayers"));
     }
 
     [Fact]

@@ -8,9 +8,11 @@ public class PunRPC : Attribute
 {
 }
 
-// Nothing here serializes a view (OnPhotonSerializeView is never called), so no stream or its info is ever made.
+// Nothing here serializes a view (OnPhotonSerializeView is never called), so no stream is made; the info's sender is read by an
+// RPC that only the other client would send, and it sends none.
 public struct PhotonMessageInfo
 {
+    public PhotonPlayer sender;
 }
 
 public class PhotonStream

@@ -50,5 +50,10 @@ namespace UnityEngine
         public string error { get { return m_error; } }
 
         public string text { get { return m_bytes == null ? string.Empty : Encoding.UTF8.GetString(m_bytes); } }
+
+        /// <summary>Nothing is held here to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 }
