@@ -151,8 +151,8 @@ public class LobbyChatController : MonoBehaviour, IChatClientListener
         string target = string.Empty;
 
         // A message starting with "@name " goes privately to name; the text sent keeps the leading
-        // space. An empty message throws here.
-        if (chat.Substring(0, 1) == "@")
+        // space.
+        if (chat.Length > 0 && chat.Substring(0, 1) == "@")
         {
             // With "@name" and no space, no target is found and the whole text, "@" included, is
             // published to the channel.
