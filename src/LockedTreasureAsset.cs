@@ -19,8 +19,8 @@ public class LockedTreasureAsset : ItemAsset
 
     private void OnEnable()
     {
-        // The table is only built when drops is not empty; with no drops, lootTable stays null.
-        if(lootTable == null && drops.Length > 0)
+        // The table is built even when drops is empty, so a chest with no drops rolls nothing.
+        if(lootTable == null)
         {
             this.lootTable = new RDSTable();
             for (int i = 0; i < drops.Length; i++)
@@ -52,7 +52,6 @@ public class LockedTreasureAsset : ItemAsset
     /// </summary>
     public RolledItem RollItem()
     {
-        // Only drops is checked, so an empty drops array reaches a null lootTable here.
         if(drops != null)
         {
             this.lootTable.rdsCount = 1;

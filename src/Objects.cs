@@ -68,14 +68,14 @@ public class Objects : MonoBehaviour
     protected bool canShowEffect = true;
 
     /// <summary>
-    /// Builds the id from floor, a literal "0", then rounded x and y as digits. Floor 1 at (12,3)
-    /// gives "10123". Different positions can give the same digits, and a large result overflows
-    /// int.Parse.
+    /// Builds the id from floor, a literal "0", then rounded x and y as digits, y padded to three
+    /// (a map is 200 cells a side). Floor 1 at (12,3) gives "1012003" and at (1,23) "101023", so
+    /// the two do not share an id; a large result overflows int.Parse.
     /// </summary>
     protected int GetMyInstanceID()
     {
         // A negative coordinate puts a minus sign mid-string, and int.Parse then throws.
-        return int.Parse(CurrentFloor + "0" + (int)myRoundedPosition.x + (int)myRoundedPosition.y);
+        return int.Parse(CurrentFloor + "0" + (int)myRoundedPosition.x + ((int)myRoundedPosition.y).ToString("D3"));
     }
 
     /// <summary>
@@ -485,8 +485,8 @@ public class Objects : MonoBehaviour
             var dest = myTransform.position;
             dest.x += UnityEngine.Random.Range(-0.5f, 0.51f);
             dest.y += UnityEngine.Random.Range(-0.5f, 0.51f);
-            // This sets z to y, not y/10 as UpdateZ does.
-            dest.z = dest.y;
+            // Depth follows y/10, as UpdateZ sets it.
+            dest.z = dest.y / 10;
             myTransform.DOMove(dest, 0.35f).OnComplete(RoundMyPosition);
         }
         yield return Timing.WaitForSeconds(delay);

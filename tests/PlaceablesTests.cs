@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -228,6 +229,20 @@ public class PlaceablesTests
     }
 
     [Fact]
+    public void LockedChestWithNoDropsOpensWithItsKey()
+    {
+        LockedTreasureAsset chest = (LockedTreasureAsset)A(588);
+        chest.drops = new ItemDrop[0];
+        chest.lootTable = null;
+        typeof(LockedTreasureAsset).GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chest, null);
+        Hotbar((588, 1), (589, 1));
+        Hit(0);
+        Hit(1);
+        Assert.Equal(0, Has(589));
+        Assert.Null(At<TreasureChest>());
+    }
+
+    [Fact]
     public void ResurrectionStoneIsOneAndTheHeroRespawnsThereAdChestBreaksIntoLoot()
     {
         Hotbar((581, 1), (581, 1), (75, 1));
@@ -271,5 +286,21 @@ public class PlaceablesTests
         Wait(6);
         Hit(8);
         Assert.Equal(1, Got(4));
+    }
+
+    [Fact]
+    public void MachinesAtCellsOfTheSameDigitsBothComeBack()
+    {
+        Give(61, 2, 0);
+        // (10,15) and (101,5) both read "1015"
+        foreach ((int x, int y) in new[] { (10, 15), (101, 5) })
+        {
+            g.map.ChangeTileTo(x, y, 0, (int)BrushType.Grass, false, true);
+            g.map.floorObjectLayer[0].Erase(x, y);
+            g.player.transform.position = new Vector3(x - 1, y, 0);
+            Hit(0);
+        }
+        Reload();
+        Assert.Equal(2, Object.FindObjectsOfType<MachineObject>().Count(m => m.Alive));
     }
 }
