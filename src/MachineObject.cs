@@ -287,7 +287,7 @@ public class MachineObject : PlacableObject
         currentBakeTimeRemaining = 0;
         harvestable = false;
         Timing.KillCoroutines(instanceIdString);
-        base.Dead();
+        base.Dead(playerKilled);
     }
 
     protected virtual void SpitProduct()

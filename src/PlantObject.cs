@@ -170,6 +170,7 @@ public class PlantObject : Objects
             {
                 GameController.instance.map.FillTile(MyPosition, BrushType.Dirt, true, CurrentFloor);
                 GameController.instance.map.PlaceObjectTileObjectDelay(MyPosition, MyAsset.tileOnHarvest, CurrentFloor);
+                Delete();
                 Dead(false);
             }
             else

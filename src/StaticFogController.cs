@@ -171,16 +171,15 @@ public class StaticFogController : MonoBehaviour {
 	}
 
 	void UpdateFov() {
-		// A destroyed revealer Transform raises here; the whole refresh is then skipped and the
-		// texture keeps its last applied pixels.
+		// A destroyed revealer Transform is skipped, so the others still update the texture.
 		try {
-			for (int i = 0; i < _revealers.Count; i++) {
-				// All old areas are re-fogged first so overlapping revealers are not erased by a
-				// later clear.
-				ClearLastPosition(_revealers[i].localPosition * _fovSize, LightRadius);
-			}
+			// The whole texture is re-fogged first, so the areas that moved revealers left are
+			// restored and overlapping revealers are not erased by a later clear.
+			ClearPixels();
 
 			for (int i = 0; i < _revealers.Count; i++) {
+				if (_revealers[i] == null)
+					continue;
 				// Calculates units position relative to our visual world
 				tmpV2 = _revealers[i].localPosition * _fovSize;
 
@@ -282,9 +281,9 @@ public class StaticFogController : MonoBehaviour {
 			yield return Timing.WaitForSeconds(0.025f);
 			if (gc.IsPlaying()) {
 				times++;
-				// Lerp by frame delta, not a fixed fraction, so the final colour depends on frame
-				// rate and may not be reached after 50 steps.
-				_fogOfWarColor = Color.Lerp (_fogOfWarColor, color, Time.deltaTime * 2);
+				// Each step covers an equal share of what is left, so the 50th lands on the colour
+				// whatever the frame rate.
+				_fogOfWarColor = Color.Lerp (_fogOfWarColor, color, 1f / (51 - times));
 				ClearPixels ();
 				UpdateFov ();
 			}

@@ -166,7 +166,7 @@ public class TimeController : MonoBehaviour {
 		}else if (CurrentTime >= kOneDay) {
 			currentTimeState = TimeState.Morning;
         } else if (CurrentTime >= Deepnight) {
-			currentTimeState = TimeState.NightHour;
+			currentTimeState = TimeState.DeepNight;
         } else if (CurrentTime >= NightHour) {
 			currentTimeState = TimeState.NightHour;
 		} else if (CurrentTime >= Dusk) {
