@@ -231,6 +231,7 @@ public class PlaceablesTests
     [Fact]
     public void LockedChestWithNoDropsOpensWithItsKey()
     {
+        // the chest asset loads with no drops
         LockedTreasureAsset chest = (LockedTreasureAsset)A(588);
         chest.drops = new ItemDrop[0];
         chest.lootTable = null;
@@ -292,7 +293,7 @@ public class PlaceablesTests
     public void MachinesAtCellsOfTheSameDigitsBothComeBack()
     {
         Give(61, 2, 0);
-        // (10,15) and (101,5) both read "1015"
+        // cells whose x and y digits join the same way: 10|15 and 101|5
         foreach ((int x, int y) in new[] { (10, 15), (101, 5) })
         {
             g.map.ChangeTileTo(x, y, 0, (int)BrushType.Grass, false, true);
