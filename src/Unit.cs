@@ -616,9 +616,10 @@ public class Unit : UnitBody
     {
         currentHP -= damage;
 
-        hpBar.SetValueCurrent(currentHP);
+        if (hpBar != null)
+            hpBar.SetValueCurrent(currentHP);
 
-        if (currentHP < HP)
+        if (currentHP < HP && hpBar != null)
         {
             hpBar.gameObject.SetActive(true);
         }

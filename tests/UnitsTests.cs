@@ -94,6 +94,17 @@ public class UnitsTests
     }
 
     [Fact]
+    public void MonsterWithoutAnHpBarStillDiesOfItsWounds()
+    {
+        Session s = Quiet();
+        Hold(s, 0, 20, 1);
+        UnityEngine.Object.DestroyImmediate(Asset<UnitAsset>(s, 100).prefab.GetComponent<EnergyBarToolkit.EnergyBarSpawnerUGUI>());
+        Unit slime = Spawn(s, 100, 1.2f, 0);
+        Reach(s, slime, () => !slime.Alive);
+        Assert.False(slime.Alive);
+    }
+
+    [Fact]
     public void ArcherShootsFromRangeAndTheMageTeleportsAcrossAndBack()
     {
         Session s = Quiet();
