@@ -262,9 +262,9 @@ public class Unit : UnitBody
     void SyncMoving(bool moving)
     {
 
-        if (!anim.GetBool(Definitions.anim_Moving))
+        if (anim.GetBool(Definitions.anim_Moving) != moving)
         {
-            anim.SetBool(Definitions.anim_Moving, true);
+            anim.SetBool(Definitions.anim_Moving, moving);
         }
     }
 
@@ -314,6 +314,7 @@ public class Unit : UnitBody
                 //stop moving
                 if (anim.GetBool(Definitions.anim_Moving))
                 {
+                    syncMoving = false;
                     anim.SetBool(Definitions.anim_Moving, false);
                 }
 
@@ -327,6 +328,7 @@ public class Unit : UnitBody
                 {
                     if (anim.GetBool(Definitions.anim_Moving))
                     {
+                        syncMoving = false;
                         anim.SetBool(Definitions.anim_Moving, false);
                     }
 
@@ -341,6 +343,7 @@ public class Unit : UnitBody
             //start moving
             if (!anim.GetBool(Definitions.anim_Moving))
             {
+                syncMoving = true;
                 anim.SetBool(Definitions.anim_Moving, true);
             }
 
@@ -699,7 +702,7 @@ public class Unit : UnitBody
     {
         while (duration > 0)
         {
-            if (GameController.instance.IsPlaying() && !dead)
+            if (GameController.instance.IsPlaying() && !dead && GameController.instance.multiplayer.IsMaster)
             {
                 TakeDamage(value, GetEffectId(effect));
             }
