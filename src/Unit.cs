@@ -146,6 +146,7 @@ public class Unit : UnitBody
 
                     if (photonView.instantiationData.Length > 1)
                         InitUnit((Vector2)photonView.instantiationData[1], new ItemProperties(), false, floor);
+                    syncPosition = myTransform.position;
                 }
             }
         }
