@@ -378,13 +378,13 @@ public class HatchedUnit : Unit {
     }
 
     void FindFood () {
-        // Only the first hit is kept, so at most one feeder is considered.
+        // Every feeder within findFoodRange of the creature is a hit (the cast does not sweep).
         int found = Physics2D.CircleCastNonAlloc (
                             myTransform.position,
                             Asset.findFoodRange,
                             Vector2.down,
                             targets,
-                            1,
+                            0,
                             (int)Asset.feederLayerMask);
 
         Objects closestAmmoBox = null;
