@@ -162,6 +162,7 @@ public class PlayerWeapon : MonoBehaviour
         ResetRotation();
         if (weapon == null)
         {
+            weaponSpriteTransform.localPosition = (Vector2.zero);
             sprite.sprite = armSprite;
             coolDownSpeed = handsCoolDownSpeed;
             weaponSpot.localPosition = actionSpot.localPosition;
