@@ -1221,6 +1221,9 @@ public class PlayerController : UnitBody {
 				customProperties["shield"] = -1;
 			}
 		}
+		else {
+			customProperties["shield"] = -1;
+		}
 		if (accessory2 != null && accessory2.item != null) {
 			AccessoryAsset acc2 = (AccessoryAsset) accessory2.item;
 			Timing.RunCoroutine(_Accessory(acc2.ItemPropertyValue, acc2.itemProperty), accessory2Tag);
