@@ -349,7 +349,7 @@ public class HatchedUnit : Unit {
     void Heal () {
         // At full HP the bar is hidden and nothing changes.
         if (currentHP >= asset.HP) {
-            hpBar.gameObject.SetActive(false);
+            if (hpBar != null) hpBar.gameObject.SetActive(false);
             return;
         }
 
@@ -357,9 +357,9 @@ public class HatchedUnit : Unit {
 
         if (currentHP > asset.HP) {
             currentHP = asset.HP;
-            hpBar.gameObject.SetActive(false);
+            if (hpBar != null) hpBar.gameObject.SetActive(false);
         }
-        hpBar.SetValueCurrent(currentHP);
+        if (hpBar != null) hpBar.SetValueCurrent(currentHP);
     }
 
     /// <summary>
@@ -367,8 +367,10 @@ public class HatchedUnit : Unit {
     /// </summary>
     void Hungry () {
         currentHP--;
-        hpBar.SetValueCurrent(currentHP);
-        hpBar.gameObject.SetActive(true);
+        if (hpBar != null) {
+            hpBar.SetValueCurrent(currentHP);
+            hpBar.gameObject.SetActive(true);
+        }
 
         if (currentHP <= 0) {
             dead = true;

@@ -94,14 +94,20 @@ public class UnitsTests
     }
 
     [Fact]
-    public void MonsterWithoutAnHpBarStillDiesOfItsWounds()
+    public void UnitsWithoutAnHpBarStillDieOfWoundsAndHunger()
     {
         Session s = Quiet();
+        s.Game.time.hourInSeconds = 2;
         Hold(s, 0, 20, 1);
-        UnityEngine.Object.DestroyImmediate(Asset<UnitAsset>(s, 100).prefab.GetComponent<EnergyBarToolkit.EnergyBarSpawnerUGUI>());
+        foreach (int id in new[] { 100, 585 })
+            UnityEngine.Object.DestroyImmediate(Asset<UnitAsset>(s, id).prefab.GetComponent<EnergyBarToolkit.EnergyBarSpawnerUGUI>());
         Unit slime = Spawn(s, 100, 1.2f, 0);
         Reach(s, slime, () => !slime.Alive);
         Assert.False(slime.Alive);
+
+        Unit chick = Spawn(s, 585, 0, 3);
+        s.Do("wait 50.5");
+        Assert.False(chick.Alive);
     }
 
     [Fact]
