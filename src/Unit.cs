@@ -146,6 +146,7 @@ public class Unit : UnitBody
 
                     if (photonView.instantiationData.Length > 1)
                         InitUnit((Vector2)photonView.instantiationData[1], new ItemProperties(), false, floor);
+                    syncPosition = myTransform.position;
                 }
             }
         }
@@ -262,9 +263,9 @@ public class Unit : UnitBody
     void SyncMoving(bool moving)
     {
 
-        if (!anim.GetBool(Definitions.anim_Moving))
+        if (anim.GetBool(Definitions.anim_Moving) != moving)
         {
-            anim.SetBool(Definitions.anim_Moving, true);
+            anim.SetBool(Definitions.anim_Moving, moving);
         }
     }
 
@@ -314,6 +315,7 @@ public class Unit : UnitBody
                 //stop moving
                 if (anim.GetBool(Definitions.anim_Moving))
                 {
+                    syncMoving = false;
                     anim.SetBool(Definitions.anim_Moving, false);
                 }
 
@@ -327,6 +329,7 @@ public class Unit : UnitBody
                 {
                     if (anim.GetBool(Definitions.anim_Moving))
                     {
+                        syncMoving = false;
                         anim.SetBool(Definitions.anim_Moving, false);
                     }
 
@@ -341,6 +344,7 @@ public class Unit : UnitBody
             //start moving
             if (!anim.GetBool(Definitions.anim_Moving))
             {
+                syncMoving = true;
                 anim.SetBool(Definitions.anim_Moving, true);
             }
 
@@ -616,9 +620,10 @@ public class Unit : UnitBody
     {
         currentHP -= damage;
 
-        hpBar.SetValueCurrent(currentHP);
+        if (hpBar != null)
+            hpBar.SetValueCurrent(currentHP);
 
-        if (currentHP < HP)
+        if (currentHP < HP && hpBar != null)
         {
             hpBar.gameObject.SetActive(true);
         }
@@ -698,7 +703,7 @@ public class Unit : UnitBody
     {
         while (duration > 0)
         {
-            if (GameController.instance.IsPlaying() && !dead)
+            if (GameController.instance.IsPlaying() && !dead && GameController.instance.multiplayer.IsMaster)
             {
                 TakeDamage(value, GetEffectId(effect));
             }
