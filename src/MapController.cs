@@ -1558,7 +1558,8 @@ public class MapController : MonoBehaviour
 	/// <summary>
 	/// Clears the cell on the floor below (floor + 1), removes any object there, and places stairs
 	/// up after a short delay. This gives the removed object's collider time to go before the
-	/// placement check. It returns false on the deepest floor.
+	/// placement check. The floor below is switched on only for the raycast, as in RemoveStairs,
+	/// and left as it was. It returns false on the deepest floor.
 	/// </summary>
 	public bool PlaceStairs(Vector2 pos, int floor)
 	{
@@ -1575,7 +1576,10 @@ public class MapController : MonoBehaviour
         	this.floorObjectLayer[floorUp].Erase(pos);
  	       	this.floorObjectLayer[floorUp].UpdateMeshImmediate();
  	       	
+			bool active = this.floorContainer[floorUp].activeSelf;
+			this.floorContainer[floorUp].SetActive(true);
 			this.RemoveObjectAtPosition(pos, floorUp);
+			this.floorContainer[floorUp].SetActive(active);
 
 			Timing.RunCoroutine(this._PlaceIn(pos, this.stairsUpAsset, false, floorUp));        	 
 			return true;
@@ -2295,7 +2299,7 @@ public class MapController : MonoBehaviour
 		this.tileData.SetData(floorObjectData);
 		if(this.tileData.tileId != 65535)
 		{
-			return this.HandleFloorObjectMap(pos, x, z, power, false, false, hoe, shovel);
+			return this.HandleFloorObjectMap(pos, x, z, power, false, false, false, hoe, shovel);
 		}
 
 		return this.ToolTheTile(pos, x, z, power, false, false, false, hoe, shovel);

@@ -59,10 +59,14 @@ public class WorldTests
         Session s = Start();
         MapController m = s.Game.map;
         var c = Ground(s, BrushType.Sand);
+        m.ChangeTileTo(c.x, c.y, 1, (int)BrushType.Blank);  // a crafting table below, which the stairs replace
+        Assert.True(m.PlaceObject(new Vector2(c.x, c.y), m.items.Item(60), false, 1));
+        s.Do("wait 0.5");
         Hold(s, 0, "Stairs Down");
         Swing(s);
         Assert.Equal(GD.StairsDownTile, Cell(s, c, true).tileId);
         Assert.Equal(GD.StairsUpTile, Cell(s, c, true, 1).tileId);
+        Assert.Null(s.Game.world.FindObject(m.items.Item(60)));
 
         Hold(s, 1);
         s.Do("down Hud.Attack", "wait 0.05", "up Hud.Attack");
@@ -208,6 +212,11 @@ public class WorldTests
         Assert.False(m.CheckFloorObjectWalkable(at));
         Assert.Equal(-1, m.DigTileTo(at, 5, false, true));
         Assert.Equal(-1, m.ToolTheTile(at, 5, false, false, true));
+        Ground(s, BrushType.Tilled, GD.WheatTile);  // a seed's tile whose plant is lost: the shovel (which seeds don't take) leaves it, the hoe clears it
+        Assert.Equal(-1, m.DigTileTo(at, 1, false, true));
+        Assert.Equal(GD.WheatTile, Cell(s, c, true).tileId);
+        while (m.DigTileTo(at, 1) == -2) { }
+        Assert.Equal(65535, Cell(s, c, true).tileId);
         Ground(s, BrushType.Sand);
         Assert.True(m.PlaceObject(at, table));
         Assert.False(m.PlaceObject(at, table));
