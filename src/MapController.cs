@@ -1168,8 +1168,8 @@ public class MapController : MonoBehaviour
 					if(asset is MachineAsset)
 					{
 						// Machines sharing an instanceId are treated as duplicates. The extra copy
-						// is erased from the object layer rather than spawned, and the account is
-						// flagged for validation.
+						// is erased from its floor's object layer rather than spawned, and the
+						// account is flagged for validation.
 						if(this.idValidationCheck.Contains(data[i].instanceId))
 						{
 							if(!GameController.instance.validateAccount)
@@ -1178,7 +1178,7 @@ public class MapController : MonoBehaviour
 							}
 
 		                    MyAnalytics.LogEvent("MAP DUPLICATE ITEM " + asset.id, "xBUG");
-		                    this.floorObjectLayer[(int)this.currentFloor].Erase((int)data[i].position.x, (int)data[i].position.y);
+		                    this.floorObjectLayer[data[i].floor].Erase((int)data[i].position.x, (int)data[i].position.y);
 							continue;
 						}
 
