@@ -790,10 +790,10 @@ public class MapController : MonoBehaviour
 
                         // Tile-only assets have no spawned object, so there is nothing to sync for
                         // them.
-                        if(itemAsset.prefab == null || itemAsset.NoObjectLoad) continue;
+                        if(itemAsset == null || itemAsset.prefab == null || itemAsset.NoObjectLoad) continue;
 
 						Objects item = this.world.FindObjectByPosition(tilePosition[i], -1);
-						if(itemAsset.Seed && item != null)//Plant data comes in mp here
+						if(itemAsset.Seed && item is PlantObject)//Plant data comes in mp here
 						{
 							((PlantObject)item).SyncStage(extra[i]);
 						}
@@ -1382,7 +1382,7 @@ public class MapController : MonoBehaviour
 				{
 					ResourceAsset asset = this.spawnList.spawns[floor].RollResourceForBrush(floorObjects.brushId) as ResourceAsset;
 					
-					if(asset == null) continue;
+					if(asset == null) { limit++; continue; }
 
 					if(asset.tileId != MapFloorObjectTile.HoleDown)
 					{
@@ -1441,8 +1441,8 @@ public class MapController : MonoBehaviour
 			//Dont overwirte fetched pit logos
 			if(playerInGame)
 			{
-				localTileData.SetData(this.map[floor].GetTileData(x, z));
-				if(localTileData.tileId == pitUp || localTileData.tileId == pitDown)
+				uint objectData = this.floorObjectLayer[floor].GetTileData(x, z);
+				if(objectData == pitUp || objectData == pitDown)
 				{
 					continue;
 				}
@@ -2643,9 +2643,9 @@ public class MapController : MonoBehaviour
 			this.EreaseFloorObject(x, z, this.CurrentFloor, -1);
 		}
 
-		// It returns -1 even after a successful break, so callers cannot tell that outcome from a
-		// refusal. InteractWithTile relies on -1 for its success.
-		return -1;
+		// A successful break returns the broken asset's id, so callers can tell it from a refusal
+		// (-1) and from a hit that leaves the object standing (-2).
+		return assetId;
 	}
 
 	#region SUPERTILE_OVERRIDE
@@ -2866,7 +2866,7 @@ public class MapController : MonoBehaviour
 		if(interactId == -1 && this.tileData.tileId != 65535)
 		{
             int toolResult = this.HandleFloorObjectMap(pos, x, z, 1);
-            return toolResult == -1;
+            return toolResult >= 0;
         }
 
         if(interactId == 20 || interactId == 21)
