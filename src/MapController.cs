@@ -790,10 +790,10 @@ public class MapController : MonoBehaviour
 
                         // Tile-only assets have no spawned object, so there is nothing to sync for
                         // them.
-                        if(itemAsset.prefab == null || itemAsset.NoObjectLoad) continue;
+                        if(itemAsset == null || itemAsset.prefab == null || itemAsset.NoObjectLoad) continue;
 
 						Objects item = this.world.FindObjectByPosition(tilePosition[i], -1);
-						if(itemAsset.Seed && item != null)//Plant data comes in mp here
+						if(itemAsset.Seed && item is PlantObject)//Plant data comes in mp here
 						{
 							((PlantObject)item).SyncStage(extra[i]);
 						}
@@ -1168,8 +1168,8 @@ public class MapController : MonoBehaviour
 					if(asset is MachineAsset)
 					{
 						// Machines sharing an instanceId are treated as duplicates. The extra copy
-						// is erased from the object layer rather than spawned, and the account is
-						// flagged for validation.
+						// is erased from its floor's object layer rather than spawned, and the
+						// account is flagged for validation.
 						if(this.idValidationCheck.Contains(data[i].instanceId))
 						{
 							if(!GameController.instance.validateAccount)
@@ -1178,7 +1178,7 @@ public class MapController : MonoBehaviour
 							}
 
 		                    MyAnalytics.LogEvent("MAP DUPLICATE ITEM " + asset.id, "xBUG");
-		                    this.floorObjectLayer[(int)this.currentFloor].Erase((int)data[i].position.x, (int)data[i].position.y);
+		                    this.floorObjectLayer[data[i].floor].Erase((int)data[i].position.x, (int)data[i].position.y);
 							continue;
 						}
 
@@ -1382,7 +1382,7 @@ public class MapController : MonoBehaviour
 				{
 					ResourceAsset asset = this.spawnList.spawns[floor].RollResourceForBrush(floorObjects.brushId) as ResourceAsset;
 					
-					if(asset == null) continue;
+					if(asset == null) { limit++; continue; }
 
 					if(asset.tileId != MapFloorObjectTile.HoleDown)
 					{
@@ -1441,8 +1441,8 @@ public class MapController : MonoBehaviour
 			//Dont overwirte fetched pit logos
 			if(playerInGame)
 			{
-				localTileData.SetData(this.map[floor].GetTileData(x, z));
-				if(localTileData.tileId == pitUp || localTileData.tileId == pitDown)
+				uint objectData = this.floorObjectLayer[floor].GetTileData(x, z);
+				if(objectData == pitUp || objectData == pitDown)
 				{
 					continue;
 				}
@@ -1558,7 +1558,8 @@ public class MapController : MonoBehaviour
 	/// <summary>
 	/// Clears the cell on the floor below (floor + 1), removes any object there, and places stairs
 	/// up after a short delay. This gives the removed object's collider time to go before the
-	/// placement check. It returns false on the deepest floor.
+	/// placement check. The floor below is switched on only for the raycast, as in RemoveStairs,
+	/// and left as it was. It returns false on the deepest floor.
 	/// </summary>
 	public bool PlaceStairs(Vector2 pos, int floor)
 	{
@@ -1575,7 +1576,10 @@ public class MapController : MonoBehaviour
         	this.floorObjectLayer[floorUp].Erase(pos);
  	       	this.floorObjectLayer[floorUp].UpdateMeshImmediate();
  	       	
+			bool active = this.floorContainer[floorUp].activeSelf;
+			this.floorContainer[floorUp].SetActive(true);
 			this.RemoveObjectAtPosition(pos, floorUp);
+			this.floorContainer[floorUp].SetActive(active);
 
 			Timing.RunCoroutine(this._PlaceIn(pos, this.stairsUpAsset, false, floorUp));        	 
 			return true;
@@ -2295,7 +2299,7 @@ public class MapController : MonoBehaviour
 		this.tileData.SetData(floorObjectData);
 		if(this.tileData.tileId != 65535)
 		{
-			return this.HandleFloorObjectMap(pos, x, z, power, false, false, hoe, shovel);
+			return this.HandleFloorObjectMap(pos, x, z, power, false, false, false, hoe, shovel);
 		}
 
 		return this.ToolTheTile(pos, x, z, power, false, false, false, hoe, shovel);
@@ -2639,9 +2643,9 @@ public class MapController : MonoBehaviour
 			this.EreaseFloorObject(x, z, this.CurrentFloor, -1);
 		}
 
-		// It returns -1 even after a successful break, so callers cannot tell that outcome from a
-		// refusal. InteractWithTile relies on -1 for its success.
-		return -1;
+		// A successful break returns the broken asset's id, so callers can tell it from a refusal
+		// (-1) and from a hit that leaves the object standing (-2).
+		return assetId;
 	}
 
 	#region SUPERTILE_OVERRIDE
@@ -2862,7 +2866,7 @@ public class MapController : MonoBehaviour
 		if(interactId == -1 && this.tileData.tileId != 65535)
 		{
             int toolResult = this.HandleFloorObjectMap(pos, x, z, 1);
-            return toolResult == -1;
+            return toolResult >= 0;
         }
 
         if(interactId == 20 || interactId == 21)
