@@ -39,8 +39,8 @@ public class UI_Shop : UI_Panel
         shopSlots.Add(slot);
 
 
-        // The controller handles the selection first, then this panel deselects every slot and
-        // plays the click.
+        // The controller handles the selection first, then this panel deselects every other slot
+        // and plays the click.
         slot.onSelectSlot += shopController.OnShopItemSelected;
         slot.onSelectSlot += CSlot_onSelectSlot;
 
@@ -48,14 +48,14 @@ public class UI_Shop : UI_Panel
     }
 
     /// <summary>
-    /// This deselects all slots, including the one just chosen, so selection highlight is left to
-    /// the slot or the controller.
+    /// This deselects every slot but the one just chosen, which keeps its selection highlight.
     /// </summary>
     private void CSlot_onSelectSlot(int craftId)
     {
         for (int i = 0; i < shopSlots.Count; i++)
         {
-            shopSlots[i].Deselect();
+            if (i != craftId)
+                shopSlots[i].Deselect();
         }
 
         GameController.instance.sound.PlaySfx(Sfx.click);

@@ -12,14 +12,17 @@ public class UI_ShopSlot : UI_InventorySlot
     public event OnSlotUpdated onSlotUpdated;
 
     [SerializeField] private CanvasGroup canvasGroup;
+    private InventorySlot current;
 
     public override void Init(InventorySlot slot, bool hotkey, int index)
     {
         hotKey = false;
         slotIndex = index;
         name = "ShopSlot_" + slotIndex;
-        // The handler is added again on every Init. When a pooled slot is re-initialised, it keeps
-        // listening to earlier InventorySlots as well.
+        // A pooled slot re-initialised stops listening to the InventorySlot it showed before.
+        if (current != null)
+            current.onChange -= Slot_onChange;
+        current = slot;
         slot.onChange += Slot_onChange;
         itemImage.sprite = slot.item.sprite;
 
@@ -36,6 +39,7 @@ public class UI_ShopSlot : UI_InventorySlot
         }
 
         itemImage.enabled = true;
+        Deselect();
 
         CanvasOn();
     }

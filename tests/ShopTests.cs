@@ -172,4 +172,19 @@ public class ShopTests
         s.Do("click Hud.Shop");
         Assert.False(s.Game.hud.ui_Shop.Active);
     }
+
+    [Fact]
+    public void ItemShopKeepsTheChosenSlotSelectedAndReopenedSlotsListenOnce()
+    {
+        Session s = Start().NewGame();
+        s.Do("click Hud.Shop", "click ShopSlot_1");
+        System.Func<int, bool> selected = i => ((GameObject)Host.Scene.Get(s.scene.Named("ShopSlot_" + i)[0].GetComponent<UI_ShopSlot>(), "selectedMark")).activeSelf;
+        Assert.False(selected(0));
+        Assert.True(selected(1));
+
+        s.Do("click Hud.Shop", "click Hud.Shop", "click Hud.Shop", "click Hud.Shop");
+        Assert.False(selected(1), "a reopened shop shows no selection");
+        InventorySlot item = ((System.Collections.Generic.List<InventorySlot>)Host.Scene.Get(s.Game.shop, "shopSlots"))[1];
+        Assert.Single(((System.Delegate)Host.Scene.Get(item, "onChange")).GetInvocationList());
+    }
 }
