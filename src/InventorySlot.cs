@@ -94,7 +94,7 @@ public class InventorySlot
         properties.quantity += qty;
         if (properties.quantity > ((ItemAsset)item).stackSize)
             properties.quantity = ((ItemAsset)item).stackSize;
-        else Refresh();
+        Refresh();
 
         return true;
     }
