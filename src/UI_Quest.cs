@@ -43,7 +43,10 @@ public class UI_Quest : MonoBehaviour
         ClearInfo();
 
         if (firstQuest == null)
+        {
+            ClearSlots(0);
             return;
+        }
 
         int count = AddQuest(firstQuest, 0, true);
 
@@ -175,6 +178,8 @@ public class UI_Quest : MonoBehaviour
 
     private void ClearInfo()
     {
+        selectedQuest = null;
+        completedButton.interactable = false;
         selectedTitle.text = string.Empty;
         selectedDesc.text = string.Empty;
         requiredItemsCanvas.alpha = 0;
