@@ -8,6 +8,7 @@ public class TakeScreenShot : MonoBehaviour {
 	private RenderTexture texture;
 	private string savedPath;
 	private Texture2D screenTexture;
+	private Sprite thumbnail;
 	private Rect myRect;
 	private int width;
 	private int height;
@@ -103,7 +104,13 @@ public class TakeScreenShot : MonoBehaviour {
 		savedPath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
 		// Each death overwrites the same file in persistent storage.
 		System.IO.File.WriteAllBytes(savedPath, imageData);
-		GameController.instance.hud.ui_Gameover.thumbnail.sprite = Sprite.Create(resized,new Rect(0,0,resized.width,resized.height), new Vector2(0.5f,0.5f), 100);
+		// The previous death's snapshot and its texture are released before the new one replaces it.
+		if(thumbnail != null){
+			Destroy(thumbnail.texture);
+			Destroy(thumbnail);
+		}
+		thumbnail = Sprite.Create(resized,new Rect(0,0,resized.width,resized.height), new Vector2(0.5f,0.5f), 100);
+		GameController.instance.hud.ui_Gameover.thumbnail.sprite = thumbnail;
 
 	}
 	
