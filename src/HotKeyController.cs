@@ -88,6 +88,8 @@ public class HotKeyController : MonoBehaviour {
         }
         if (ES2.Exists(GameController.instance.SlotSavePath + "&tag=dplist")) {
             droppedList = ES2.LoadDictionary<string, int>(GameController.instance.SlotSavePath + "&tag=dplist");
+        } else {
+            droppedList.Clear();
         }
     }
 
