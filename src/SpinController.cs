@@ -125,7 +125,7 @@ public class SpinController : MonoBehaviour
             return;
 
         // legit is set before the wheel is shown, so the spin that follows is rewarded.
-        if (lastSpin.AddDays(1f) < DateTime.UtcNow && onShowSpin != null)
+        if (lastSpin.ToUniversalTime().AddDays(1f) < DateTime.UtcNow && onShowSpin != null)
         {
             legit = true;
             onShowSpin(Gifts);
