@@ -101,7 +101,7 @@ public class SpinController : MonoBehaviour
         if (legit)
         {
             if (GameController.instance.inventory.AddToInventory(Gifts[slot].gift, Gifts[slot].Qty) == -1)
-                GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, Gifts[slot].gift, true);
+                GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, Gifts[slot].gift, true, -1, Gifts[slot].Qty);
             
             legit = false;
         }

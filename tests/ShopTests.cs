@@ -161,6 +161,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void GiftWheelDropsTheWholeGiftWhenTheBackpackIsFull()
+    {
+        Session s = Idle(Start(), 121).NewGame();
+        ObjectAsset sword = Item(s, "Wooden Sword"), wood = Item(s, "Wood");
+        while (s.Game.inventory.AddToInventory(sword, 1) != -1) { }
+        UnityEngine.Random.InitState(1);  // the wheel lands on Wood x10
+        s.Do("click GiftSpin.Spin", "wait 4");
+        Objects dropped = Object.FindObjectsOfType<Objects>().Single(l => l.asset == wood);
+        Assert.Equal(10, (int)(CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)Host.Scene.Get(dropped, "_quantity"));
+    }
+
+    [Fact]
     public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfoAndGivesNothing()
     {
         Session s = Start().NewGame();
