@@ -101,7 +101,7 @@ public class SpinController : MonoBehaviour
         if (legit)
         {
             if (GameController.instance.inventory.AddToInventory(Gifts[slot].gift, Gifts[slot].Qty) == -1)
-                GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, Gifts[slot].gift, true);
+                GameController.instance.map.LootSpawn(GameController.instance.player.MyPosition, Gifts[slot].gift, true, -1, Gifts[slot].Qty);
             
             legit = false;
         }
@@ -125,7 +125,7 @@ public class SpinController : MonoBehaviour
             return;
 
         // legit is set before the wheel is shown, so the spin that follows is rewarded.
-        if (lastSpin.AddDays(1f) < DateTime.UtcNow && onShowSpin != null)
+        if (lastSpin.ToUniversalTime().AddDays(1f) < DateTime.UtcNow && onShowSpin != null)
         {
             legit = true;
             onShowSpin(Gifts);

@@ -161,6 +161,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void GiftWheelDropsTheWholeGiftWhenTheBackpackIsFull()
+    {
+        Session s = Idle(Start(), 121).NewGame();
+        ObjectAsset sword = Item(s, "Wooden Sword"), wood = Item(s, "Wood");
+        while (s.Game.inventory.AddToInventory(sword, 1) != -1) { }
+        UnityEngine.Random.InitState(1);  // the wheel lands on Wood x10
+        s.Do("click GiftSpin.Spin", "wait 4");
+        Objects dropped = Object.FindObjectsOfType<Objects>().Single(l => l.asset == wood);
+        Assert.Equal(10, (int)(CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)Host.Scene.Get(dropped, "_quantity"));
+    }
+
+    [Fact]
     public void ItemShopPanelShowsTheItemsAndTheSelectedOnesInfoAndGivesNothing()
     {
         Session s = Start().NewGame();
@@ -171,5 +183,20 @@ public class ShopTests
         Assert.Null(s.Game.equipment.GetEquipmentSlot(EquipmentController.HELMET).item);
         s.Do("click Hud.Shop");
         Assert.False(s.Game.hud.ui_Shop.Active);
+    }
+
+    [Fact]
+    public void ItemShopKeepsTheChosenSlotSelectedAndReopenedSlotsListenOnce()
+    {
+        Session s = Start().NewGame();
+        s.Do("click Hud.Shop", "click ShopSlot_1");
+        System.Func<int, bool> selected = i => ((GameObject)Host.Scene.Get(s.scene.Named("ShopSlot_" + i)[0].GetComponent<UI_ShopSlot>(), "selectedMark")).activeSelf;
+        Assert.False(selected(0));
+        Assert.True(selected(1));
+
+        s.Do("click Hud.Shop", "click Hud.Shop", "click Hud.Shop", "click Hud.Shop");
+        Assert.False(selected(1), "a reopened shop shows no selection");
+        InventorySlot item = ((System.Collections.Generic.List<InventorySlot>)Host.Scene.Get(s.Game.shop, "shopSlots"))[1];
+        Assert.Single(((System.Delegate)Host.Scene.Get(item, "onChange")).GetInvocationList());
     }
 }
