@@ -284,7 +284,6 @@ public class StaticFogController : MonoBehaviour {
 				// Each step covers an equal share of what is left, so the 50th lands on the colour
 				// whatever the frame rate.
 				_fogOfWarColor = Color.Lerp (_fogOfWarColor, color, 1f / (51 - times));
-				ClearPixels ();
 				UpdateFov ();
 			}
 		}
@@ -306,7 +305,6 @@ public class StaticFogController : MonoBehaviour {
 			if (gc.IsPlaying()) {
 				times++;
 				_fogOfWarColor = Color.Lerp (_fogOfWarColor, color, Time.deltaTime * 15);
-				ClearPixels ();
 				UpdateFov ();
 			}
 		}
