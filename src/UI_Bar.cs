@@ -41,15 +41,15 @@ public class UI_Bar : MonoBehaviour
     {
         // The max is set before the value so the Slider does not clamp the new value to the old
         // max.
-        this.slider.maxValue = (float)max;
-        this.slider.value = (float)current;
+        this.slider.maxValue = max;
+        this.slider.value = current;
         this.valueText.text = Helpers.HungerString(current, max);
     }
 
     private void GameController_instance_player_onHpUpdate(int current, int max)
     {
-        this.slider.maxValue = (float)max;
-        this.slider.value = (float)current;
+        this.slider.maxValue = max;
+        this.slider.value = current;
         this.valueText.text = Helpers.HPString(current, max);
     }
 }
