@@ -38,7 +38,7 @@ public class UI_PlayerIndicatorContainer : UI_Panel {
         // The bed arrow is created once and reused for later beds.
         if (home == null)
         {
-            GameObject ind = Instantiate(indicatorPrefab) as GameObject;
+            GameObject ind = Instantiate(indicatorPrefab);
             ind.transform.SetParent(myTransform, false);
             home = ind.GetComponent<UI_PlayerIndicator>();
         }
@@ -74,7 +74,7 @@ public class UI_PlayerIndicatorContainer : UI_Panel {
 		 	int a = 0;
 			for (a = 0; a < indicators.Length; a++) {
 				if(indicators[a] == null){
-					GameObject ind = Instantiate(indicatorPrefab) as GameObject;
+					GameObject ind = Instantiate(indicatorPrefab);
 					ind.transform.SetParent(myTransform, false);
 					indicators[a] = ind.GetComponent<UI_PlayerIndicator>();
                     indicators[a].photonPlayer = photonPlayer;
