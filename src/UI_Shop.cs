@@ -50,11 +50,11 @@ public class UI_Shop : UI_Panel
     /// <summary>
     /// This deselects every slot but the one just chosen, which keeps its selection highlight.
     /// </summary>
-    private void CSlot_onSelectSlot(int craftId)
+    private void CSlot_onSelectSlot(int slot)
     {
         for (int i = 0; i < shopSlots.Count; i++)
         {
-            if (i != craftId)
+            if (i != slot)
                 shopSlots[i].Deselect();
         }
 
