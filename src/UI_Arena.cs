@@ -33,12 +33,12 @@ public class UI_Arena : UI_Panel
         this.loaded = true;
         for (int i = 0; i < this.arenas.items.Length; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
+            GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
             // false keeps the prefab's local layout under the list.
-            gameObject.transform.SetParent(this.list, false);
-            UI_ArenaMap component = gameObject.GetComponent<UI_ArenaMap>();
-            component.Init(this.arenas.items[i]);
-            component.onClick += new UI_ArenaMap.OnClick(this.UiMap_onClick);
+            go.transform.SetParent(this.list, false);
+            UI_ArenaMap uiMap = go.GetComponent<UI_ArenaMap>();
+            uiMap.Init(this.arenas.items[i]);
+            uiMap.onClick += new UI_ArenaMap.OnClick(this.UiMap_onClick);
         }
     }
 
