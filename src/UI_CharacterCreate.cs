@@ -18,7 +18,7 @@ public class UI_CharacterCreate : UI_Panel
 
     public delegate void OnPrevFace(UI_CharacterCreate.SetFaceCallback callback);
 
-    public delegate void OnRandom(UI_CharacterCreate.SetFaceCallback callback, UI_CharacterCreate.SetHairCallback callback2);
+    public delegate void OnRandom(UI_CharacterCreate.SetFaceCallback faceCallback, UI_CharacterCreate.SetHairCallback hairCallback);
 
     public delegate void OnCreate(string name);
 
