@@ -60,14 +60,14 @@ public class UI_PlayerIndicator : MonoBehaviour {
         interval = 0f;
 		Vector2 posClose;
        	posClose = target.position - GameController.instance.player.myTransform.position;
-        bool x = false, y = false;
+        bool withinX = false, withinY = false;
 		// Beyond xM or yM world units on an axis, the arrow sits at that edge: -1 or 1.
 		if (posClose.x < -xM) {
 			pos.x = -1;
 		}else if(posClose.x > xM){
 			pos.x = 1;
 		}else{
-			x = true;
+			withinX = true;
 		}
 
 		if (posClose.y < -yM) {
@@ -77,18 +77,18 @@ public class UI_PlayerIndicator : MonoBehaviour {
 		}else{
 			// Within both xM and yM of the player the target is close enough, so the arrow fades
 			// out.
-			if (x) {
+			if (withinX) {
 				frame.DOFade (0, .15f);
 				letter.DOFade (0, .15f);
 				hidden = true;
 				return;
 			}
-			y = true;
+			withinY = true;
 		}
 			
-		if (x || y) {
+		if (withinX || withinY) {
 			posNormalize = posClose.normalized;
-			if (x) {
+			if (withinX) {
 				// Inside the margin on one axis, the direction is scaled by 2.5 and clamped to
 				// [-1, 1], e.g. a normalised x of 0.3 becomes 0.75.
 				pos.x = posNormalize.x * 2.5f;
@@ -98,7 +98,7 @@ public class UI_PlayerIndicator : MonoBehaviour {
 					pos.x = 1;
 				}
 			} 
-			if (y) {
+			if (withinY) {
 				pos.y = posNormalize.y * 2.5f;
 				if (pos.y < -1) {
 					pos.y = -1;
