@@ -70,7 +70,7 @@ public class UI_TreasureSlot : UI_InventorySlot {
         canvasGroup.blocksRaycasts = false;
     }
 
-    private void RefreshCraftingList (Sprite s, ItemProperties p) {
+    private void RefreshCraftingList (Sprite sprite, ItemProperties properties) {
         if (onSlotUpdated != null) {
             onSlotUpdated();
         }
