@@ -19,9 +19,9 @@ public static class SfxExtensions
 			sfxAsStrings.Add((int)sfx, System.Enum.GetName(typeof(Sfx), sfx));
 		}
 
-		foreach(Music sfx in System.Enum.GetValues(typeof(Music)))
+		foreach(Music music in System.Enum.GetValues(typeof(Music)))
 		{
-			musicAsStrings.Add((int)sfx, System.Enum.GetName(typeof(Music), sfx));
+			musicAsStrings.Add((int)music, System.Enum.GetName(typeof(Music), music));
 		}
 	}
 
@@ -31,8 +31,8 @@ public static class SfxExtensions
 		// KeyNotFoundException.
 		return sfxAsStrings[(int)sfx];
 	}
-	public static string AsString(this Music sfx)
+	public static string AsString(this Music music)
 	{
-		return musicAsStrings[(int)sfx];
+		return musicAsStrings[(int)music];
 	}
 }
