@@ -561,7 +561,7 @@ public class MultiplayerController : MonoBehaviour
 	void RpcUnitDestroyed(int assetId, Vector2 pos, int floor)	{
         if (gc.player != null && gc.player.CurrentFloor == floor && Vector2.Distance(gc.player.MyPosition, pos) <= 6)
         {
-            UnitAsset asset = gc.world.unitAssetList.Item(assetId) as UnitAsset;
+            UnitAsset asset = gc.world.unitAssetList.Item(assetId);
             if (asset != null)
             {
                 asset.DropItems(pos, false);
