@@ -471,10 +471,10 @@ public class MultiplayerController : MonoBehaviour
 
 	[PunRPC]
 	void RpcReceiveEmote(int emote, int id)	{
-		for(int a = 0; a < PhotonNetwork.playerList.Length; a++)	{
-			if(PhotonNetwork.playerList[a].ID == id)	{
+		for(int i = 0; i < PhotonNetwork.playerList.Length; i++)	{
+			if(PhotonNetwork.playerList[i].ID == id)	{
 				GameController.instance.sound.PlaySfx(Sfx.emote);
-				((PlayerController)PhotonNetwork.playerList[a].TagObject).ShowEmote(emote);
+				((PlayerController)PhotonNetwork.playerList[i].TagObject).ShowEmote(emote);
 			}
 		}
 	}
