@@ -145,11 +145,11 @@ public class MyAnalytics : MonoBehaviour
         }
     }
 
-    public static void LogFBPID(string other)	{
+    public static void LogFBPID(string postId)	{
         if(!logging)
             return;
 
-        Analytics.CustomEvent("FBPostID", new Dictionary<string, object> {{"PostID", other}});
+        Analytics.CustomEvent("FBPostID", new Dictionary<string, object> {{"PostID", postId}});
     }
 
 	public static void LogTransaction(string currency, string price, string title, string platform)	{
