@@ -1060,10 +1060,10 @@ public class GameController : MonoBehaviour
     {
         if (ES2.Exists(savePath))
         {
-            PlayerProperties player = ES2.Load<PlayerProperties>(savePath);
-            player.Load(false);
-            player.PreSave(Vector2.zero);
-            ES2.Save(player, savePath);
+            PlayerProperties properties = ES2.Load<PlayerProperties>(savePath);
+            properties.Load(false);
+            properties.PreSave(Vector2.zero);
+            ES2.Save(properties, savePath);
         }
     }
 
