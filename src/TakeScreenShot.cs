@@ -32,7 +32,7 @@ public class TakeScreenShot : MonoBehaviour {
 		width = 400;
 		// Output is 400 pixels wide with height scaled to keep the screen aspect, e.g. a 1920x1080
 		// screen gives 400x225.
-		height = Mathf.RoundToInt(width * ( (float) Screen.height / (float) Screen.width) );
+		height = Mathf.RoundToInt(width * ( (float) Screen.height / Screen.width) );
 		// Subscribing here rather than in Init is needed because the player does not exist yet, so
 		// the death hook is attached once a player is created.
 		GameController.instance.onPlayerCreated += Init;
@@ -118,12 +118,12 @@ public class TakeScreenShot : MonoBehaviour {
 		Texture2D result=new Texture2D(targetWidth,targetHeight,source.format,true);
 		Color[] rpixels=result.GetPixels(0);
 		// This reduces to 1/targetWidth, stepping UV across the source once per target pixel.
-		float incX=(1.0f / (float)source.width)*((float)source.width / (float)targetWidth);
-		float incY=(1.0f / (float)source.height)*((float)source.height / (float)targetHeight);
+		float incX=(1.0f / source.width)*((float)source.width / targetWidth);
+		float incY=(1.0f / source.height)*((float)source.height / targetHeight);
 		for(int px=0; px<rpixels.Length; px++) {
 			// The flat index is split into column (px % width) and row (px / width), then sampled
 			// bilinearly in 0..1 UV space.
-			rpixels[px] = source.GetPixelBilinear(incX*((float)px%targetWidth), incY*((float)Mathf.Floor(px/targetWidth)));
+			rpixels[px] = source.GetPixelBilinear(incX*((float)px%targetWidth), incY*(Mathf.Floor(px/targetWidth)));
 		}
 		result.SetPixels(rpixels,0);
 		result.Apply();
