@@ -133,8 +133,7 @@ public class SaveController : MonoBehaviour
 	/// </summary>
 	IEnumerator SaveData (string file, string path)
 	{
-		string myURL = "https://game-saves.example/app/PSG3/PSG3V.php";
-		ES2Web web = new ES2Web (myURL);
+		ES2Web web = new ES2Web ("https://game-saves.example/app/PSG3/PSG3V.php");
 		web.settings.encrypt = true;
 		web.settings.encryptionType = ES2Settings.EncryptionType.Obfuscate;
 		web.settings.encryptionPassword = "YOUR_ENCRYPTION_PASSWORD";
@@ -142,8 +141,7 @@ public class SaveController : MonoBehaviour
 		web.settings.webUsername = "YOUR_WEB_USERNAME";
 		web.settings.webFilename = file;
 		web.settings.tag = GameController.instance.multiplayer.AccountID;
-		byte[] data = ES2.LoadRaw (path);
-		yield return StartCoroutine (web.UploadRaw (data));
+		yield return StartCoroutine (web.UploadRaw (ES2.LoadRaw (path)));
 		if (web.isError)
 			MyAnalytics.LogFail ("FULL SAVE", "Fail");
 	}
