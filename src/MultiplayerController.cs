@@ -471,10 +471,10 @@ public class MultiplayerController : MonoBehaviour
 
 	[PunRPC]
 	void RpcReceiveEmote(int emote, int id)	{
-		for(int a = 0; a < PhotonNetwork.playerList.Length; a++)	{
-			if(PhotonNetwork.playerList[a].ID == id)	{
+		for(int i = 0; i < PhotonNetwork.playerList.Length; i++)	{
+			if(PhotonNetwork.playerList[i].ID == id)	{
 				GameController.instance.sound.PlaySfx(Sfx.emote);
-				((PlayerController)PhotonNetwork.playerList[a].TagObject).ShowEmote(emote);
+				((PlayerController)PhotonNetwork.playerList[i].TagObject).ShowEmote(emote);
 			}
 		}
 	}
@@ -561,7 +561,7 @@ public class MultiplayerController : MonoBehaviour
 	void RpcUnitDestroyed(int assetId, Vector2 pos, int floor)	{
         if (gc.player != null && gc.player.CurrentFloor == floor && Vector2.Distance(gc.player.MyPosition, pos) <= 6)
         {
-            UnitAsset asset = gc.world.unitAssetList.Item(assetId) as UnitAsset;
+            UnitAsset asset = gc.world.unitAssetList.Item(assetId);
             if (asset != null)
             {
                 asset.DropItems(pos, false);
