@@ -31,7 +31,7 @@ public class UnitBody : Objects {
 
     protected void ShowDamageText(int damage, bool crit, bool player = false)
     {
-        var go = (GameObject)FastPoolManager.GetPool(Definitions.kDmgTextPoolId).FastInstantiate();
+        var go = FastPoolManager.GetPool(Definitions.kDmgTextPoolId).FastInstantiate();
 
         if (player)
         {
