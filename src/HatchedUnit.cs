@@ -389,7 +389,7 @@ public class HatchedUnit : Unit {
                             0,
                             (int)Asset.feederLayerMask);
 
-        Objects closestAmmoBox = null;
+        Objects closestFeeder = null;
 
         
 
@@ -405,14 +405,14 @@ public class HatchedUnit : Unit {
                     float distance = Vector2.SqrMagnitude(MyPosition - (Vector2) targets [i].transform.position);
                     if (distance < closest) {
                         closest = distance;
-                        closestAmmoBox = tempObj;
+                        closestFeeder = tempObj;
                     }
                 }
             }
 
             // With no usable feeder the creature gets hungry and the feed timer restarts.
-            if (closestAmmoBox != null) {
-                feederTarget = closestAmmoBox;
+            if (closestFeeder != null) {
+                feederTarget = closestFeeder;
             }
             else {
                 Hungry();
