@@ -289,9 +289,7 @@ public class HatchedUnit : Unit {
 
 
     void AdultHood () {
-        RuntimeAnimatorController rac = new RuntimeAnimatorController();
-        rac = Asset.adultHood.animController;
-        anim.runtimeAnimatorController = rac;
+        anim.runtimeAnimatorController = Asset.adultHood.animController;
         // Zeroed so a later save loads as adult with no grow timer.
         currentGrowTime = 0;
         adult = true;
