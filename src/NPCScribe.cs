@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class NPCScribe : NPCUnit {
 
-    List<CraftingRecipeAsset> discoveredList;
+    List<CraftingRecipeAsset> undiscoveredList;
 
 	// Update is called once per frame
 	void Update () {
@@ -39,20 +39,20 @@ public class NPCScribe : NPCUnit {
     /// Picks one recipe not yet discovered; does nothing when all are known.
     /// </summary>
     void Unlock (CraftingRecipeAsset[] recipes) {
-        if (discoveredList == null) {
-            discoveredList = new List<CraftingRecipeAsset>();
+        if (undiscoveredList == null) {
+            undiscoveredList = new List<CraftingRecipeAsset>();
         }
 
-        discoveredList.Clear();
+        undiscoveredList.Clear();
 
         for (int i = 0; i < recipes.Length; i++) {
             if (!GameController.instance.craftable.DiscoveredList.Contains(recipes[i].Id)) {
-                discoveredList.Add(recipes[i]);
+                undiscoveredList.Add(recipes[i]);
             }
         }
 
-        if (discoveredList.Count > 0) {
-            GameController.instance.craftable.UnlockRecipe(discoveredList[Random.Range(0, discoveredList.Count)]);
+        if (undiscoveredList.Count > 0) {
+            GameController.instance.craftable.UnlockRecipe(undiscoveredList[Random.Range(0, undiscoveredList.Count)]);
         }
     }
 }
