@@ -9,7 +9,7 @@ using MovementEffects;
 /// first valid hit.
 /// </summary>
 public class Ammo : Objects {
-    protected Vector2 target;
+    protected Vector2 direction;
     protected GameObject shooter;
     protected float duration;
     protected Rigidbody2D myRigid;
@@ -41,7 +41,7 @@ public class Ammo : Objects {
         RegisterLight(floor);
         extraDamage = extraDmg;
         this.shooter = shooter;
-        this.target = direction;
+        this.direction = direction;
         duration = Asset.Duration;
         this.enemy = enemy;
         myRigid.velocity = direction * Asset.Speed;
