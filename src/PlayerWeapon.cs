@@ -641,7 +641,7 @@ public class PlayerWeapon : MonoBehaviour
         bool success = false;
         try
         {
-            int hitCount = Physics2D.CircleCastNonAlloc(myTransform.position, 0.15f, Vector2.down, hits, 0.05f, enemyMask);
+            int hitCount = Physics2D.CircleCastNonAlloc(myTransform.position, 0.15f, Vector2.down, hits, WEAPONRANGE, enemyMask);
             if (hitCount > 0)
             {
                 for (int i = 0; i < hitCount; i++)
