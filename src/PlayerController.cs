@@ -638,7 +638,6 @@ public class PlayerController : UnitBody {
 	#region equipment passives & Statuse effects
 
 	IEnumerator<float> _Accessory(int value, ItemProperty property) {
-		ObscuredInt accessory1Value = value;
 		ObscuredBool hpRegen = (property == ItemProperty.HPRegen);
 		if (hpRegen) {
 			while (true) {
