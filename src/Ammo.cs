@@ -108,7 +108,7 @@ public class Ammo : Objects {
                     obj.TakeDamage(asset.Damage + extraDamage, null);
                 }
 
-                if (Asset.statusEffect != StatusEffectType.None) {
+                if (Asset.statusEffect != StatusEffect.None) {
                     TryStatusEffect(obj);
                 }
             }            

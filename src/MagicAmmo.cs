@@ -40,7 +40,7 @@ public class MagicAmmo : Ammo {
                     obj.TakeDamage(asset.Damage + extraDamage, null, false, true);
                 }
 
-                if (Asset.statusEffect != StatusEffectType.None) {
+                if (Asset.statusEffect != StatusEffect.None) {
                     TryStatusEffect(obj);
                 }
             }
