@@ -169,9 +169,9 @@ public class PlayerProperties
         {
             currentHunger = 0;
         }
-        else if ((int)currentHunger > 100)
+        else if ((int)currentHunger > MaxHunger)
         {
-            currentHunger = 100;
+            currentHunger = MaxHunger;
         }
     }
 
