@@ -355,7 +355,7 @@ public class PlayerController : UnitBody {
 
 	void Gc_map_onFloorChanged(Vector2 holePosition, int floor) {
 		if (holePosition != Vector2.zero) {
-			myTransform.position = holePosition - new Vector2(.5f, .5f);	// the centre of the hole's cell; the player stands on the cell of his position + 0.5
+			myTransform.position = holePosition - Definitions.kHalfVector;	// the centre of the hole's cell; the player stands on the cell of his position + 0.5
 			gc.camera.CenterOnMe(MyPosition);
 		}
 		if (mounted) {

@@ -168,7 +168,7 @@ public class PlayerMovement : MonoBehaviour
 	bool CanStand(Vector2 pos)
 	{
 		MapController map = GameController.instance.map;
-		Vector2 probe = pos + new Vector2(0.5f, 0.5f);
+		Vector2 probe = pos + Definitions.kHalfVector;
 		Vector2 cell = map.CurrentMap.GetMapPosition(probe);
 		if (cell.x < 0 || cell.y < 0 || cell.x >= map.CurrentMap.GridWidth || cell.y >= map.CurrentMap.GridHeight)
 		{
