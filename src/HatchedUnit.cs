@@ -395,15 +395,15 @@ public class HatchedUnit : Unit {
             // With no target any feeder in range qualifies; distances are squared to skip the
             // root.
             float closest = (target != null) ? Vector2.SqrMagnitude(MyPosition - target.MyPosition) : 1000000f;
-            Objects tempObj = null;
+            Objects obj = null;
             for (int i = 0; i < found; i++) {
-                tempObj = targets [i].collider.GetComponent<Objects>();
+                obj = targets [i].collider.GetComponent<Objects>();
                 // Assumes every hit on the feeder layer is a FeederObject when its asset matches.
-                if (tempObj.asset == Asset.feeder && ((FeederObject) tempObj).HasFood) {
+                if (obj.asset == Asset.feeder && ((FeederObject) obj).HasFood) {
                     float distance = Vector2.SqrMagnitude(MyPosition - (Vector2) targets [i].transform.position);
                     if (distance < closest) {
                         closest = distance;
-                        closestFeeder = tempObj;
+                        closestFeeder = obj;
                     }
                 }
             }

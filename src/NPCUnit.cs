@@ -237,14 +237,14 @@ public class NPCUnit : Unit {
 
         if (found > 0) {
             float closest = (target != null) ? Vector2.Distance(MyPosition, target.MyPosition) : 100f;
-            Objects tempObj = null;
+            Objects obj = null;
             for (int i = 0; i < found; i++) {
-                tempObj = targets [i].collider.GetComponent<Objects>();
-                if (tempObj.asset == Asset.station) {
+                obj = targets [i].collider.GetComponent<Objects>();
+                if (obj.asset == Asset.station) {
                     float distance = Vector2.Distance(MyPosition, targets [i].transform.position);
                     if (distance < closest) {
                         closest = distance;
-                        closestStation = tempObj;
+                        closestStation = obj;
                     }
                 }
             }
