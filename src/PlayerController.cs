@@ -121,7 +121,7 @@ public class PlayerController : UnitBody {
 
 	private bool characterBaseUpdated = false;
 	
-	private ExitGames.Client.Photon.Hashtable tempHash;
+	private ExitGames.Client.Photon.Hashtable updatedProps;
 
 	private Hashtable customProperties = new Hashtable();
 	
@@ -222,8 +222,8 @@ public class PlayerController : UnitBody {
         } 
 		if ((playerAndUpdatedProps[0] as PhotonPlayer) == photonView.owner) {
 			if (!Mine) {
-				tempHash = (playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable);
-				UpdateFromPlayerProperties(tempHash);
+				updatedProps = (playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable);
+				UpdateFromPlayerProperties(updatedProps);
 			}
 		}
 	}
