@@ -9,7 +9,7 @@ public class Unit : UnitBody
 {
     protected System.Action callback;
     public Objects target;
-    protected Vector3 targ = Vector3.zero;
+    protected Vector3 wanderTarget = Vector3.zero;
 
     public delegate void OnMoved(Vector2 oldPos, Vector2 newPos, Unit unit);
     public event OnMoved onMoved;
@@ -487,16 +487,16 @@ public class Unit : UnitBody
     {
         lastfind += Time.deltaTime;
 
-        if (targ == Vector3.zero || lastfind > 2.15f)
+        if (wanderTarget == Vector3.zero || lastfind > 2.15f)
         {
-            targ = myTransform.position;
-            targ.x += Random.Range(-1, 2) * 3;
-            targ.y += Random.Range(-1, 2) * 3;
+            wanderTarget = myTransform.position;
+            wanderTarget.x += Random.Range(-1, 2) * 3;
+            wanderTarget.y += Random.Range(-1, 2) * 3;
 
             lastfind = 0f;
         }
 
-        Vector2 target = MyPosition + WalkWander(targ);
+        Vector2 target = MyPosition + WalkWander(wanderTarget);
         Vector2 point = target;
         point.x += 0.5f;
         point.y += 0.5f;
