@@ -608,7 +608,7 @@ public class PlayerWeapon : MonoBehaviour
     /// <summary>
     /// One roll per hit. At most one effect is added, chosen by the slot's enchantment property.
     /// </summary>
-    private void AddStatusEffectIfAny(Objects objs)
+    private void AddStatusEffectIfAny(Objects obj)
     {
         ItemProperty prop = gc.hotkey.WeaponSlot.WeaponEnchantmentProperty;
         // Random.Range with floats includes 1, so a chance of 1 always succeeds.
@@ -616,19 +616,19 @@ public class PlayerWeapon : MonoBehaviour
         {
             if (prop == ItemProperty.FireEnchanted)
             {
-                objs.AddStatusEffect(StatusEffect.Burning, Definitions.BurningDuration, Definitions.BurningDamage);
+                obj.AddStatusEffect(StatusEffect.Burning, Definitions.BurningDuration, Definitions.BurningDamage);
             }
             else if (prop == ItemProperty.PoisonEnchanted)
             {
-                objs.AddStatusEffect(StatusEffect.Poison, Definitions.PoisonDuration, Definitions.PoisonDamage);
+                obj.AddStatusEffect(StatusEffect.Poison, Definitions.PoisonDuration, Definitions.PoisonDamage);
             }
             else if (prop == ItemProperty.BleedEnchanted)
             {
-                objs.AddStatusEffect(StatusEffect.Bleeding, Definitions.BleedDuration, Definitions.BleedDamage);
+                obj.AddStatusEffect(StatusEffect.Bleeding, Definitions.BleedDuration, Definitions.BleedDamage);
             }
             else if (prop == ItemProperty.IceEnchanted)
             {
-                objs.AddStatusEffect(StatusEffect.IceSlow, Definitions.IceDuration, Definitions.IceSlow);
+                obj.AddStatusEffect(StatusEffect.IceSlow, Definitions.IceDuration, Definitions.IceSlow);
             }
         }
     }
