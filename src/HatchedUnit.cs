@@ -289,9 +289,7 @@ public class HatchedUnit : Unit {
 
 
     void AdultHood () {
-        RuntimeAnimatorController rac = new RuntimeAnimatorController();
-        rac = Asset.adultHood.animController;
-        anim.runtimeAnimatorController = rac;
+        anim.runtimeAnimatorController = Asset.adultHood.animController;
         // Zeroed so a later save loads as adult with no grow timer.
         currentGrowTime = 0;
         adult = true;
@@ -389,7 +387,7 @@ public class HatchedUnit : Unit {
                             0,
                             (int)Asset.feederLayerMask);
 
-        Objects closestAmmoBox = null;
+        Objects closestFeeder = null;
 
         
 
@@ -397,22 +395,22 @@ public class HatchedUnit : Unit {
             // With no target any feeder in range qualifies; distances are squared to skip the
             // root.
             float closest = (target != null) ? Vector2.SqrMagnitude(MyPosition - target.MyPosition) : 1000000f;
-            Objects tempObj = null;
+            Objects obj = null;
             for (int i = 0; i < found; i++) {
-                tempObj = targets [i].collider.GetComponent<Objects>();
+                obj = targets [i].collider.GetComponent<Objects>();
                 // Assumes every hit on the feeder layer is a FeederObject when its asset matches.
-                if (tempObj.asset == Asset.feeder && ((FeederObject) tempObj).HasFood) {
+                if (obj.asset == Asset.feeder && ((FeederObject) obj).HasFood) {
                     float distance = Vector2.SqrMagnitude(MyPosition - (Vector2) targets [i].transform.position);
                     if (distance < closest) {
                         closest = distance;
-                        closestAmmoBox = tempObj;
+                        closestFeeder = obj;
                     }
                 }
             }
 
             // With no usable feeder the creature gets hungry and the feed timer restarts.
-            if (closestAmmoBox != null) {
-                feederTarget = closestAmmoBox;
+            if (closestFeeder != null) {
+                feederTarget = closestFeeder;
             }
             else {
                 Hungry();

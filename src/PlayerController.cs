@@ -121,7 +121,7 @@ public class PlayerController : UnitBody {
 
 	private bool characterBaseUpdated = false;
 	
-	private ExitGames.Client.Photon.Hashtable tempHash;
+	private ExitGames.Client.Photon.Hashtable updatedProps;
 
 	private Hashtable customProperties = new Hashtable();
 	
@@ -222,8 +222,8 @@ public class PlayerController : UnitBody {
         } 
 		if ((playerAndUpdatedProps[0] as PhotonPlayer) == photonView.owner) {
 			if (!Mine) {
-				tempHash = (playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable);
-				UpdateFromPlayerProperties(tempHash);
+				updatedProps = (playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable);
+				UpdateFromPlayerProperties(updatedProps);
 			}
 		}
 	}
@@ -355,7 +355,7 @@ public class PlayerController : UnitBody {
 
 	void Gc_map_onFloorChanged(Vector2 holePosition, int floor) {
 		if (holePosition != Vector2.zero) {
-			myTransform.position = holePosition - new Vector2(.5f, .5f);	// the centre of the hole's cell; the player stands on the cell of his position + 0.5
+			myTransform.position = holePosition - Definitions.kHalfVector;	// the centre of the hole's cell; the player stands on the cell of his position + 0.5
 			gc.camera.CenterOnMe(MyPosition);
 		}
 		if (mounted) {
@@ -638,7 +638,6 @@ public class PlayerController : UnitBody {
 	#region equipment passives & Statuse effects
 
 	IEnumerator<float> _Accessory(int value, ItemProperty property) {
-		ObscuredInt accessory1Value = value;
 		ObscuredBool hpRegen = (property == ItemProperty.HPRegen);
 		if (hpRegen) {
 			while (true) {
