@@ -28,8 +28,7 @@ public class ToolAsset : ItemAsset
     /// </summary>
     public int AttackDamage(int enchant)
     {
-        int d = power + enchant;
-        return d;
+        return power + enchant;
     }
 
     // Damage to entity
