@@ -37,8 +37,7 @@ public class WeaponAsset : ItemAsset
         int d = AttackDamage(enchant);
         if (!skipPlayerReduction)
         {
-            float keep = playerReduction;
-            d = Mathf.Max(1, Mathf.RoundToInt(d * keep));
+            d = Mathf.Max(1, Mathf.RoundToInt(d * playerReduction));
         }
         return d;
     }
