@@ -379,25 +379,25 @@ public class HotKeyController : MonoBehaviour {
     /// properties swap.
     /// </summary>
     void Switch(InventorySlot from, InventorySlot to, bool fromInventory = false) {
-        ObjectAsset tempA = from.item;
-        ObjectAsset tempB = to.item;
+        ObjectAsset fromItem = from.item;
+        ObjectAsset toItem = to.item;
 
-        if (tempA == null || (tempA == null && tempB == null)) {
+        if (fromItem == null || (fromItem == null && toItem == null)) {
             return;
         }
-        if (fromInventory && tempA.Repair && to != null && tempB != null && tempB.Weapon) {
-            RepairItem(from, tempA, to);
+        if (fromInventory && fromItem.Repair && to != null && toItem != null && toItem.Weapon) {
+            RepairItem(from, fromItem, to);
             return;
         }
-        ItemProperties temPropA = from.properties;
-        ItemProperties temPropB = to.properties;
+        ItemProperties fromProps = from.properties;
+        ItemProperties toProps = to.properties;
         
-        if (tempA != null && tempA == tempB && ((ItemAsset)tempA).stackable && temPropA.Quantity + temPropB.Quantity <= ((ItemAsset)tempA).stackSize) {
-            to.AddQty(temPropA.Quantity);
+        if (fromItem != null && fromItem == toItem && ((ItemAsset)fromItem).stackable && fromProps.Quantity + toProps.Quantity <= ((ItemAsset)fromItem).stackSize) {
+            to.AddQty(fromProps.Quantity);
             from.Clear();
         } else {
-            from.LoadSlot(tempB, temPropB);
-            to.LoadSlot(tempA, temPropA);
+            from.LoadSlot(toItem, toProps);
+            to.LoadSlot(fromItem, fromProps);
         }
         GameController.instance.sound.PlaySfx(Sfx.click);
     }
