@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class InventorySlot
 {
-    public delegate void OnChange(Sprite i, ItemProperties properties);
+    public delegate void OnChange(Sprite sprite, ItemProperties properties);
     public event OnChange onChange;
 
     public delegate void OnEnchant(int value);
@@ -17,11 +17,11 @@ public class InventorySlot
     public ObjectAsset item;
     public ItemProperties properties;
 
-    public void UpdateItem(ObjectAsset i, int qty, ItemProperties properties)
+    public void UpdateItem(ObjectAsset asset, int qty, ItemProperties properties)
     {
-        item = i;
+        item = asset;
 
-        if (i == null)
+        if (asset == null)
             this.properties = properties;
         else if (this.properties.id == 0)
         {
@@ -29,14 +29,14 @@ public class InventorySlot
 
             if (!this.properties.loaded)
             {
-                this.properties.id = i.id;
+                this.properties.id = asset.id;
                 this.properties.quantity = qty;
-                this.properties.item = i;
+                this.properties.item = asset;
 
-                if (i.Tool || i.Weapon)
+                if (asset.Tool || asset.Weapon)
                 {
-                    this.properties.maxHP = i.HP;
-                    this.properties.currentHP = i.HP;
+                    this.properties.maxHP = asset.HP;
+                    this.properties.currentHP = asset.HP;
                 }
                 else
                 {
