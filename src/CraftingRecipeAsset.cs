@@ -43,7 +43,7 @@ public class CraftingRecipeAsset : ScriptableObject
     /// </summary>
     public bool CanCraftFromThese(InventorySlot[] discoverySlots, bool easyCraft=false)
     {
-        bool salto = true;
+        bool canCraft = true;
         for(int i=0; i<required.Length; i++)
         {
             bool encontradoElemento=false;
@@ -66,11 +66,11 @@ public class CraftingRecipeAsset : ScriptableObject
 
             if(!encontradoElemento)
             {
-                salto = false;
+                canCraft = false;
                 break;//quit we have not find this one
             }
         }
-        return salto;
+        return canCraft;
     }
 
     /// <summary>
