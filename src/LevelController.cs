@@ -230,7 +230,7 @@ public class LevelController : MonoBehaviour
     {
         // The default is replaced by every case; it only matters if a skill outside these five is
         // passed.
-        int exp = 100;
+        int expRequired = 100;
         switch (skill)
         {
             case LevelSkills.Farming:
@@ -238,32 +238,32 @@ public class LevelController : MonoBehaviour
                 // further level.
                 if (currentLevel[(int)(skill)] >= farming.levels.Length)    //reached maximum;
                     return;
-                exp = farming.levels[currentLevel[(int)(skill)]].ExpRequired;
+                expRequired = farming.levels[currentLevel[(int)(skill)]].ExpRequired;
                 break;
             case LevelSkills.Harvesting:
                 if (currentLevel[(int)(skill)] >= harvesting.levels.Length)    //reached maximum;
                     return;
-                exp = harvesting.levels[currentLevel[(int)(skill)]].ExpRequired;
+                expRequired = harvesting.levels[currentLevel[(int)(skill)]].ExpRequired;
                 break;
             case LevelSkills.Crafting:
                 if (currentLevel[(int)(skill)] >= crafting.levels.Length)    //reached maximum;
                     return;
-                exp = crafting.levels[currentLevel[(int)(skill)]].ExpRequired;
+                expRequired = crafting.levels[currentLevel[(int)(skill)]].ExpRequired;
                 break;
             case LevelSkills.Combat:
                 if (currentLevel[(int)(skill)] >= combat.levels.Length)    //reached maximum;
                     return;
-                exp = combat.levels[currentLevel[(int)(skill)]].ExpRequired;
+                expRequired = combat.levels[currentLevel[(int)(skill)]].ExpRequired;
                 break;
             case LevelSkills.TreasureHunting:
                 if (currentLevel[(int)(skill)] >= treasureHunting.levels.Length)    //reached maximum;
                     return;
-                exp = treasureHunting.levels[currentLevel[(int)(skill)]].ExpRequired;
+                expRequired = treasureHunting.levels[currentLevel[(int)(skill)]].ExpRequired;
                 break;
         }
 
         // Strictly greater, the same rule LoadLevels uses, so loaded and live levels agree.
-        if (this.exp[(int)(skill)] > exp)
+        if (this.exp[(int)(skill)] > expRequired)
         {
             currentLevel[(int)(skill)]++;
             GameController.instance.hud.ui_Message.Show(skill.ToString() + " leveled up!", true);
