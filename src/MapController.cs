@@ -2745,7 +2745,7 @@ public class MapController : MonoBehaviour
 
 	#region Fill
 
-	public bool FillTile(Vector3 pos, BrushType bush, bool force = false, int floor = -1)
+	public bool FillTile(Vector3 pos, BrushType brush, bool force = false, int floor = -1)
 	{
 		if(GameController.instance.multiplayer.OtherMode) return false;
 
@@ -2773,7 +2773,7 @@ public class MapController : MonoBehaviour
 				return false;
 		}
 
-		this.ChangeTileTo(x, z, floor, (int)bush, true, true);
+		this.ChangeTileTo(x, z, floor, (int)brush, true, true);
 		return true;
 	}
 
@@ -2813,7 +2813,7 @@ public class MapController : MonoBehaviour
 		return true;
 	}
 
-	public bool PlaceWallTile(Vector3 pos, WallBrushType bush)
+	public bool PlaceWallTile(Vector3 pos, WallBrushType brush)
 	{
 		if(GameController.instance.multiplayer.OtherMode) return false;
 		
@@ -2840,7 +2840,7 @@ public class MapController : MonoBehaviour
 			return false;
 		}
 
-		this.ChangeFloorTileTo(x, z, this.CurrentFloor, (int)bush, true);
+		this.ChangeFloorTileTo(x, z, this.CurrentFloor, (int)brush, true);
 
 		return true;
 	}
