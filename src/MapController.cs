@@ -2228,10 +2228,10 @@ public class MapController : MonoBehaviour
 		uint data = this.map[floor == -1 ? this.CurrentFloor : floor].GetTileData(pos);
         this.tileData.SetData(data);
 
-        int typeToolTileId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
         // An empty base tile returns -1, which no brush check accepts.
-        if(typeToolTileId == 65535) return -1;
+        if(tileId == 65535) return -1;
         
    		return this.tileData.brushId;
 	}
@@ -2241,9 +2241,9 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(pos);
         this.tileData.SetData(data);
 
-        int typeToolTileId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
-        if(typeToolTileId == 65535) return false;
+        if(tileId == 65535) return false;
         
    		int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return false;
@@ -2260,20 +2260,20 @@ public class MapController : MonoBehaviour
 		uint data = this.map[floor].GetTileData(pos);
         this.tileData.SetData(data);
 
-        int brushId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
         // With collisionDeadCheck, standing on an empty or non-walkable tile kills the player with
         // 999 damage before the normal lookup.
         if(collisionDeadCheck)
         {
-            if(brushId == 65535 || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
+            if(tileId == 65535 || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
             {
                 GameController.instance.player.TakeDamage(999, null, false, false);
                 return -1;
             }
         }
         		
-        if(brushId == 65535) return -1;
+        if(tileId == 65535) return -1;
         
    		int assetId = this.map[floor].Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return -1;
