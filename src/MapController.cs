@@ -153,7 +153,7 @@ public class MapController : MonoBehaviour
 
 				// Empty cells (tileId 65535) are skipped, so the dictionary holds only occupied
 				// cells and stays small on sparse floors.
-				if(tileData.tileId != 65535)
+				if(tileData.tileId != Tileset.k_TileId_Empty)
 				{
 					this.mapFloorSaveData.Add(row + x, tileDataV);
 				}
@@ -239,7 +239,7 @@ public class MapController : MonoBehaviour
 						uint tileDataV = this.floorObjectLayer[i].GetTileData(x, z);
 						tileData.SetData(tileDataV);
 
-						if(tileData.tileId != 65535)
+						if(tileData.tileId != Tileset.k_TileId_Empty)
 						{
 							this.mapFloorSaveData.Add(row + x, tileDataV);
 						}
@@ -531,7 +531,7 @@ public class MapController : MonoBehaviour
 
 				uint existingTileData = this.floorObjectLayer[1].GetTileData(x, z);
 				localTileData.SetData(existingTileData);
-				if(localTileData.tileId == 65535)
+				if(localTileData.tileId == Tileset.k_TileId_Empty)
 				{
 					holeMade++;
 					this.floorObjectLayer[1].SetTileData(x, z, pitUpData);
@@ -677,7 +677,7 @@ public class MapController : MonoBehaviour
 					}
                     
                     localTileData.SetData(floorData);
-                    if(localTileData.tileId != 65535)
+                    if(localTileData.tileId != Tileset.k_TileId_Empty)
                     {
 						// For plants, the growth stage rides along in `extra` so the client can
 						// show the same stage as the host.
@@ -732,7 +732,7 @@ public class MapController : MonoBehaviour
 			{
 				uint toolMap = this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z);
 				floorObjects.SetData(toolMap);
-				if(floorObjects.tileId != 65535)
+				if(floorObjects.tileId != Tileset.k_TileId_Empty)
 				{
 					tilePosition.Add(new Vector2(x,z));
 					tileData.Add(toolMap);	
@@ -780,7 +780,7 @@ public class MapController : MonoBehaviour
 				this.floorObjectLayer[floor].SetTileData(tilePosition[i], floorData);
 				
 				asset.SetData(floorData);
-				if(asset.tileId != 65535)
+				if(asset.tileId != Tileset.k_TileId_Empty)
 				{
 					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[asset.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 					
@@ -855,7 +855,7 @@ public class MapController : MonoBehaviour
 				uint spawnData = Convert.ToUInt32(objectData[i]);
 				this.floorObjectLayer[floor].SetTileData(objectPosition[i], spawnData);
 				localTileData.SetData(spawnData);
-				if(localTileData.tileId != 65535)
+				if(localTileData.tileId != Tileset.k_TileId_Empty)
 				{
 					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 						
@@ -1295,7 +1295,7 @@ public class MapController : MonoBehaviour
 			localTileData.SetData(this.map[this.CurrentFloor].GetTileData(x, z));
 			floorObjects.SetData(this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z));
 
-			if(floorObjects.tileId == 65535 &&
+			if(floorObjects.tileId == Tileset.k_TileId_Empty &&
 				TilesetHelpers.BrushHaveResource(localTileData.brushId))
 			{
 				ResourceAsset asset = this.spawnList.spawns[this.CurrentFloor].RollResourceForBrush(localTileData.brushId) as ResourceAsset;
@@ -1333,7 +1333,7 @@ public class MapController : MonoBehaviour
 			for(int z = 0; z < this.Height; z++)
 			{
 				floorObjects.SetData(this.floorObjectLayer[floor].GetTileData(x, z));
-				if(floorObjects.tileId != 65535) count++;
+				if(floorObjects.tileId != Tileset.k_TileId_Empty) count++;
 			}
 		}
 		
@@ -1360,7 +1360,7 @@ public class MapController : MonoBehaviour
 			localTileData.SetData(this.floorObjectLayer[floor].GetTileData(x, z));
 			
 			Vector2 regenPos = new Vector2(x, z);
-			if(localTileData.tileId == 65535 && 
+			if(localTileData.tileId == Tileset.k_TileId_Empty && 
 				TilesetHelpers.BrushHaveResource(floorObjects.brushId) &&
 				GameController.instance.player.MyRoundedPosition != regenPos)
 			{
@@ -2165,7 +2165,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = floorMap.GetTileData(pos);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			int itemAssetId = floorMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(itemAssetId == -1) return false;
@@ -2201,7 +2201,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = floorMap.GetTileData(x, z);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			int itemAssetId = floorMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(itemAssetId == -1) return false;
@@ -2231,7 +2231,7 @@ public class MapController : MonoBehaviour
         int tileId = this.tileData.tileId;
         
         // An empty base tile returns -1, which no brush check accepts.
-        if(tileId == 65535) return -1;
+        if(tileId == Tileset.k_TileId_Empty) return -1;
         
    		return this.tileData.brushId;
 	}
@@ -2243,7 +2243,7 @@ public class MapController : MonoBehaviour
 
         int tileId = this.tileData.tileId;
         
-        if(tileId == 65535) return false;
+        if(tileId == Tileset.k_TileId_Empty) return false;
         
    		int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return false;
@@ -2266,14 +2266,14 @@ public class MapController : MonoBehaviour
         // 999 damage before the normal lookup.
         if(collisionDeadCheck)
         {
-            if(tileId == 65535 || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
+            if(tileId == Tileset.k_TileId_Empty || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
             {
                 GameController.instance.player.TakeDamage(999, null, false, false);
                 return -1;
             }
         }
         		
-        if(tileId == 65535) return -1;
+        if(tileId == Tileset.k_TileId_Empty) return -1;
         
    		int assetId = this.map[floor].Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return -1;
@@ -2297,7 +2297,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return this.HandleFloorObjectMap(pos, x, z, power, false, false, false, hoe, shovel);
 		}
@@ -2324,7 +2324,7 @@ public class MapController : MonoBehaviour
         	uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 			this.tileData.SetData(floorObjectData);
 
-			if(this.tileData.tileId != 65535)
+			if(this.tileData.tileId != Tileset.k_TileId_Empty)
         	{
 				// The hoe flag is passed where HandleFloorObjectMap expects pick, and shovel is
 				// dropped. The flags line up with different parameters from the base-tile path.
@@ -2339,7 +2339,7 @@ public class MapController : MonoBehaviour
 		uint floorData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorData);
 
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
     	{
 			return this.HandleFloorObjectMap(pos, x, z, power, hands, axe, pick, hoe);
 		}
@@ -2366,7 +2366,7 @@ public class MapController : MonoBehaviour
 		{	
 			uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 			this.tileData.SetData(floorObjectData);
-			if(this.tileData.tileId == 65535)
+			if(this.tileData.tileId == Tileset.k_TileId_Empty)
 			{
 				return 0;
 			}
@@ -2505,7 +2505,7 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(x, z);
 		this.tileData.SetData(data);
 
-		if(this.tileData.tileId == 65535) return -1;
+		if(this.tileData.tileId == Tileset.k_TileId_Empty) return -1;
 
 		int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 		if(assetId == -1) return -1;
@@ -2769,7 +2769,7 @@ public class MapController : MonoBehaviour
 		
 		if(!force)
 		{
-			if(this.tileData.tileId == 65535 || this.tileData.brushId != 30)
+			if(this.tileData.tileId == Tileset.k_TileId_Empty || this.tileData.brushId != 30)
 				return false;
 		}
 
@@ -2800,7 +2800,7 @@ public class MapController : MonoBehaviour
 
 		uint floorData = this.floorObjectLayer[floor].GetTileData(x,z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
@@ -2835,7 +2835,7 @@ public class MapController : MonoBehaviour
 
 		uint floorData = this.CurrentMapFloorObject.GetTileData(x,z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
@@ -2855,7 +2855,7 @@ public class MapController : MonoBehaviour
 
         uint floorData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId == 65535)
+		if(this.tileData.tileId == Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
@@ -2863,7 +2863,7 @@ public class MapController : MonoBehaviour
         // A tile with no interact id is treated like a hand hit with power 1. Ids 20 and 21 can
         // only be toggled by the master. Any other id becomes the new brush on the object layer.
         int interactId = this.CurrentMapFloorObject.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileInteract, -1);
-		if(interactId == -1 && this.tileData.tileId != 65535)
+		if(interactId == -1 && this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
             int toolResult = this.HandleFloorObjectMap(pos, x, z, 1);
             return toolResult >= 0;
@@ -2900,7 +2900,7 @@ public class MapController : MonoBehaviour
 		
 		// A seed needs its own plantedOn brush, or wet tilled ground (161) when the plant allows
 		// it. PlaceObject is then called with seed true so its brush check is skipped.
-		if(this.tileData.tileId == 65535 || 
+		if(this.tileData.tileId == Tileset.k_TileId_Empty || 
 		   (this.tileData.brushId != (int)plant.plantedOn && 
 		    !(this.tileData.brushId == 161 && plant.CanPlantOnWetTilled)))
 		{
