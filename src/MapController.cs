@@ -370,7 +370,7 @@ public class MapController : MonoBehaviour
       	localTileData.SetData(65535);
       	uint nothingData = localTileData.BuildData();
 
-      	localTileData.tileId = 108;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
 
       	uint pitUpData = localTileData.BuildData();
 
@@ -456,7 +456,7 @@ public class MapController : MonoBehaviour
 				if(!filledPit)
 				{
 					localTileData.SetData(pair.Value);
-					if(localTileData.tileId == 108)
+					if(localTileData.tileId == (int)MapFloorObjectTile.HoleUp)
 					{
 						filledPit = true;
 					}
@@ -479,7 +479,7 @@ public class MapController : MonoBehaviour
 		        if(!filledPit)
 				{
 					localTileData.SetData(spawnList[i]);
-					if(localTileData.tileId == 108)
+					if(localTileData.tileId == (int)MapFloorObjectTile.HoleUp)
 					{
 						filledPit = true;
 					}
@@ -839,11 +839,11 @@ public class MapController : MonoBehaviour
         uint blankData = localTileData.BuildData();
 
         localTileData.SetData(65535);
-        localTileData.tileId = 108;
+        localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
         uint holeData = localTileData.BuildData();
 
         localTileData.SetData(65535);
-        localTileData.tileId = 76;
+        localTileData.tileId = (int)MapFloorObjectTile.HoleDown;
         
         uint holeDownData = localTileData.BuildData();
 
@@ -1223,7 +1223,7 @@ public class MapController : MonoBehaviour
         	this.LoadFloorResources(1);
 
 			localTileData.SetData(65535);
-			localTileData.tileId = 108;
+			localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
 	        uint holeData = localTileData.BuildData();
 
     		for(int i = 0; i < this.map[0].GridWidth; i++)
@@ -1421,11 +1421,11 @@ public class MapController : MonoBehaviour
 
         TileData localTileData = new TileData();
         bool playerInGame = GameController.instance.multiplayer.inRoom;
-      	localTileData.tileId = 108;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
       	uint pitUp = localTileData.BuildData();
 
       	localTileData.SetData(65535);
-      	localTileData.tileId = 76;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleDown;
         uint pitDown = localTileData.BuildData();
 
 		for(int i = 0; i < map.Length; i++)
@@ -1976,7 +1976,7 @@ public class MapController : MonoBehaviour
 
 		if(!TilesetHelpers.WalkableBrush(brushType))
 		{
-			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == 108;
+			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == (int)MapFloorObjectTile.HoleUp;
 			TileData localTileData = new TileData();
 			localTileData.brushId = chunks;
 			uint chunkData = localTileData.BuildData();
