@@ -375,7 +375,7 @@ public class MapController : MonoBehaviour
       	uint pitUpData = localTileData.BuildData();
 
 		localTileData.SetData(65535);
-		localTileData.brushId = chunks;
+		localTileData.brushId = (int)BrushType.Blank;
         uint blankData = localTileData.BuildData();
 
         localTileData.SetData(65535);
@@ -638,7 +638,7 @@ public class MapController : MonoBehaviour
 			TileData localTileData = new TileData();
 			uint blankData = localTileData.BuildData();
 
-			localTileData.brushId = chunks;
+			localTileData.brushId = (int)BrushType.Blank;
 	        uint chunkTileData = localTileData.BuildData();
 	        localTileData.SetData(65535);
 
@@ -765,7 +765,7 @@ public class MapController : MonoBehaviour
 		TileData asset = new TileData();
 
 		uint assetData = asset.BuildData();
-        asset.brushId = chunks;
+        asset.brushId = (int)BrushType.Blank;
         uint chunkData = asset.BuildData();
         asset.SetData(65535);
 
@@ -835,7 +835,7 @@ public class MapController : MonoBehaviour
 		this.DrawMap(mapData.tileMap, mapData.brushType, Vector2.zero, floor, false, false);
 
         TileData localTileData = new TileData();
-        localTileData.brushId = chunks;
+        localTileData.brushId = (int)BrushType.Blank;
         uint blankData = localTileData.BuildData();
 
         localTileData.SetData(65535);
@@ -1150,7 +1150,7 @@ public class MapController : MonoBehaviour
 	{
 		List<WorldObjectSaveData> data = this.world.Load();
 		TileData localTileData = new TileData();
-		localTileData.brushId = chunks;
+		localTileData.brushId = (int)BrushType.Blank;
         uint chunkData = localTileData.BuildData();
 
         this.idValidationCheck.Clear();
@@ -1567,7 +1567,7 @@ public class MapController : MonoBehaviour
 		if(floorUp < this.Floors)
 		{
 			TileData localTileData = new TileData();
-			localTileData.brushId = chunks;
+			localTileData.brushId = (int)BrushType.Blank;
 			uint chunkData = localTileData.BuildData();
 
 			this.map[floorUp].SetTileData(pos, chunkData);
@@ -1933,7 +1933,7 @@ public class MapController : MonoBehaviour
 					if(ES2.Exists(this.MapClearSavePath(this.CurrentFloor)))
 					{
 						TileData localTileData = new TileData();
-						localTileData.brushId = chunks;
+						localTileData.brushId = (int)BrushType.Blank;
                         uint blankData = localTileData.BuildData();
 
 						this.caveCleared[this.CurrentFloor-1] = ES2.LoadList<Vector2>(this.MapClearSavePath(this.CurrentFloor));
@@ -1978,7 +1978,7 @@ public class MapController : MonoBehaviour
 		{
 			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == (int)MapFloorObjectTile.HoleUp;
 			TileData localTileData = new TileData();
-			localTileData.brushId = chunks;
+			localTileData.brushId = (int)BrushType.Blank;
 			uint chunkData = localTileData.BuildData();
 
 			this.map[this.CurrentFloor].SetTileData(pos, chunkData);
