@@ -636,10 +636,10 @@ public class MapController : MonoBehaviour
 			int endY = startY + 10;
 
 			TileData localTileData = new TileData();
-			uint blankData = localTileData.BuildData();
+			uint emptyData = localTileData.BuildData();
 
 			localTileData.brushId = (int)BrushType.Blank;
-	        uint chunkTileData = localTileData.BuildData();
+	        uint blankData = localTileData.BuildData();
 	        localTileData.SetData(65535);
 
 			for(int z = startY; z < endY; z++)
@@ -664,7 +664,7 @@ public class MapController : MonoBehaviour
                     }
                     catch(SystemException)
                     {
-                        chunkData.floorTileData[dataCount] = blankData;
+                        chunkData.floorTileData[dataCount] = emptyData;
 					}
 
                     try
@@ -673,7 +673,7 @@ public class MapController : MonoBehaviour
                     }
                     catch(SystemException)
                     {
-                        chunkData.tileData[dataCount] = chunkTileData;
+                        chunkData.tileData[dataCount] = blankData;
 					}
                     
                     localTileData.SetData(floorData);
@@ -764,9 +764,9 @@ public class MapController : MonoBehaviour
 	{
 		TileData asset = new TileData();
 
-		uint assetData = asset.BuildData();
+		uint emptyData = asset.BuildData();
         asset.brushId = (int)BrushType.Blank;
-        uint chunkData = asset.BuildData();
+        uint blankData = asset.BuildData();
         asset.SetData(65535);
 
 		for(int i = 0; i < tilePosition.Length; i++)
@@ -802,8 +802,8 @@ public class MapController : MonoBehaviour
 			}
 			catch(SystemException)
 			{
-				this.map[floor].SetTileData(tilePosition[i], chunkData);
-				this.floorObjectLayer[floor].SetTileData(tilePosition[i], assetData);
+				this.map[floor].SetTileData(tilePosition[i], blankData);
+				this.floorObjectLayer[floor].SetTileData(tilePosition[i], emptyData);
 				continue;
 			}
 		}
@@ -1151,7 +1151,7 @@ public class MapController : MonoBehaviour
 		List<WorldObjectSaveData> data = this.world.Load();
 		TileData localTileData = new TileData();
 		localTileData.brushId = (int)BrushType.Blank;
-        uint chunkData = localTileData.BuildData();
+        uint blankData = localTileData.BuildData();
 
         this.idValidationCheck.Clear();
 
@@ -1192,7 +1192,7 @@ public class MapController : MonoBehaviour
 					{
 						hasWalls = true;
 
-						this.map[data[i].floor].SetTileData(data[i].position, chunkData);
+						this.map[data[i].floor].SetTileData(data[i].position, blankData);
 					}
 
 					Objects item = this.LoadObject((int)data[i].position.x, (int)data[i].position.y, asset, false, data[i].floor, true);
@@ -1246,7 +1246,7 @@ public class MapController : MonoBehaviour
 
 						if(asset.tileId == MapFloorObjectTile.HoleDown)
 						{	
-							this.map[1].SetTileData(i, j, chunkData);
+							this.map[1].SetTileData(i, j, blankData);
     	            		this.floorObjectLayer[1].SetTileData(i, j, holeData);
 						}
 					}
@@ -1568,9 +1568,9 @@ public class MapController : MonoBehaviour
 		{
 			TileData localTileData = new TileData();
 			localTileData.brushId = (int)BrushType.Blank;
-			uint chunkData = localTileData.BuildData();
+			uint blankData = localTileData.BuildData();
 
-			this.map[floorUp].SetTileData(pos, chunkData);
+			this.map[floorUp].SetTileData(pos, blankData);
         	this.map[floorUp].UpdateMeshImmediate();
 
         	this.floorObjectLayer[floorUp].Erase(pos);
@@ -1979,9 +1979,9 @@ public class MapController : MonoBehaviour
 			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == (int)MapFloorObjectTile.HoleUp;
 			TileData localTileData = new TileData();
 			localTileData.brushId = (int)BrushType.Blank;
-			uint chunkData = localTileData.BuildData();
+			uint blankData = localTileData.BuildData();
 
-			this.map[this.CurrentFloor].SetTileData(pos, chunkData);
+			this.map[this.CurrentFloor].SetTileData(pos, blankData);
 			if(!pitUp) this.floorObjectLayer[this.CurrentFloor].Erase(pos);
 
 			this.map[this.CurrentFloor].UpdateMeshImmediate();
