@@ -762,12 +762,12 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public void SetFetchedChunk(Vector2[] tilePosition, long[] tileData, long[] floorTileData, int[] extra, int floor)
 	{
-		TileData asset = new TileData();
+		TileData localTileData = new TileData();
 
-		uint emptyData = asset.BuildData();
-        asset.brushId = (int)BrushType.Blank;
-        uint blankData = asset.BuildData();
-        asset.SetData(65535);
+		uint emptyData = localTileData.BuildData();
+        localTileData.brushId = (int)BrushType.Blank;
+        uint blankData = localTileData.BuildData();
+        localTileData.SetData(65535);
 
 		for(int i = 0; i < tilePosition.Length; i++)
 		{
@@ -779,10 +779,10 @@ public class MapController : MonoBehaviour
 				uint floorData = Convert.ToUInt32(floorTileData[i]);
 				this.floorObjectLayer[floor].SetTileData(tilePosition[i], floorData);
 				
-				asset.SetData(floorData);
-				if(asset.tileId != Tileset.k_TileId_Empty)
+				localTileData.SetData(floorData);
+				if(localTileData.tileId != Tileset.k_TileId_Empty)
 				{
-					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[asset.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
+					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 					
 					if(assetId != -1)
 					{
