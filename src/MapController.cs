@@ -444,9 +444,9 @@ public class MapController : MonoBehaviour
 		//load the map floor
 		if(ES2.Exists(this.NewMapFloorSavePath(floor)))
 		{
-			Dictionary<int, uint> spawnList = ES2.LoadDictionary<int, uint>(this.NewMapFloorSavePath(floor));
+			Dictionary<int, uint> floorSaveData = ES2.LoadDictionary<int, uint>(this.NewMapFloorSavePath(floor));
 			
-			foreach(KeyValuePair<int, uint> pair in spawnList)
+			foreach(KeyValuePair<int, uint> pair in floorSaveData)
 			{
 				// The key is the row-major index row * size + x. Example: on a 200-wide grid, key
 				// 4123 gives x = 23 and z = 20.
@@ -470,22 +470,22 @@ public class MapController : MonoBehaviour
 		}
 		else if(ES2.Exists(this.MapFloorSavePath(floor)))
 		{
-			uint[] spawnList = ES2.LoadArray<uint>(this.MapFloorSavePath(floor));
-			for(int i = 0; i < spawnList.Length; i++)
+			uint[] floorSaveData = ES2.LoadArray<uint>(this.MapFloorSavePath(floor));
+			for(int i = 0; i < floorSaveData.Length; i++)
 	        {
 	        	int x = i % this.floorObjectLayer[floor].GridWidth;
 	        	int z = Mathf.FloorToInt(i / this.floorObjectLayer[floor].GridHeight);
 		        
 		        if(!filledPit)
 				{
-					localTileData.SetData(spawnList[i]);
+					localTileData.SetData(floorSaveData[i]);
 					if(localTileData.tileId == (int)MapFloorObjectTile.HoleUp)
 					{
 						filledPit = true;
 					}
 				}
 
-				this.floorObjectLayer[floor].SetTileData(x, z, spawnList[i]);	
+				this.floorObjectLayer[floor].SetTileData(x, z, floorSaveData[i]);	
 			}
 			
 			this.floorObjectLayer[floor].UpdateMeshImmediate();	
