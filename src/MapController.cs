@@ -730,12 +730,12 @@ public class MapController : MonoBehaviour
 		{
 			for(int z = 0; z < this.Height; z++)
 			{
-				uint toolMap = this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z);
-				floorObjects.SetData(toolMap);
+				uint floorData = this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z);
+				floorObjects.SetData(floorData);
 				if(floorObjects.tileId != Tileset.k_TileId_Empty)
 				{
 					tilePosition.Add(new Vector2(x,z));
-					tileData.Add(toolMap);	
+					tileData.Add(floorData);	
 				}
 			}
 		}
