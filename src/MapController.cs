@@ -557,7 +557,7 @@ public class MapController : MonoBehaviour
 	/// example, chunk (3, 2) covers x 30 to 39 and z 20 to 29. There is no bounds check, so the
 	/// chunk must lie inside the map.
 	/// </summary>
-	public MapChunkData FetchCurrentMapData(int floors, int _x, int _y)
+	public MapChunkData FetchCurrentMapData(int floor, int _x, int _y)
 	{
         MapChunkData chunkData = new MapChunkData(100);
 
@@ -572,7 +572,7 @@ public class MapController : MonoBehaviour
 			for(int x = startX; x < endX; x++)
 			{
 				chunkData.tilePosition[dataCount] = new Vector2(x, z);
-				chunkData.tileData[dataCount] = this.map[floors].GetTileData(x, z);
+				chunkData.tileData[dataCount] = this.map[floor].GetTileData(x, z);
 				
 				dataCount++;
 			}
@@ -585,7 +585,7 @@ public class MapController : MonoBehaviour
 	/// Builds a payload for up to nine chunks around (_x, _y). It returns null when no flag is set,
 	/// so callers must handle null.
 	/// </summary>
-	public MapChunkData FetchCurrentChunkData(int floors, int _x, int _y, bool[] chunksToFetch)
+	public MapChunkData FetchCurrentChunkData(int floor, int _x, int _y, bool[] chunksToFetch)
 	{
 		int activeChunks = 0;
 		for(int i = 0; i < chunksToFetch.Length; i++)
@@ -655,7 +655,7 @@ public class MapController : MonoBehaviour
 
 					chunkData.tilePosition[dataCount] = new Vector2(x, z);
                     
-                    uint floorData = this.floorObjectLayer[floors].GetTileData(x, z);
+                    uint floorData = this.floorObjectLayer[floor].GetTileData(x, z);
 
                     try
                     {
@@ -669,7 +669,7 @@ public class MapController : MonoBehaviour
 
                     try
                     {
-						chunkData.tileData[dataCount] = this.map[floors].GetTileData(x, z);
+						chunkData.tileData[dataCount] = this.map[floor].GetTileData(x, z);
                     }
                     catch(SystemException)
                     {
@@ -681,7 +681,7 @@ public class MapController : MonoBehaviour
                     {
 						// For plants, the growth stage rides along in `extra` so the client can
 						// show the same stage as the host.
-						int itemAssetId = this.floorObjectLayer[floors].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
+						int itemAssetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 						
 						if(itemAssetId != -1)
 						{
