@@ -2397,7 +2397,7 @@ public class MapController : MonoBehaviour
 		this.tileData.SetData(data);
 
 		// Only brush 96 can be watered, and it becomes TilledWatered.
-		if(this.tileData.brushId != 96)
+		if(this.tileData.brushId != (int)BrushType.Tilled)
 		{
 			return false;
 		}
@@ -2474,7 +2474,7 @@ public class MapController : MonoBehaviour
 				{
 					uint data = this.CurrentMap.GetTileData(x + i, z + j);
 					this.tileData.SetData(data);
-					if(this.tileData.brushId != 96)
+					if(this.tileData.brushId != (int)BrushType.Tilled)
 					{
 						continue;
 					}
@@ -2483,7 +2483,7 @@ public class MapController : MonoBehaviour
 					// plus-shaped row and column through the centre are used; for example, with
 					// xTiles and yTiles both 1 that is 5 cells instead of 9. Only brush 96
 					// changes, to 161.
-					this.tileData.brushId = 161;
+					this.tileData.brushId = (int)BrushType.TilledWatered;
 					this.CurrentMap.SetTileData(x + i, z + j, this.tileData.BuildData());
 				}
 			}
@@ -2769,7 +2769,7 @@ public class MapController : MonoBehaviour
 		
 		if(!force)
 		{
-			if(this.tileData.tileId == Tileset.k_TileId_Empty || this.tileData.brushId != 30)
+			if(this.tileData.tileId == Tileset.k_TileId_Empty || this.tileData.brushId != (int)BrushType.Shoveled)
 				return false;
 		}
 
@@ -2902,7 +2902,7 @@ public class MapController : MonoBehaviour
 		// it. PlaceObject is then called with seed true so its brush check is skipped.
 		if(this.tileData.tileId == Tileset.k_TileId_Empty || 
 		   (this.tileData.brushId != (int)plant.plantedOn && 
-		    !(this.tileData.brushId == 161 && plant.CanPlantOnWetTilled)))
+		    !(this.tileData.brushId == (int)BrushType.TilledWatered && plant.CanPlantOnWetTilled)))
 		{
 			return false;
 		}
