@@ -2361,8 +2361,8 @@ public class MapController : MonoBehaviour
 		// Brushes 17 and 34 are the fishable ones. The return is 0 for no catch, the asset id for
 		// a catch (with a 20% chance of the spot being used up), and -1 when the brush is not
 		// fishable.
-		if(this.tileData.brushId == 17 ||
-           this.tileData.brushId == 34)
+		if(this.tileData.brushId == (int)BrushType.Water ||
+           this.tileData.brushId == (int)BrushType.Swamp)
 		{	
 			uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 			this.tileData.SetData(floorObjectData);
@@ -2421,7 +2421,7 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(x,z);
 		this.tileData.SetData(data);
 
-		if(this.tileData.brushId == 17)
+		if(this.tileData.brushId == (int)BrushType.Water)
 		{
 			int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(assetId != -1)
@@ -2438,7 +2438,7 @@ public class MapController : MonoBehaviour
 
 			return 1;
 		}
-		else if(this.tileData.brushId == 34)
+		else if(this.tileData.brushId == (int)BrushType.Swamp)
 		{
 			int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(assetId != -1)
