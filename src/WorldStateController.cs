@@ -380,8 +380,8 @@ public class WorldStateController : MonoBehaviour
     /// </summary>
     /// <param name="position">The position of the object</param>
     /// <param name="obj">Object that got placed</param>
-    /// <param name="mine">Flag that tells us if this is the player's object</param>
-    void AddPlacedObject(Vector2 position, Objects obj, bool mine)
+    /// <param name="load">Flag that tells us if the object was loaded rather than placed</param>
+    void AddPlacedObject(Vector2 position, Objects obj, bool load)
     {
         objects.Add(obj);
         obj.onDead += ItemRemoved;
