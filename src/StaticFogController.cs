@@ -36,7 +36,7 @@ public class StaticFogController : MonoBehaviour {
 		get { return _instance; }
 	}
 	
-	private Vector2 tmpV2;
+	private Vector2 pixelPosition;
 		
 	private GameController gc;
 
@@ -92,9 +92,9 @@ public class StaticFogController : MonoBehaviour {
 			
 			// Revealing on registration lets a new revealer show without waiting for the next
 			// UpdateFov.
-			tmpV2 = obj.localPosition * _fovSize;
+			pixelPosition = obj.localPosition * _fovSize;
 			
-			CreateCircle((int)tmpV2.x,(int)tmpV2.y, LightRadius);
+			CreateCircle((int)pixelPosition.x,(int)pixelPosition.y, LightRadius);
 		}
 	}
 	
@@ -109,9 +109,9 @@ public class StaticFogController : MonoBehaviour {
 		if (_revealers.Contains(obj)) {
 			_revealers.Remove(obj);
 			
-			tmpV2 = obj.localPosition * _fovSize;
+			pixelPosition = obj.localPosition * _fovSize;
 			
-			ClearLastPosition(tmpV2, LightRadius);
+			ClearLastPosition(pixelPosition, LightRadius);
 		}
 	}
 
@@ -181,11 +181,11 @@ public class StaticFogController : MonoBehaviour {
 				if (_revealers[i] == null)
 					continue;
 				// Calculates units position relative to our visual world
-				tmpV2 = _revealers[i].localPosition * _fovSize;
+				pixelPosition = _revealers[i].localPosition * _fovSize;
 
 				// Sets alphas according to circle grade from
 				// current position
-				CreateCircle((int)tmpV2.x, (int)tmpV2.y, LightRadius);
+				CreateCircle((int)pixelPosition.x, (int)pixelPosition.y, LightRadius);
 			}
 
 			// Set and apply the modified Pixels
