@@ -50,11 +50,11 @@ public class StaticFogController : MonoBehaviour {
 		
 		myTransform = transform;
 		
-		var mycollider = GetComponent<Renderer>();
+		var myRenderer = GetComponent<Renderer>();
 		Material mymaterial = null;
 
-		if (mycollider != null)
-			mymaterial = mycollider.material;
+		if (myRenderer != null)
+			mymaterial = myRenderer.material;
 
 		// Point filtering and clamp keep each fog cell a hard square and stop the edges from
 		// sampling the opposite side.
