@@ -21,7 +21,7 @@ public class PlantObject : Objects
     {
         get
         {
-            return (PlantAsset)(object)asset;
+            return (PlantAsset)asset;
         }
     }
 
@@ -310,7 +310,7 @@ public class PlantObject : Objects
             harvestable = false;
             currentGrowTime = 0;
             // A plant that survives harvest goes back to ReplantAtStage and starts growing again.
-            currentStage = (int)MyAsset.ReplantAtStage;
+            currentStage = MyAsset.ReplantAtStage;
             SetPlantSprite();
             Timing.RunCoroutine(_Grow(), instanceIdString);
         }
