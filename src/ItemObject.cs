@@ -92,12 +92,12 @@ public class ItemObject : Objects
 
     #endregion
 
-    ResourceAsset ItemAsset { get { return (ResourceAsset)asset; } }
+    ResourceAsset MyAsset { get { return (ResourceAsset)asset; } }
     #region Drops
     void Drop()
     {
         if (mine)
-            ItemAsset.DropItems(MyPosition);
+            MyAsset.DropItems(MyPosition);
     }
     #endregion
 
