@@ -63,14 +63,14 @@ public class ResourceAsset : ItemAsset
         bool d = false;
         // The int Range excludes the max, hence +1: min 1, max 3 gives 1 to 3 rolls before
         // extraLoot.
-        int dropChance = Random.Range(minDrop, maxDrop + 1);
-        dropChance += extraLoot;
-        if (dropChance > 0 && drops != null)
+        int dropCount = Random.Range(minDrop, maxDrop + 1);
+        dropCount += extraLoot;
+        if (dropCount > 0 && drops != null)
         {
             // Sets the roll count before the result list is read.
-            lootTable.rdsCount = dropChance;
+            lootTable.rdsCount = dropCount;
             result = lootTable.rdsResultList;
-            for (int i = 0; i < dropChance; i++)
+            for (int i = 0; i < dropCount; i++)
             {
                 // The table may return fewer entries than asked for.
                 if (i >= result.Count)

@@ -77,12 +77,12 @@ public class TileMapTileAsset : ItemAsset
             return;
         }
         // Range excludes the max, hence +1.
-        int dropChance = Random.Range(minDrop, maxDrop + 1);
-        if (dropChance > 0 && drops != null)
+        int dropCount = Random.Range(minDrop, maxDrop + 1);
+        if (dropCount > 0 && drops != null)
         {
-            lootTable.rdsCount = dropChance;
+            lootTable.rdsCount = dropCount;
             result = lootTable.rdsResultList;
-            for (int i = 0; i < dropChance; i++)
+            for (int i = 0; i < dropCount; i++)
             {
                 if (i >= result.Count)
                 {
