@@ -60,7 +60,7 @@ public class ResourceAsset : ItemAsset
 
     public bool DropItems(Vector2 pos, int extraLoot = 0, bool debug = false)
     {
-        bool d = false;
+        bool dropped = false;
         // The int Range excludes the max, hence +1: min 1, max 3 gives 1 to 3 rolls before
         // extraLoot.
         int dropCount = Random.Range(minDrop, maxDrop + 1);
@@ -88,12 +88,12 @@ public class ResourceAsset : ItemAsset
                         // Quantity is rolled per drop between the entry's min and max, inclusive.
                         GameController.instance.map.LootSpawn(pos, ((RDSItem)result[i]).ObjectAsset, true, -1, Random.Range(((RDSItem)result[i]).MinQuantity, ((RDSItem)result[i]).MaxQuantity + 1));
                     }
-                    d = true;
+                    dropped = true;
                 }
             }
         }
 
         // True if at least one non-null item was spawned or logged.
-        return d;
+        return dropped;
     }
 }
