@@ -63,14 +63,14 @@ namespace rds
         /// </summary>
         public static IEnumerable<int> RollDice(int dicecount, int sidesperdice)
         { 
-            List<int> l = new List<int>();
+            List<int> rolls = new List<int>();
             for (int i = 0; i < dicecount; i++ )
             {
-                l.Add(GetIntValue(1, sidesperdice+1));
+                rolls.Add(GetIntValue(1, sidesperdice+1));
             }
 
-            l.Insert(0, l.Sum());
-            return l;
+            rolls.Insert(0, rolls.Sum());
+            return rolls;
         }
 
         /// <summary>
