@@ -98,9 +98,9 @@ public class DungeonAsset : ScriptableObject
                 break;
             }
             // Entries whose unit is null are skipped, so the list can be shorter than count.
-            if (((RDSItem)this.result[i]).UnitAssetId != null)
+            if (((RDSItem)this.result[i]).UnitAsset != null)
             {
-                this.rolledList.Add(((RDSItem)this.result[i]).UnitAssetId);
+                this.rolledList.Add(((RDSItem)this.result[i]).UnitAsset);
             }
         }
         return this.rolledList;
@@ -132,9 +132,9 @@ public class DungeonAsset : ScriptableObject
             {
                 break;
             }
-            if (((RDSItem)this.result[i]).UnitAssetId != null)
+            if (((RDSItem)this.result[i]).UnitAsset != null)
             {
-                this.rolledList.Add(((RDSItem)this.result[i]).UnitAssetId);
+                this.rolledList.Add(((RDSItem)this.result[i]).UnitAsset);
             }
         }
         return this.rolledList;
@@ -166,9 +166,9 @@ public class DungeonAsset : ScriptableObject
             {
                 break;
             }
-            if (((RDSItem)this.result[i]).UnitAssetId != null)
+            if (((RDSItem)this.result[i]).UnitAsset != null)
             {
-                this.rolledList.Add(((RDSItem)this.result[i]).UnitAssetId);
+                this.rolledList.Add(((RDSItem)this.result[i]).UnitAsset);
             }
         }
         return this.rolledList;
@@ -177,7 +177,7 @@ public class DungeonAsset : ScriptableObject
 
     /// <summary>
     /// Treasure entries always have a quantity of exactly 1, and the item is read from ObjectAsset
-    /// rather than UnitAssetId.
+    /// rather than UnitAsset.
     /// </summary>
     public List<ObjectAsset> RollTreasure(int count)
     {

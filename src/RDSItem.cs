@@ -4,7 +4,7 @@
 /// </summary>
 public class RDSItem : rds.RDSObject 
 {
-	public UnitAsset UnitAssetId;
+	public UnitAsset UnitAsset;
 	public ObjectAsset ObjectAsset;
 	public int Index;
 	public int MinQuantity = 1;
@@ -16,18 +16,18 @@ public class RDSItem : rds.RDSObject
 		Name = name;
 	}
 
-	public RDSItem(int index, ObjectAsset itemAssetId, int minQty = 1, int maxQty = 1)
+	public RDSItem(int index, ObjectAsset objectAsset, int minQty = 1, int maxQty = 1)
 	{
 		Index = index;
 		MinQuantity = minQty;
 		MaxQuantity = maxQty;
-		ObjectAsset = itemAssetId;
+		ObjectAsset = objectAsset;
 	}
 
-	public RDSItem(int index, UnitAsset unitAssetId)
+	public RDSItem(int index, UnitAsset unitAsset)
 	{
 		Index = index;
-		UnitAssetId = unitAssetId;
+		UnitAsset = unitAsset;
 	}
 
 	public override string ToString()
