@@ -214,7 +214,7 @@ public class TimeController : MonoBehaviour {
 		GameController.instance.hud.ui_Clock.DayText (day);
 
 		// Unlike HandleTick, ranges are used here so any loaded hour lands in the right state.
-		if (CurrentTime == 0) {
+		if (CurrentTime == AM7) {
 			DayTime ();
 		} else if (CurrentTime >= kOneDay) {
 			NextDay();
