@@ -153,7 +153,7 @@ public class MapController : MonoBehaviour
 
 				// Empty cells (tileId 65535) are skipped, so the dictionary holds only occupied
 				// cells and stays small on sparse floors.
-				if(tileData.tileId != 65535)
+				if(tileData.tileId != Tileset.k_TileId_Empty)
 				{
 					this.mapFloorSaveData.Add(row + x, tileDataV);
 				}
@@ -239,7 +239,7 @@ public class MapController : MonoBehaviour
 						uint tileDataV = this.floorObjectLayer[i].GetTileData(x, z);
 						tileData.SetData(tileDataV);
 
-						if(tileData.tileId != 65535)
+						if(tileData.tileId != Tileset.k_TileId_Empty)
 						{
 							this.mapFloorSaveData.Add(row + x, tileDataV);
 						}
@@ -370,12 +370,12 @@ public class MapController : MonoBehaviour
       	localTileData.SetData(65535);
       	uint nothingData = localTileData.BuildData();
 
-      	localTileData.tileId = 108;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
 
       	uint pitUpData = localTileData.BuildData();
 
 		localTileData.SetData(65535);
-		localTileData.brushId = chunks;
+		localTileData.brushId = (int)BrushType.Blank;
         uint blankData = localTileData.BuildData();
 
         localTileData.SetData(65535);
@@ -444,9 +444,9 @@ public class MapController : MonoBehaviour
 		//load the map floor
 		if(ES2.Exists(this.NewMapFloorSavePath(floor)))
 		{
-			Dictionary<int, uint> spawnList = ES2.LoadDictionary<int, uint>(this.NewMapFloorSavePath(floor));
+			Dictionary<int, uint> floorSaveData = ES2.LoadDictionary<int, uint>(this.NewMapFloorSavePath(floor));
 			
-			foreach(KeyValuePair<int, uint> pair in spawnList)
+			foreach(KeyValuePair<int, uint> pair in floorSaveData)
 			{
 				// The key is the row-major index row * size + x. Example: on a 200-wide grid, key
 				// 4123 gives x = 23 and z = 20.
@@ -456,7 +456,7 @@ public class MapController : MonoBehaviour
 				if(!filledPit)
 				{
 					localTileData.SetData(pair.Value);
-					if(localTileData.tileId == 108)
+					if(localTileData.tileId == (int)MapFloorObjectTile.HoleUp)
 					{
 						filledPit = true;
 					}
@@ -470,22 +470,22 @@ public class MapController : MonoBehaviour
 		}
 		else if(ES2.Exists(this.MapFloorSavePath(floor)))
 		{
-			uint[] spawnList = ES2.LoadArray<uint>(this.MapFloorSavePath(floor));
-			for(int i = 0; i < spawnList.Length; i++)
+			uint[] floorSaveData = ES2.LoadArray<uint>(this.MapFloorSavePath(floor));
+			for(int i = 0; i < floorSaveData.Length; i++)
 	        {
 	        	int x = i % this.floorObjectLayer[floor].GridWidth;
 	        	int z = Mathf.FloorToInt(i / this.floorObjectLayer[floor].GridHeight);
 		        
 		        if(!filledPit)
 				{
-					localTileData.SetData(spawnList[i]);
-					if(localTileData.tileId == 108)
+					localTileData.SetData(floorSaveData[i]);
+					if(localTileData.tileId == (int)MapFloorObjectTile.HoleUp)
 					{
 						filledPit = true;
 					}
 				}
 
-				this.floorObjectLayer[floor].SetTileData(x, z, spawnList[i]);	
+				this.floorObjectLayer[floor].SetTileData(x, z, floorSaveData[i]);	
 			}
 			
 			this.floorObjectLayer[floor].UpdateMeshImmediate();	
@@ -531,7 +531,7 @@ public class MapController : MonoBehaviour
 
 				uint existingTileData = this.floorObjectLayer[1].GetTileData(x, z);
 				localTileData.SetData(existingTileData);
-				if(localTileData.tileId == 65535)
+				if(localTileData.tileId == Tileset.k_TileId_Empty)
 				{
 					holeMade++;
 					this.floorObjectLayer[1].SetTileData(x, z, pitUpData);
@@ -557,7 +557,7 @@ public class MapController : MonoBehaviour
 	/// example, chunk (3, 2) covers x 30 to 39 and z 20 to 29. There is no bounds check, so the
 	/// chunk must lie inside the map.
 	/// </summary>
-	public MapChunkData FetchCurrentMapData(int floors, int _x, int _y)
+	public MapChunkData FetchCurrentMapData(int floor, int _x, int _y)
 	{
         MapChunkData chunkData = new MapChunkData(100);
 
@@ -572,7 +572,7 @@ public class MapController : MonoBehaviour
 			for(int x = startX; x < endX; x++)
 			{
 				chunkData.tilePosition[dataCount] = new Vector2(x, z);
-				chunkData.tileData[dataCount] = this.map[floors].GetTileData(x, z);
+				chunkData.tileData[dataCount] = this.map[floor].GetTileData(x, z);
 				
 				dataCount++;
 			}
@@ -585,7 +585,7 @@ public class MapController : MonoBehaviour
 	/// Builds a payload for up to nine chunks around (_x, _y). It returns null when no flag is set,
 	/// so callers must handle null.
 	/// </summary>
-	public MapChunkData FetchCurrentChunkData(int floors, int _x, int _y, bool[] chunksToFetch)
+	public MapChunkData FetchCurrentChunkData(int floor, int _x, int _y, bool[] chunksToFetch)
 	{
 		int activeChunks = 0;
 		for(int i = 0; i < chunksToFetch.Length; i++)
@@ -636,10 +636,10 @@ public class MapController : MonoBehaviour
 			int endY = startY + 10;
 
 			TileData localTileData = new TileData();
-			uint blankData = localTileData.BuildData();
+			uint emptyData = localTileData.BuildData();
 
-			localTileData.brushId = chunks;
-	        uint chunkTileData = localTileData.BuildData();
+			localTileData.brushId = (int)BrushType.Blank;
+	        uint blankData = localTileData.BuildData();
 	        localTileData.SetData(65535);
 
 			for(int z = startY; z < endY; z++)
@@ -655,7 +655,7 @@ public class MapController : MonoBehaviour
 
 					chunkData.tilePosition[dataCount] = new Vector2(x, z);
                     
-                    uint floorData = this.floorObjectLayer[floors].GetTileData(x, z);
+                    uint floorData = this.floorObjectLayer[floor].GetTileData(x, z);
 
                     try
                     {
@@ -664,24 +664,24 @@ public class MapController : MonoBehaviour
                     }
                     catch(SystemException)
                     {
-                        chunkData.floorTileData[dataCount] = blankData;
+                        chunkData.floorTileData[dataCount] = emptyData;
 					}
 
                     try
                     {
-						chunkData.tileData[dataCount] = this.map[floors].GetTileData(x, z);
+						chunkData.tileData[dataCount] = this.map[floor].GetTileData(x, z);
                     }
                     catch(SystemException)
                     {
-                        chunkData.tileData[dataCount] = chunkTileData;
+                        chunkData.tileData[dataCount] = blankData;
 					}
                     
                     localTileData.SetData(floorData);
-                    if(localTileData.tileId != 65535)
+                    if(localTileData.tileId != Tileset.k_TileId_Empty)
                     {
 						// For plants, the growth stage rides along in `extra` so the client can
 						// show the same stage as the host.
-						int itemAssetId = this.floorObjectLayer[floors].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
+						int itemAssetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 						
 						if(itemAssetId != -1)
 						{
@@ -730,12 +730,12 @@ public class MapController : MonoBehaviour
 		{
 			for(int z = 0; z < this.Height; z++)
 			{
-				uint toolMap = this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z);
-				floorObjects.SetData(toolMap);
-				if(floorObjects.tileId != 65535)
+				uint floorData = this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z);
+				floorObjects.SetData(floorData);
+				if(floorObjects.tileId != Tileset.k_TileId_Empty)
 				{
 					tilePosition.Add(new Vector2(x,z));
-					tileData.Add(toolMap);	
+					tileData.Add(floorData);	
 				}
 			}
 		}
@@ -762,12 +762,12 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public void SetFetchedChunk(Vector2[] tilePosition, long[] tileData, long[] floorTileData, int[] extra, int floor)
 	{
-		TileData asset = new TileData();
+		TileData localTileData = new TileData();
 
-		uint assetData = asset.BuildData();
-        asset.brushId = chunks;
-        uint chunkData = asset.BuildData();
-        asset.SetData(65535);
+		uint emptyData = localTileData.BuildData();
+        localTileData.brushId = (int)BrushType.Blank;
+        uint blankData = localTileData.BuildData();
+        localTileData.SetData(65535);
 
 		for(int i = 0; i < tilePosition.Length; i++)
 		{
@@ -779,10 +779,10 @@ public class MapController : MonoBehaviour
 				uint floorData = Convert.ToUInt32(floorTileData[i]);
 				this.floorObjectLayer[floor].SetTileData(tilePosition[i], floorData);
 				
-				asset.SetData(floorData);
-				if(asset.tileId != 65535)
+				localTileData.SetData(floorData);
+				if(localTileData.tileId != Tileset.k_TileId_Empty)
 				{
-					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[asset.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
+					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 					
 					if(assetId != -1)
 					{
@@ -802,8 +802,8 @@ public class MapController : MonoBehaviour
 			}
 			catch(SystemException)
 			{
-				this.map[floor].SetTileData(tilePosition[i], chunkData);
-				this.floorObjectLayer[floor].SetTileData(tilePosition[i], assetData);
+				this.map[floor].SetTileData(tilePosition[i], blankData);
+				this.floorObjectLayer[floor].SetTileData(tilePosition[i], emptyData);
 				continue;
 			}
 		}
@@ -835,15 +835,15 @@ public class MapController : MonoBehaviour
 		this.DrawMap(mapData.tileMap, mapData.brushType, Vector2.zero, floor, false, false);
 
         TileData localTileData = new TileData();
-        localTileData.brushId = chunks;
+        localTileData.brushId = (int)BrushType.Blank;
         uint blankData = localTileData.BuildData();
 
         localTileData.SetData(65535);
-        localTileData.tileId = 108;
+        localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
         uint holeData = localTileData.BuildData();
 
         localTileData.SetData(65535);
-        localTileData.tileId = 76;
+        localTileData.tileId = (int)MapFloorObjectTile.HoleDown;
         
         uint holeDownData = localTileData.BuildData();
 
@@ -855,7 +855,7 @@ public class MapController : MonoBehaviour
 				uint spawnData = Convert.ToUInt32(objectData[i]);
 				this.floorObjectLayer[floor].SetTileData(objectPosition[i], spawnData);
 				localTileData.SetData(spawnData);
-				if(localTileData.tileId != 65535)
+				if(localTileData.tileId != Tileset.k_TileId_Empty)
 				{
 					int assetId = this.floorObjectLayer[floor].Tileset.Tiles[localTileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 						
@@ -1150,8 +1150,8 @@ public class MapController : MonoBehaviour
 	{
 		List<WorldObjectSaveData> data = this.world.Load();
 		TileData localTileData = new TileData();
-		localTileData.brushId = chunks;
-        uint chunkData = localTileData.BuildData();
+		localTileData.brushId = (int)BrushType.Blank;
+        uint blankData = localTileData.BuildData();
 
         this.idValidationCheck.Clear();
 
@@ -1192,7 +1192,7 @@ public class MapController : MonoBehaviour
 					{
 						hasWalls = true;
 
-						this.map[data[i].floor].SetTileData(data[i].position, chunkData);
+						this.map[data[i].floor].SetTileData(data[i].position, blankData);
 					}
 
 					Objects item = this.LoadObject((int)data[i].position.x, (int)data[i].position.y, asset, false, data[i].floor, true);
@@ -1223,7 +1223,7 @@ public class MapController : MonoBehaviour
         	this.LoadFloorResources(1);
 
 			localTileData.SetData(65535);
-			localTileData.tileId = 108;
+			localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
 	        uint holeData = localTileData.BuildData();
 
     		for(int i = 0; i < this.map[0].GridWidth; i++)
@@ -1246,7 +1246,7 @@ public class MapController : MonoBehaviour
 
 						if(asset.tileId == MapFloorObjectTile.HoleDown)
 						{	
-							this.map[1].SetTileData(i, j, chunkData);
+							this.map[1].SetTileData(i, j, blankData);
     	            		this.floorObjectLayer[1].SetTileData(i, j, holeData);
 						}
 					}
@@ -1295,7 +1295,7 @@ public class MapController : MonoBehaviour
 			localTileData.SetData(this.map[this.CurrentFloor].GetTileData(x, z));
 			floorObjects.SetData(this.floorObjectLayer[this.CurrentFloor].GetTileData(x, z));
 
-			if(floorObjects.tileId == 65535 &&
+			if(floorObjects.tileId == Tileset.k_TileId_Empty &&
 				TilesetHelpers.BrushHaveResource(localTileData.brushId))
 			{
 				ResourceAsset asset = this.spawnList.spawns[this.CurrentFloor].RollResourceForBrush(localTileData.brushId) as ResourceAsset;
@@ -1333,7 +1333,7 @@ public class MapController : MonoBehaviour
 			for(int z = 0; z < this.Height; z++)
 			{
 				floorObjects.SetData(this.floorObjectLayer[floor].GetTileData(x, z));
-				if(floorObjects.tileId != 65535) count++;
+				if(floorObjects.tileId != Tileset.k_TileId_Empty) count++;
 			}
 		}
 		
@@ -1360,7 +1360,7 @@ public class MapController : MonoBehaviour
 			localTileData.SetData(this.floorObjectLayer[floor].GetTileData(x, z));
 			
 			Vector2 regenPos = new Vector2(x, z);
-			if(localTileData.tileId == 65535 && 
+			if(localTileData.tileId == Tileset.k_TileId_Empty && 
 				TilesetHelpers.BrushHaveResource(floorObjects.brushId) &&
 				GameController.instance.player.MyRoundedPosition != regenPos)
 			{
@@ -1421,11 +1421,11 @@ public class MapController : MonoBehaviour
 
         TileData localTileData = new TileData();
         bool playerInGame = GameController.instance.multiplayer.inRoom;
-      	localTileData.tileId = 108;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleUp;
       	uint pitUp = localTileData.BuildData();
 
       	localTileData.SetData(65535);
-      	localTileData.tileId = 76;
+      	localTileData.tileId = (int)MapFloorObjectTile.HoleDown;
         uint pitDown = localTileData.BuildData();
 
 		for(int i = 0; i < map.Length; i++)
@@ -1567,10 +1567,10 @@ public class MapController : MonoBehaviour
 		if(floorUp < this.Floors)
 		{
 			TileData localTileData = new TileData();
-			localTileData.brushId = chunks;
-			uint chunkData = localTileData.BuildData();
+			localTileData.brushId = (int)BrushType.Blank;
+			uint blankData = localTileData.BuildData();
 
-			this.map[floorUp].SetTileData(pos, chunkData);
+			this.map[floorUp].SetTileData(pos, blankData);
         	this.map[floorUp].UpdateMeshImmediate();
 
         	this.floorObjectLayer[floorUp].Erase(pos);
@@ -1933,7 +1933,7 @@ public class MapController : MonoBehaviour
 					if(ES2.Exists(this.MapClearSavePath(this.CurrentFloor)))
 					{
 						TileData localTileData = new TileData();
-						localTileData.brushId = chunks;
+						localTileData.brushId = (int)BrushType.Blank;
                         uint blankData = localTileData.BuildData();
 
 						this.caveCleared[this.CurrentFloor-1] = ES2.LoadList<Vector2>(this.MapClearSavePath(this.CurrentFloor));
@@ -1976,12 +1976,12 @@ public class MapController : MonoBehaviour
 
 		if(!TilesetHelpers.WalkableBrush(brushType))
 		{
-			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == 108;
+			bool pitUp = new TileData(this.floorObjectLayer[this.CurrentFloor].GetTileData(pos)).tileId == (int)MapFloorObjectTile.HoleUp;
 			TileData localTileData = new TileData();
-			localTileData.brushId = chunks;
-			uint chunkData = localTileData.BuildData();
+			localTileData.brushId = (int)BrushType.Blank;
+			uint blankData = localTileData.BuildData();
 
-			this.map[this.CurrentFloor].SetTileData(pos, chunkData);
+			this.map[this.CurrentFloor].SetTileData(pos, blankData);
 			if(!pitUp) this.floorObjectLayer[this.CurrentFloor].Erase(pos);
 
 			this.map[this.CurrentFloor].UpdateMeshImmediate();
@@ -2165,7 +2165,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = floorMap.GetTileData(pos);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			int itemAssetId = floorMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(itemAssetId == -1) return false;
@@ -2201,7 +2201,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = floorMap.GetTileData(x, z);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			int itemAssetId = floorMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(itemAssetId == -1) return false;
@@ -2228,10 +2228,10 @@ public class MapController : MonoBehaviour
 		uint data = this.map[floor == -1 ? this.CurrentFloor : floor].GetTileData(pos);
         this.tileData.SetData(data);
 
-        int typeToolTileId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
         // An empty base tile returns -1, which no brush check accepts.
-        if(typeToolTileId == 65535) return -1;
+        if(tileId == Tileset.k_TileId_Empty) return -1;
         
    		return this.tileData.brushId;
 	}
@@ -2241,9 +2241,9 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(pos);
         this.tileData.SetData(data);
 
-        int typeToolTileId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
-        if(typeToolTileId == 65535) return false;
+        if(tileId == Tileset.k_TileId_Empty) return false;
         
    		int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return false;
@@ -2260,20 +2260,20 @@ public class MapController : MonoBehaviour
 		uint data = this.map[floor].GetTileData(pos);
         this.tileData.SetData(data);
 
-        int brushId = this.tileData.tileId;
+        int tileId = this.tileData.tileId;
         
         // With collisionDeadCheck, standing on an empty or non-walkable tile kills the player with
         // 999 damage before the normal lookup.
         if(collisionDeadCheck)
         {
-            if(brushId == 65535 || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
+            if(tileId == Tileset.k_TileId_Empty || !TilesetHelpers.WalkableBrush(this.tileData.brushId))
             {
                 GameController.instance.player.TakeDamage(999, null, false, false);
                 return -1;
             }
         }
         		
-        if(brushId == 65535) return -1;
+        if(tileId == Tileset.k_TileId_Empty) return -1;
         
    		int assetId = this.map[floor].Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
    		if(assetId == -1) return -1;
@@ -2297,7 +2297,7 @@ public class MapController : MonoBehaviour
 
 		uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorObjectData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return this.HandleFloorObjectMap(pos, x, z, power, false, false, false, hoe, shovel);
 		}
@@ -2324,7 +2324,7 @@ public class MapController : MonoBehaviour
         	uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 			this.tileData.SetData(floorObjectData);
 
-			if(this.tileData.tileId != 65535)
+			if(this.tileData.tileId != Tileset.k_TileId_Empty)
         	{
 				// The hoe flag is passed where HandleFloorObjectMap expects pick, and shovel is
 				// dropped. The flags line up with different parameters from the base-tile path.
@@ -2339,7 +2339,7 @@ public class MapController : MonoBehaviour
 		uint floorData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorData);
 
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
     	{
 			return this.HandleFloorObjectMap(pos, x, z, power, hands, axe, pick, hoe);
 		}
@@ -2361,12 +2361,12 @@ public class MapController : MonoBehaviour
 		// Brushes 17 and 34 are the fishable ones. The return is 0 for no catch, the asset id for
 		// a catch (with a 20% chance of the spot being used up), and -1 when the brush is not
 		// fishable.
-		if(this.tileData.brushId == 17 ||
-           this.tileData.brushId == 34)
+		if(this.tileData.brushId == (int)BrushType.Water ||
+           this.tileData.brushId == (int)BrushType.Swamp)
 		{	
 			uint floorObjectData = this.CurrentMapFloorObject.GetTileData(x, z);
 			this.tileData.SetData(floorObjectData);
-			if(this.tileData.tileId == 65535)
+			if(this.tileData.tileId == Tileset.k_TileId_Empty)
 			{
 				return 0;
 			}
@@ -2397,7 +2397,7 @@ public class MapController : MonoBehaviour
 		this.tileData.SetData(data);
 
 		// Only brush 96 can be watered, and it becomes TilledWatered.
-		if(this.tileData.brushId != 96)
+		if(this.tileData.brushId != (int)BrushType.Tilled)
 		{
 			return false;
 		}
@@ -2421,7 +2421,7 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(x,z);
 		this.tileData.SetData(data);
 
-		if(this.tileData.brushId == 17)
+		if(this.tileData.brushId == (int)BrushType.Water)
 		{
 			int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(assetId != -1)
@@ -2438,7 +2438,7 @@ public class MapController : MonoBehaviour
 
 			return 1;
 		}
-		else if(this.tileData.brushId == 34)
+		else if(this.tileData.brushId == (int)BrushType.Swamp)
 		{
 			int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 			if(assetId != -1)
@@ -2474,7 +2474,7 @@ public class MapController : MonoBehaviour
 				{
 					uint data = this.CurrentMap.GetTileData(x + i, z + j);
 					this.tileData.SetData(data);
-					if(this.tileData.brushId != 96)
+					if(this.tileData.brushId != (int)BrushType.Tilled)
 					{
 						continue;
 					}
@@ -2483,7 +2483,7 @@ public class MapController : MonoBehaviour
 					// plus-shaped row and column through the centre are used; for example, with
 					// xTiles and yTiles both 1 that is 5 cells instead of 9. Only brush 96
 					// changes, to 161.
-					this.tileData.brushId = 161;
+					this.tileData.brushId = (int)BrushType.TilledWatered;
 					this.CurrentMap.SetTileData(x + i, z + j, this.tileData.BuildData());
 				}
 			}
@@ -2505,7 +2505,7 @@ public class MapController : MonoBehaviour
 		uint data = this.CurrentMap.GetTileData(x, z);
 		this.tileData.SetData(data);
 
-		if(this.tileData.tileId == 65535) return -1;
+		if(this.tileData.tileId == Tileset.k_TileId_Empty) return -1;
 
 		int assetId = this.CurrentMap.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileToAsset, -1);
 		if(assetId == -1) return -1;
@@ -2745,7 +2745,7 @@ public class MapController : MonoBehaviour
 
 	#region Fill
 
-	public bool FillTile(Vector3 pos, BrushType bush, bool force = false, int floor = -1)
+	public bool FillTile(Vector3 pos, BrushType brush, bool force = false, int floor = -1)
 	{
 		if(GameController.instance.multiplayer.OtherMode) return false;
 
@@ -2769,11 +2769,11 @@ public class MapController : MonoBehaviour
 		
 		if(!force)
 		{
-			if(this.tileData.tileId == 65535 || this.tileData.brushId != 30)
+			if(this.tileData.tileId == Tileset.k_TileId_Empty || this.tileData.brushId != (int)BrushType.Shoveled)
 				return false;
 		}
 
-		this.ChangeTileTo(x, z, floor, (int)bush, true, true);
+		this.ChangeTileTo(x, z, floor, (int)brush, true, true);
 		return true;
 	}
 
@@ -2800,7 +2800,7 @@ public class MapController : MonoBehaviour
 
 		uint floorData = this.floorObjectLayer[floor].GetTileData(x,z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
@@ -2813,7 +2813,7 @@ public class MapController : MonoBehaviour
 		return true;
 	}
 
-	public bool PlaceWallTile(Vector3 pos, WallBrushType bush)
+	public bool PlaceWallTile(Vector3 pos, WallBrushType brush)
 	{
 		if(GameController.instance.multiplayer.OtherMode) return false;
 		
@@ -2835,12 +2835,12 @@ public class MapController : MonoBehaviour
 
 		uint floorData = this.CurrentMapFloorObject.GetTileData(x,z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId != 65535)
+		if(this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
 
-		this.ChangeFloorTileTo(x, z, this.CurrentFloor, (int)bush, true);
+		this.ChangeFloorTileTo(x, z, this.CurrentFloor, (int)brush, true);
 
 		return true;
 	}
@@ -2855,7 +2855,7 @@ public class MapController : MonoBehaviour
 
         uint floorData = this.CurrentMapFloorObject.GetTileData(x, z);
 		this.tileData.SetData(floorData);
-		if(this.tileData.tileId == 65535)
+		if(this.tileData.tileId == Tileset.k_TileId_Empty)
 		{
 			return false;
 		}
@@ -2863,7 +2863,7 @@ public class MapController : MonoBehaviour
         // A tile with no interact id is treated like a hand hit with power 1. Ids 20 and 21 can
         // only be toggled by the master. Any other id becomes the new brush on the object layer.
         int interactId = this.CurrentMapFloorObject.Tileset.Tiles[this.tileData.tileId].paramContainer.GetIntParam(Definitions.kTileInteract, -1);
-		if(interactId == -1 && this.tileData.tileId != 65535)
+		if(interactId == -1 && this.tileData.tileId != Tileset.k_TileId_Empty)
 		{
             int toolResult = this.HandleFloorObjectMap(pos, x, z, 1);
             return toolResult >= 0;
@@ -2900,9 +2900,9 @@ public class MapController : MonoBehaviour
 		
 		// A seed needs its own plantedOn brush, or wet tilled ground (161) when the plant allows
 		// it. PlaceObject is then called with seed true so its brush check is skipped.
-		if(this.tileData.tileId == 65535 || 
+		if(this.tileData.tileId == Tileset.k_TileId_Empty || 
 		   (this.tileData.brushId != (int)plant.plantedOn && 
-		    !(this.tileData.brushId == 161 && plant.CanPlantOnWetTilled)))
+		    !(this.tileData.brushId == (int)BrushType.TilledWatered && plant.CanPlantOnWetTilled)))
 		{
 			return false;
 		}
