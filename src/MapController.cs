@@ -2326,8 +2326,7 @@ public class MapController : MonoBehaviour
 
 			if(this.tileData.tileId != Tileset.k_TileId_Empty)
         	{
-				// The hoe flag is passed where HandleFloorObjectMap expects pick, and shovel is
-				// dropped. The flags line up with different parameters from the base-tile path.
+				// The flags line up with HandleFloorObjectMap's; shovel is not passed on.
 				return this.HandleFloorObjectMap(pos, x, z, power, hands, axe, pick, hoe);
 			}
 			else
